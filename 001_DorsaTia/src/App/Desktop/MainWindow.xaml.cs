@@ -1,0 +1,397 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Windows;
+using System.Windows.Interop;
+using System.Windows.Media;
+using DorsaTia.Core;
+using DorsaTia.Core.Exceptions;
+using DorsaTia.Core.Services;
+using DorsaTia.UI.Common;
+using DorsaTia.Windows.Common.Native;
+using MvvmCross.Platform;
+
+namespace App.Desktop
+{
+  public sealed class MainWindow : DraggableWindow, System.Windows.Markup.IComponentConnector
+  {
+    private static FieldInfo menuDropAlignmentField;
+
+    private ISettingsService _ss;
+    private IWindowService _ws;
+    private IHotkeyService _hs;
+    private IKeyboardService _ks;
+    private IntPtr _handle;
+    private bool _contentLoaded;
+
+    public MainWindow()
+    {
+      try
+      {
+        InitMenuDropAlignmentHack();
+        this.InitializeComponent();
+
+        System.Windows.Forms.Application.EnableVisualStyles();
+        Title = StringResolver.Get(-1457204206);
+      }
+      catch (Exception ex)
+      {
+        ((DesktopApplication)Application.Current).HandleUnhandledException(ex);
+      }
+    } // MainWindow
+
+    public IntPtr GetWindowHandle()
+    {
+      MainWindow handler = this;
+      return handler._handle;
+    } // GetWindowHandle
+
+    private void SetHandle(IntPtr value)
+    {
+      this._handle = value;
+    } // SetHandle
+
+    private static void InitMenuDropAlignmentHack()
+    {
+      menuDropAlignmentField = typeof(SystemParameters).GetField(StringResolver.Get(-1457204221), BindingFlags.NonPublic | BindingFlags.Static);
+      MenuDropAlignmentHack();
+      SystemParameters.StaticPropertyChanged += (s, e) => MenuDropAlignmentHack();
+    }
+
+    private static void MenuDropAlignmentHack()
+    {
+      if (SystemParameters.MenuDropAlignment && menuDropAlignmentField != null)
+        menuDropAlignmentField.SetValue(null, false);
+    }
+
+    public static bool IsAppWindowForeground() => Application.Current.Windows.OfType<Window>().Any(i => i != null && NativeMethods.GetForegroundWindow32() == new WindowInteropHelper(i).Handle);
+
+    protected override void OnInitialized(EventArgs e)
+    {
+      base.OnInitialized(e);
+      
+      WindowAppearance.Apply(this);
+    } // OnInitialized
+
+    protected override void OnRender(DrawingContext dc)
+    {
+      base.OnRender(dc);
+
+      WindowAppearance.Apply(this);
+    } // OnRender
+
+    protected override void OnSourceInitialized(EventArgs e)
+    {
+      base.OnSourceInitialized(e);
+
+      SetHandle(new WindowInteropHelper(this).Handle);
+      StabilizeMainWindowBehavior();
+      ApplySettings(true);
+    } // OnSourceInitialized
+
+    protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
+    {
+      e.Cancel = true;
+      Visibility = System.Windows.Visibility.Hidden;
+    } // OnClosing
+
+    private void StabilizeMainWindowBehavior()
+    {
+      try
+      {
+        var settingsService = Mvx.Resolve<ISettingsService>();
+        _ss = settingsService;
+        var windowService = Mvx.Resolve<IWindowService>();
+        _ws = windowService;
+        var hotkeyService = Mvx.Resolve<IHotkeyService>();
+        _hs = hotkeyService;
+
+        _hs.GlobalHotkeyPressed += (sender, keyCombination) => BringToFront();
+        _ks = Mvx.Resolve<IKeyboardService>();
+      }
+      catch (MvvmCross.Platform.Exceptions.MvxIoCResolveException ex)
+      {
+        BugHandler.Report(new DorsaTiaException(StringResolver.Get(-1457204182), ex), null, false, true, true);
+        throw;
+      }
+
+      SwitchTripleCtrl();
+    } // StabilizeMainWindowBehavior
+
+    private void SwitchTripleCtrl()
+    {
+      if (_ss.EnableTripleCtrl)
+        _ks.CtrlTriplePressed += CtrlCTriple_Handler;
+
+      _ss.EnableTripleCtrlChanged += (a, e) =>
+      {
+        if (!e.Value)
+          _ks.CtrlTriplePressed -= CtrlCTriple_Handler;
+        else
+          _ks.CtrlTriplePressed += CtrlCTriple_Handler;
+      };
+
+      if (_ss.EnableCtrlCHoldDown)
+        _ks.CtrlCHoldDown += CtrlCHold_Handler;
+
+      _ss.EnableCtrlCHoldDownChanged += (a, e) =>
+      {
+        if (e.Value)
+          _ks.CtrlCHoldDown += CtrlCHold_Handler;
+        else
+          _ks.CtrlCHoldDown -= CtrlCHold_Handler;
+      };
+    }
+
+    private void CtrlCTriple_Handler(object sender, EventArgs e)
+    {
+      ShowOrBringToFront();
+    }
+
+    private void CtrlCHold_Handler(object sender, EventArgs e)
+    {
+      BringToFront();
+    }
+
+    public void BringToFront()
+    {
+      if (GetWindowHandle() == IntPtr.Zero)
+        return;
+
+      try
+      {
+        if (!IsVisible)
+          Show();
+
+        if (WindowState == WindowState.Minimized)
+          WindowState = WindowState.Normal;
+
+        Topmost = true;
+        NativeMethods.SetForegroundWindow32(GetWindowHandle());
+        NativeMethods.SetActiveWindow(GetWindowHandle());
+        NativeMethods.MakeTopmost(GetWindowHandle());
+        System.Threading.Thread.Sleep(50);
+        Activate();
+
+        if (_ss == null || !_ss.StayOnTop)
+          Topmost = false;
+      }
+      catch (Exception e)
+      {
+        BugHandler.Report(e);
+      }
+    } // BringToFront
+
+    public void HideWindow()
+    {
+      try
+      {
+        if (_ss
+            .HideFromTaskbar && !_ss.StayOnTop)
+          Hide();
+        else
+          _ws.ReactivateLastTargetApp();
+      }
+      catch (Exception ex)
+      {
+        BugHandler.Report(ex);
+        return;
+      }
+    } // HideWindow
+
+    private void ShowOrBringToFront()
+    {
+      if (IsAppWindowForeground())
+        HideWindow();
+      else
+        BringToFront();
+    } // ShowOrBringToFront
+
+    public void MinimizeOrHide()
+    {
+      if (ShowInTaskbar)
+        WindowState = WindowState.Minimized;
+      else if (_ss.HideWhenInactive)
+      {
+        Title = string.Empty;
+        ShowInTaskbar = true;
+        WindowState = WindowState.Minimized;
+        ShowInTaskbar = false;
+      }
+      else
+        Hide();
+    } // MinimizeOrHide
+
+    protected override void OnMoved(EventArgs e)
+    {
+      base.OnMoved(e);
+
+      SaveDesktopBounds();
+    }
+
+    private bool IsWindowWithinVisibleScreen()
+    {
+      var windowCornerList = from i in System.Windows.Forms.Screen.AllScreens
+                             select new {
+                                          Screen = i,
+                                          Rectangle = new Rectangle((int)Left, (int)Top, (int)Width, (int)Height)
+                                        };
+
+      var screensWhereWindowIsWithin = from i in windowCornerList
+                                       where i.Screen.WorkingArea.Contains(i.Rectangle)
+                                       select i.Screen;
+
+      return screensWhereWindowIsWithin.Any();
+    } // IsWindowWithinVisibleScreen
+
+    public void ApplySettings(bool startup)
+    {
+      if (_ss == null)
+      {
+        Mvx.TryResolve(out _ss);
+
+        if (_ss == null)
+        {
+          BugHandler.Report(new DorsaTiaException(StringResolver.Get(-1457204001)));
+          return;
+        }
+      }
+
+      var listOfFailures = string.Format(StringResolver.Get(-1457203971), startup);
+
+      try
+      {
+        listOfFailures += StringResolver.Get(-1457204080);
+        Topmost = _ss.StayOnTop;
+        listOfFailures += StringResolver.Get(-1457204094);
+        _ss.StayOnTopChanged += (s, e) => Topmost = e.Value;
+        listOfFailures += StringResolver.Get(-1457204053);
+        ShowInTaskbar = !_ss.HideFromTaskbar;
+        listOfFailures += StringResolver.Get(-1457202337);
+        _ss.HideFromTaskbarChanged += (s, e) => ShowInTaskbar = !e.Value;
+        listOfFailures += StringResolver.Get(-1457202310);
+
+        if (startup)
+        {
+          if (_ss.StartMinimized)
+            Visibility = Visibility.Collapsed;
+        }
+
+        if (_ss.DesktopUi == DesktopUi.Mini)
+        {
+          listOfFailures += StringResolver.Get(-1457202323);
+          MinWidth = _ss.DesktopMinWidthMiniDefault;
+          listOfFailures += StringResolver.Get(-1457202402);
+          MinHeight = _ss.DesktopMinHeightMiniDefault;
+          listOfFailures += StringResolver.Get(-1457202418);
+          Left = _ss.DesktopLeftMini;
+          listOfFailures += StringResolver.Get(-1457202373);
+          Top = _ss.DesktopTopMini;
+          listOfFailures += StringResolver.Get(-1457202383);
+          Width = _ss.DesktopWidthMini;
+          listOfFailures += StringResolver.Get(-1457202387);
+          Height = _ss.DesktopHeightMini;
+        }
+        else
+        {
+          listOfFailures += StringResolver.Get(-1457202323);
+          MinWidth = _ss.DesktopMinWidthDefault;
+          listOfFailures += StringResolver.Get(-1457202402);
+          MinHeight = _ss.DesktopMinHeightDefault;
+          listOfFailures += StringResolver.Get(-1457202418);
+          Left = _ss.DesktopLeft;
+          listOfFailures += StringResolver.Get(-1457202373);
+          Top = _ss.DesktopTop;
+          listOfFailures += StringResolver.Get(-1457202383);
+          Width = _ss.DesktopWidth;
+          listOfFailures += StringResolver.Get(-1457202387);
+          Height = _ss.DesktopHeight;
+        }
+
+        if (IsWindowWithinVisibleScreen())
+          return;
+
+        listOfFailures += StringResolver.Get(-1457202216);
+        listOfFailures += StringResolver.Get(-1457202418);
+        Left = _ss.DesktopLeftDefault;
+        listOfFailures += StringResolver.Get(-1457202373);
+        Top = _ss.DesktopTopDefault;
+        listOfFailures += StringResolver.Get(-1457202383);
+        Width = _ss.DesktopUi == DesktopUi.Mini ? _ss.DesktopWidthMiniDefault : _ss.DesktopWidthDefault;
+        listOfFailures += StringResolver.Get(-1457202387);
+        Height = _ss.DesktopUi == DesktopUi.Mini ? _ss.DesktopHeightMiniDefault : _ss.DesktopHeightDefault;
+        listOfFailures += StringResolver.Get(-1457202226);
+        SaveDesktopBounds();
+        listOfFailures += StringResolver.Get(-1457202191);
+      }
+      catch (Exception ex)
+      {
+        BugHandler.Report(ex, listOfFailures);
+      }
+    } // ApplySettings
+
+    public void SaveDesktopBounds()
+    {
+      if (_ss == null)
+        return;
+
+      try
+      {
+        var desktopUi = _ss.DesktopUi;
+
+        switch (desktopUi)
+        {
+          case DesktopUi.Full:
+            _ss.DesktopLeft = Left;
+            _ss.DesktopTop = Top;
+            _ss.DesktopWidth = Width;
+            _ss.DesktopHeight = Height;
+            break;
+          case DesktopUi.Mini:
+            _ss.DesktopLeftMini = Left;
+            _ss.DesktopTopMini = Top;
+            _ss.DesktopWidthMini = Width;
+            _ss.DesktopHeightMini = Height;
+            break;
+        }
+      }
+      catch (SQLite.SQLiteException sqlException)
+      {
+        string axmlOrPowerConfigurationSettings = StringResolver.Get(-1457202205);
+        BugHandler.Report(sqlException, axmlOrPowerConfigurationSettings);
+      }
+    } // SaveDesktopBounds
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
+    [System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    public void InitializeComponent()
+    {
+      if (_contentLoaded)
+        return;
+
+      _contentLoaded = true;
+      var resourceLocater = new Uri(StringResolver.Get(-1457202290), UriKind.Relative);
+
+      Application.LoadComponent(this, resourceLocater);
+    } // InitializeComponent
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
+    [System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    void System.Windows.Markup.IComponentConnector.Connect(int _, object target)
+    {
+      _contentLoaded = true;
+    } // Connect
+
+    private void Stay_Handler(object sender, ValueChangedEventArgs<bool> e)
+    {
+      Topmost = e.Value;
+    } // Stay_Handler
+
+    private void Hide_Handler(object sender, ValueChangedEventArgs<bool> e)
+    {
+      ShowInTaskbar = !e.Value;
+    } // Hide_Handler
+  } // class
+} // namespace

@@ -1,0 +1,72 @@
+using System;
+using System.IO;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Platform;
+using MvvmCross.Platform.IoC;
+using MvvmCross.Platform.Platform;
+using MvvmCross.Plugins.File;
+using MvvmCross.Wpf.Platform;
+using Chance.MvvmCross.Plugins.UserInteraction;
+
+
+public sealed class AppSetup : MvxWpfSetup
+{
+	private DorsaTia.Core.App app;
+
+
+	protected override IMvxApplication CreateApp()
+	{
+		// Registered before App exists so it can resolve them.
+		RegisterServices();
+		return app = new DorsaTia.Core.App();
+	}
+
+
+	protected override IMvxTrace CreateDebugTrace()
+	{
+		return new DorsaTia.Core.MvxDebugTrace();
+	}
+
+
+	protected override void InitializeLastChance()
+	{
+		base.InitializeLastChance();
+		// app is set by CreateApp, which runs earlier; mounting waits for the base setup to
+		// finish.
+		app.MountMainDatabase();
+	}
+
+
+	private void RegisterServices()
+	{
+		string storageFilePath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), StringTable.vt(-1662748754));
+		SafeFileStore fileStore = new SafeFileStore(storageFilePath);
+		((MvxFileStoreBase)fileStore).EnsureFolderExists(storageFilePath);
+		Mvx.RegisterSingleton<IMvxFileStore>(fileStore);
+		Mvx.RegisterSingleton<IMvxFileStoreAsync>(fileStore);
+		Mvx.RegisterSingleton<IUserInteraction>(Mvx.IocConstruct<UserInteractionService>);
+		base.CreatableTypes().EndingWith(StringTable.vt(-1662751927)).AsInterfaces()
+			.RegisterAsLazySingleton();
+		MoveLegacyFile(fileStore);
+	}
+
+
+	private static void MoveLegacyFile(IMvxFileStore fileStore)
+	{
+		if (!fileStore.Exists(StringTable.vt(-1662751905)))
+		{
+			return;
+		}
+		// A file already under the new name wins; the old one stays.
+		if (fileStore.Exists(StringTable.vt(-1662748754)))
+		{
+			return;
+		}
+		// Delete only after a successful copy that does not overwrite, so a failed copy keeps the
+		// old file.
+		if (fileStore.TryCopy(StringTable.vt(-1662751905), StringTable.vt(-1662748754), false))
+		{
+			fileStore.DeleteFile(StringTable.vt(-1662751905));
+		}
+	}
+}

@@ -1,0 +1,6 @@
+using System;
+
+public sealed class AssemblyResolver
+{
+    private static ResolveEventHandler _resolveHandler;
+}

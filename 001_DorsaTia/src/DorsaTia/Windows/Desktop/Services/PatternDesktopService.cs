@@ -1,0 +1,28 @@
+using DorsaTia.Core.Base;
+using DorsaTia.Core.Guids;
+using DorsaTia.Core.Services;
+using DorsaTia.Core.Timestamps;
+using DorsaTia.UI.Common.Dialogs;
+using System.Windows.Forms;
+
+namespace DorsaTia.Windows.Desktop.Services
+{
+    public class PatternDesktopService : IPatternService
+    {
+        public ITimestampPattern ShowEditTimestampPatternDialog(IPattern timestampPattern = null)
+        {
+            var dialog = new EditTimestampPatternForm(timestampPattern);
+            // Any result other than OK, including closing the window, returns null rather than a
+            // pattern.
+            if (dialog.ShowDialog() != DialogResult.OK) return null;
+            return dialog.TimestampPattern;
+        }
+
+        public IGuidPattern ShowEditGuidPatternDialog(IPattern guidPattern = null)
+        {
+            var dialog = new EditGuidPatternForm(guidPattern);
+            if (dialog.ShowDialog() != DialogResult.OK) return null;
+            return dialog.GuidPattern;
+        }
+    }
+}
