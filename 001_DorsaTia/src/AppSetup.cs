@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Windows.Threading;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using MvvmCross.Platform.IoC;
@@ -12,6 +13,12 @@ using Chance.MvvmCross.Plugins.UserInteraction;
 public sealed class AppSetup : MvxWpfSetup
 {
 	private DorsaTia.Core.App app;
+
+
+	public AppSetup(Dispatcher uiThreadDispatcher, IMvxWpfViewPresenter presenter)
+		: base(uiThreadDispatcher, presenter)
+	{
+	}
 
 
 	protected override IMvxApplication CreateApp()

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-internal sealed class NativeMethods
+internal sealed class SystemInfoNativeMethods
 {
     [DllImport("kernel32.dll", EntryPoint = "GetNativeSystemInfo")]
     static extern void GetNativeSystemInfo(ref SystemInfo lpSystemInfo);

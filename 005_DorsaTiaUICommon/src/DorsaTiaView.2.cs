@@ -12,7 +12,6 @@ using DorsaTia.Logic.Base;
 using DorsaTia.Logic.Guids;
 using DorsaTia.Logic.MVC;
 using DorsaTia.Logic.Timestamps;
-using DorsaTia.Logic.Utilities;
 using DorsaTia.Win.Common.Native;
 using DorsaTia.AppBase;
 
@@ -244,12 +243,12 @@ namespace DorsaTia.UI.Common
 				return;
 			}
 			// A window that is open but not in the foreground is brought forward instead of
-			// minimized, but only when more than 500 ms have passed on globalStopwatch; within
+			// minimized, but only when more than 500 ms have passed on _stopwatch; within
 			// that window of time the toggle minimizes even if another window holds the
 			// foreground.
 			IntPtr foregroundWindow32 = NativeMethods.GetForegroundWindow32();
-			globalStopwatch.Stop();
-			if (WindowHandle != foregroundWindow32 && globalStopwatch.ElapsedMilliseconds > 500L) 
+			_stopwatch.Stop();
+			if (WindowHandle != foregroundWindow32 && _stopwatch.ElapsedMilliseconds > 500L) 
 			{
 				TryToActivate();
 				return;
@@ -259,6 +258,7 @@ namespace DorsaTia.UI.Common
 
 		public virtual void CloseView()
 		{
+			Shutdown = true;
 			Close();
 		}
 
@@ -331,43 +331,43 @@ namespace DorsaTia.UI.Common
 			{
 				return Task.FromResult<bool>(false);
 			}
-			currentClip = currentClipboard.CurrentClip;
+			_currentClip = currentClipboard.CurrentClip;
 			// Ordinary clips use the normal template; meta clips pick a style and template by
 			// their concrete type, and the order of these checks decides which one wins for a clip
 			// matching several types.
-			if (!currentClip.IsMetaClip)
+			if (!_currentClip.IsMetaClip)
 			{
 				CurrentClipboardContainerProxy.ItemContainerStyle = CurrentClipListViewItemStyle;
 				CurrentClipboardContainerProxy.ItemTemplate = CurrentClipListViewItemTemplate;
 			}
 			else
 			{
-				if (currentClip is ClipManualRead)
+				if (_currentClip is ClipManualRead)
 				{
 					CurrentClipboardContainerProxy.ItemContainerStyle = ManualReadClipListViewItemStyle;
 					CurrentClipboardContainerProxy.ItemTemplate = ManualReadClipListViewItemTemplate;
 				}
-				else if (currentClip is ClipUnsupported)
+				else if (_currentClip is ClipUnsupported)
 				{
 					CurrentClipboardContainerProxy.ItemContainerStyle = UnsupportedClipListViewItemStyle;
 					CurrentClipboardContainerProxy.ItemTemplate = UnsupportedClipListViewItemTemplate;
 				}
-				else if (currentClip is ClipEmpty)
+				else if (_currentClip is ClipEmpty)
 				{
 					CurrentClipboardContainerProxy.ItemContainerStyle = EmptyClipListViewItemStyle;
 					CurrentClipboardContainerProxy.ItemTemplate = EmptyClipListViewItemTemplate;
 				}
-				else if (currentClip is ClipWhiteSpace)
+				else if (_currentClip is ClipWhiteSpace)
 				{
 					CurrentClipboardContainerProxy.ItemContainerStyle = WhiteSpaceClipListViewItemStyle;
 					CurrentClipboardContainerProxy.ItemTemplate = WhiteSpaceClipListViewItemTemplate;
 				}
-				else if (currentClip is ClipLimitedImagesCount)
+				else if (_currentClip is ClipLimitedImagesCount)
 				{
 					CurrentClipboardContainerProxy.ItemContainerStyle = LimitedImagesClipListViewItemStyle;
 					CurrentClipboardContainerProxy.ItemTemplate = LimitedImagesClipListViewItemTemplate;
 				}
-				else if (currentClip is ClipTooLarge)
+				else if (_currentClip is ClipTooLarge)
 				{
 					CurrentClipboardContainerProxy.ItemContainerStyle = ClipTooLargeClipListViewItemStyle;
 					CurrentClipboardContainerProxy.ItemTemplate = ClipTooLargeClipListViewItemTemplate;
@@ -390,7 +390,7 @@ namespace DorsaTia.UI.Common
 				{
 					CurrentClipboardContainerProxy.ItemsSource = (IEnumerable)currentClipboard;
 				}
-				CurrentClipboardContainerProxy.ContextMenu = currentClipContextMenu;
+				CurrentClipboardContainerProxy.ContextMenu = _clipListViewContextMenu;
 				CurrentClipboardContainerProxy.ContextMenuOpening += onCurrentClipboardContextMenuOpening;
 			}
 			else
@@ -411,19 +411,19 @@ namespace DorsaTia.UI.Common
 			if (HistoryListViewProxy.ItemsSource == null)
 			{
 				HistoryListViewProxy.ItemsSource = historyFiltered;
-				HistoryListViewProxy.ContextMenu = historyContextMenu;
+				HistoryListViewProxy.ContextMenu = _historyListViewContextMenu;
 				HistoryListViewProxy.ContextMenuOpening += onHistoryContextMenuOpening;
 			}
 			HistoryListViewProxy.Refresh();
-			HistoryListViewProxy.SelectedIndex = oldHistorySelectedIndex;
-			if (oldHistorySelectedIndex > -1 && HistoryListViewProxy.Items.Count > 0)
+			HistoryListViewProxy.SelectedIndex = _lastIndex;
+			if (_lastIndex > -1 && HistoryListViewProxy.Items.Count > 0)
 			{
 				// If the old index now points past the end, as after deleting the last item,
 				// selection moves back one; with 5 items and an old index of 5 it becomes 4.
-				int historyNewSelectedIndex = (oldHistorySelectedIndex < HistoryListViewProxy.Items.Count) ? oldHistorySelectedIndex : (oldHistorySelectedIndex - 1);
+				int historyNewSelectedIndex = (_lastIndex < HistoryListViewProxy.Items.Count) ? _lastIndex : (_lastIndex - 1);
 				HistoryListViewProxy.Items.MoveCurrentToPosition(historyNewSelectedIndex);
 				// Resetting to -1 makes the saved selection apply to one refresh only.
-				oldHistorySelectedIndex = -1;
+				_lastIndex = -1;
 			}
 			// The filtered style is applied only when at least two unfilteredCount items are
 			// hidden; with 10 unfiltered, 8 shown counts as filtered but 9 does not.
@@ -448,7 +448,7 @@ namespace DorsaTia.UI.Common
 			if (FavoritesListViewProxy.ItemsSource == null)
 			{
 				FavoritesListViewProxy.ItemsSource = favoritesFiltered;
-				FavoritesListViewProxy.ContextMenu = favoritesContextMenu;
+				FavoritesListViewProxy.ContextMenu = _favoritesListViewContextMenu;
 			}
 			FavoritesListViewProxy.Refresh();
 			// This subscribes on every call, so each display adds another StatusChanged handler.
@@ -465,7 +465,7 @@ namespace DorsaTia.UI.Common
 			if (TimestampPatternsListViewProxy.ItemsSource == null)
 			{
 				TimestampPatternsListViewProxy.ItemsSource = timestampPatterns;
-				TimestampPatternsListViewProxy.ContextMenu = timestampsContextMenu;
+				TimestampPatternsListViewProxy.ContextMenu = _timestampsListViewContextMenu;
 			}
 			TimestampPatternsListViewProxy.Refresh();
 			TimestampPatternsListViewProxy.ItemContainerGenerator.StatusChanged += onTimestampPatternsItemContainerGeneratorStatusChanged;
@@ -481,7 +481,7 @@ namespace DorsaTia.UI.Common
 			if (GuidPatternsListViewProxy.ItemsSource == null)
 			{
 				GuidPatternsListViewProxy.ItemsSource = guidPatterns;
-				GuidPatternsListViewProxy.ContextMenu = guidsContextMenu;
+				GuidPatternsListViewProxy.ContextMenu = _guidsListViewContextMenu;
 			}
 			GuidPatternsListViewProxy.Refresh();
 			GuidPatternsListViewProxy.ItemContainerGenerator.StatusChanged += onGuidPatternsItemContainerGeneratorStatusChanged;
@@ -504,7 +504,7 @@ namespace DorsaTia.UI.Common
 			// Only the favourites list is changed, whatever page is passed; IndexOf gives -1 for
 			// an absent clip, which clears the selection.
 			FavoritesListViewProxy.SelectedIndex = favoritesListViewProxy.Items.IndexOf(clip);
-			previousFavoriteIndex = FavoritesListViewProxy.SelectedIndex;
+			_lastSubIndex = FavoritesListViewProxy.SelectedIndex;
 		}
 
 		public void PressShortcut(DorsaTiaShortcut shortcut)
@@ -650,7 +650,7 @@ namespace DorsaTia.UI.Common
 			}
 			else
 			{
-				NativeMethods.SetWindowLong32(WindowHandle, -20, ClickThroughStyle);
+				NativeMethods.SetWindowLong32(WindowHandle, -20, NoClickThroughStyle);
 			}
 		}
 		public void ApplyStayOnTop(bool stayOnTop)

@@ -1,17 +1,9 @@
 using DorsaTia.Logic;
 using DorsaTia.Logic.Base;
 using DorsaTia.Logic.Guids;
-using DorsaTia.Logic.Processors;
 using DorsaTia.Logic.Timestamps;
-using DorsaTia.Logic.Win.Common.Engine;
-using DorsaTia.Logic.Win.Common.Helpers;
-using DorsaTia.Logic.Win.Common.Settings;
-using DorsaTia.Logic.Win.Common.UI.UIThreadHelpers;
 using DorsaTia.UI.Common.CustomControls;
 using DorsaTia.Win.Common.Engine;
-using DorsaTia.Win.Common.UI;
-using DorsaTia.Win.Common.UI.BaseClasses;
-using DorsaTia.Win.Common.UI.HWNDHelpers;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Net.Http;
@@ -48,24 +40,9 @@ namespace DorsaTia.UI.Common
 
                 // De-couple.
                 Task.WaitAny(
-                    Task.Run(() => DorsaTiaLogic.WriteAppSettingsFileAsync()),
-                    Task.Delay(500))
-                        .OmitWarning();
+                    Task.Run(() => Controller.DorsaTiaSettings.Save()),
+                    Task.Delay(500));
 
-                // The low-level keyboard and mouse hooks are removed only in tray mode. This guard
-                // must match the one that registered them, or a handler would be removed that was
-                // never added.
-                if (DorsaTiaLogic.ShowTrayIcon)
-                {
-                    DorsaTiaLogic.Unregister_WH_KEYBOARD_LL_KeyDown_Handler(
-                        WH_KEYBOARD_LL_KeyDown_Handler);
-
-                    DorsaTiaLogic.Unregister_WH_MOUSE_LL_VerticalScroll_Handler(
-                        WH_MOUSE_LL_VerticalScroll_Handler);
-                }
-
-                // Runs after the hooks are removed, so no hooked key or scroll reaches the model
-                // while it handles the close.
                 await Controller.ModelOnWindowClosingAsync();
             }
             catch (Exception ex)
@@ -81,7 +58,7 @@ namespace DorsaTia.UI.Common
             await Controller.ModelOnWindowClosedAsync();
         }
 
-        private async void OnTextChanged_TextFilterTextBox(
+        protected async void OnTextChanged_TextFilterTextBox(
             object sender, TextChangedEventArgs e)
         {
             // Text set from code during start-up or with SetSilently must not run the filter
@@ -176,7 +153,7 @@ namespace DorsaTia.UI.Common
             await Controller.ModelEditFavoriteClipAsync(currentClip);
         }
 
-        private async void OnClick_EditTimestampSearchTemplateButton(
+        protected async void OnClick_EditTimestampSearchTemplateButton(
             object sender, RoutedEventArgs e)
         {
             ITimestampPattern currentCollectionItemMatch =
@@ -190,7 +167,7 @@ namespace DorsaTia.UI.Common
             await Controller.ModelAddTimestampPatternAsync(currentCollectionItemMatch);
         }
 
-        private async void OnClick_GuidSearchButton(
+        protected async void OnClick_GuidSearchButton(
             object sender, RoutedEventArgs e)
         {
             IGuidPattern guidPattern = GetGuidPatternFromGUI();
@@ -203,7 +180,7 @@ namespace DorsaTia.UI.Common
             await Controller.ModelAddGuidPatternAsync(guidPattern);
         }
 
-        private async void OnChecked(object sender, RoutedEventArgs e)
+        protected async void OnChecked(object sender, RoutedEventArgs e)
         {
             // CheckBox events raised while the initial state is set are ignored, so the favourites
             // filter is not applied or reset during start-up.
@@ -215,7 +192,7 @@ namespace DorsaTia.UI.Common
             await Controller.ModelSetFavoritesFilterAsync();
         }
 
-        private async void OnUnchecked(object sender, RoutedEventArgs e)
+        protected async void OnUnchecked(object sender, RoutedEventArgs e)
         {
             if (Initializing)
             {
@@ -236,8 +213,8 @@ namespace DorsaTia.UI.Common
             AnimateToInactiveColor();
             AnimateLogoColors(false, 400);
 
-            _loseActivationCountdown.Reset();
-            _loseActivationCountdown.Start();
+            _stopwatch.Reset();
+            _stopwatch.Start();
 
             if (!StandardWindowModeFlag)
             {
@@ -313,7 +290,7 @@ namespace DorsaTia.UI.Common
             }
         }
 
-        private async Task DisplayClipboard(
+        public async Task DisplayCurrentPageAsync(
             ICurrentClipWrapperCollection<IClip> clips,
             IReversedQueue<IClip> reversedHistory,
             Int32 historyTotalCount,

@@ -26,7 +26,7 @@ namespace DorsaTia.UI.Common {
    }
   }
 
-  async private void ClipTypeFilterButton_Clicked(object sender, RoutedEventArgs e) {
+  async protected void ClipTypeFilterButton_Clicked(object sender, RoutedEventArgs e) {
    // The popup closes before the check below, so picking the active type still dismisses it.
    TypeFilterPopupProxy.IsOpen = false;
    var button = (ImageButton)sender;
@@ -34,7 +34,7 @@ namespace DorsaTia.UI.Common {
    // async void, so the exception reaches the dispatcher.
    var clipType = (ClipType)Enum.Parse(typeof(ClipType), button.Tag.ToString());
    // Re-selecting the current filter skips both the image swap and the model call.
-   if (clipType == _currentClipTypeFilter) {
+   if (clipType == _currentClipType) {
     return;
    }
    // The button images change before the model call is awaited, so the display shows the new type
@@ -57,7 +57,7 @@ namespace DorsaTia.UI.Common {
    return result;
   }
 
-  async private void ResetFiltersButtonProxy_Clicked(object sender, RoutedEventArgs e) {
+  async protected void ResetFiltersButtonProxy_Clicked(object sender, RoutedEventArgs e) {
    await ResetAllFiltersAsync();
   }
 
@@ -118,8 +118,8 @@ namespace DorsaTia.UI.Common {
    // activated.
    Show();
    TryToActivate();
-   // None means show the window only; a request for the page already shown makes no model call.
-   if (page != DorsaTiaPage.None && page != CurrentPage) {
+   // None and Unchanged mean show the window only; a request for the page already shown makes no model call.
+   if (page != DorsaTiaPage.None && page != DorsaTiaPage.Unchanged && page != CurrentPage) {
     await Controller.ModelSwitchToPageAsync(page);
    }
   }

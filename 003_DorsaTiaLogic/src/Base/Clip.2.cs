@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using DorsaTia.Logic.Exceptions;
-using DorsaTia.Logic.Types;
 
 namespace DorsaTia.Logic.Base
 {

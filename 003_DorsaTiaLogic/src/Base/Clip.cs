@@ -448,6 +448,11 @@ namespace DorsaTia.Logic.Base
 
         protected abstract string GetSize();
 
+        public bool IsEqualTo(IClip other)
+        {
+            return Equals(other);
+        }
+
         #endregion Methods
     }
 }

@@ -2,7 +2,7 @@ using DorsaTia.Logic.Base;
 
 namespace DorsaTia.Logic.ControlsBase
 {
-    public class FilterTimeBase : IconButtonBase
+    public partial class FilterTimeBase : IconButtonBase
     {
         /// <summary>
         /// Hides the inherited ButtonImageValues with its own Back and Forward set.
@@ -11,29 +11,6 @@ namespace DorsaTia.Logic.ControlsBase
         {
             Back,
             Forward
-        }
-
-        /// <summary>
-        /// Older values keep clips whose age is strictly above the span, NotOlder values keep those
-        /// strictly below; All skips the age check.
-        /// </summary>
-        public enum TimeFilterValues : sbyte
-        {
-            All,
-            OlderThanYear,
-            OlderThanMonth,
-            OlderThanWeek,
-            OlderThanDay,
-            OlderThan4Hours,
-            OlderThanHour,
-            OlderThan15Minutes,
-            NotOlderThanYear,
-            NotOlderThanMonth,
-            NotOlderThanWeek,
-            NotOlderThanDay,
-            NotOlderThan4Hours,
-            NotOlderThanHour,
-            NotOlderThan15Minutes
         }
 
         #region FIELDS

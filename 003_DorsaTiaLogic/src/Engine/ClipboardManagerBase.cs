@@ -21,8 +21,8 @@ namespace DorsaTia.Logic.Engine
         protected const string NoRightsToReadClipboardInfo = "~ NoRightsToReadClipboardInfo ~";
         protected const string NoRightsToReadClipboardInfoShort = @"Click/tap here";
 
-        const string NOINFO = "NOINFO";
-        const string NOINFO_GUID = "NOINFO_GUID";
+        const string NOINFO = ClipBoardUtils.DataFormatUnicode;
+        const string NOINFO_GUID = ClipBoardUtils.DataFormatUnicode;
 
         ICollection<ITimestampPattern> _timestampPatterns;
 

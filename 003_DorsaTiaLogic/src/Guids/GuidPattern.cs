@@ -1,6 +1,8 @@
 using System.Runtime.Serialization;
+using System.Threading.Tasks;
 using DorsaTia.Logic.Base;
 using DorsaTia.Logic.Settings;
+using DorsaTia.Logic.Types;
 
 namespace DorsaTia.Logic.Guids
 {
@@ -55,6 +57,30 @@ namespace DorsaTia.Logic.Guids
         {
             Pattern = pattern;
             FriendlyName = friendlyName;
+        }
+
+        public int NumericHotkey { get; set; }
+
+        public bool IsDefaultPattern
+        {
+            get { return Pattern == NormalGuidPattern; }
+        }
+
+        private string guid;
+
+        /// <summary>
+        /// The search runs on the thread pool; the GUID is kept for CreateClip.
+        /// </summary>
+        public async Task<bool> GenerateGuidAsync()
+        {
+            guid = await Task.Run(() => new GuidGenerator().GenerateCustomGuid(this));
+            return !string.IsNullOrEmpty(guid);
+        }
+
+        public CreateClipResult CreateClip()
+        {
+            var clip = new ClipGuid(ClipBoardUtils.DataFormatUnicode, new StringDorsaTia(guid), null);
+            return new CreateClipResult(clip, !string.IsNullOrEmpty(guid));
         }
     }
 }

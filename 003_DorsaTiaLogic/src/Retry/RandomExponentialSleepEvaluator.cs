@@ -6,6 +6,9 @@ namespace DorsaTia.Logic.Retry
     {
         public RandomExponentialSleepEvaluator() : this(0) { }
 
+        public RandomExponentialSleepEvaluator(int minimumDelay)
+            : base((retryCount, exception) => GetRangeForRandom(retryCount, minimumDelay)) { }
+
         /// <summary>
         /// Picks a delay in [level² + min, (level+1)² + min]; level 3, min 50 gives 59..66 ms.
         /// Seeding from a new Guid keeps instances created together from repeating values.

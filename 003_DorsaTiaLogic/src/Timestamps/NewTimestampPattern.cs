@@ -1,5 +1,4 @@
 using DorsaTia.AppBase;
-using DorsaTia.Logic.Retry;
 
 namespace DorsaTia.Logic.Timestamps 
 {

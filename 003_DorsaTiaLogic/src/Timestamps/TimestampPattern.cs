@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 using DorsaTia.Logic.Base;
-using DorsaTia.AppBase;
+using DorsaTia.Logic.Types;
 
 namespace DorsaTia.Logic.Timestamps 
 {
@@ -52,6 +52,18 @@ namespace DorsaTia.Logic.Timestamps
         /// Not a DataMember, so it isn't serialized and comes back as 0 after deserialization.
         /// </summary>
         public int QueueOrder { get; set; }
+
+        public int NumericHotkey { get; set; }
+
+        /// <summary>
+        /// An empty pattern gives no text, and HasText is false.
+        /// </summary>
+        public CreateClipResult CreateClip()
+        {
+            var text = string.IsNullOrEmpty(Pattern) ? null : Timestamper.CreateTimeStamp(Pattern);
+            var clip = new ClipTimestamp(ClipBoardUtils.DataFormatUnicode, new StringDorsaTia(text), null);
+            return new CreateClipResult(clip, !string.IsNullOrEmpty(text));
+        }
         
         public string ClipTypeIconWhite 
         {

@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using DorsaTia.Logic.Engine;
 using DorsaTia.UI.Common.CustomControls;
+using DorsaTia.UI.Common.Dialogs;
 
 namespace DorsaTia.UI.Common.Forms
 {
@@ -102,14 +103,14 @@ namespace DorsaTia.UI.Common.Forms
 		var email = tbEmail.Text.Trim();
 		if (!IsKeyValid(key))
 		{
-			MessageBoxDorsaTia.ShowDialog(Constants.Closing.InvalidKey, Constants.Common.AppTitle, MessageBoxButton.OK);
+			DorsaTiaDialog.ShowDialog(Constants.Common.AppTitle, Constants.Closing.InvalidKey);
 			tbKey.Focus();
 			return;
 		}
 
 		if (!IsEmailValid(email))
 		{
-			MessageBoxDorsaTia.ShowDialog(Constants.Closing.InvalidEmail, Constants.Common.AppTitle, MessageBoxButton.OK);
+			DorsaTiaDialog.ShowDialog(Constants.Common.AppTitle, Constants.Closing.InvalidEmail);
 			tbEmail.Focus();
 			return;
 		}

@@ -20,7 +20,9 @@ using DorsaTia.Core.ViewModels;
 using DorsaTia.UI.Common.CustomControls;
 using DorsaTia.UI.Common.Dialogs;
 using DorsaTia.Windows.Common;
-using DorsaTia.Windows.Common.Engine;
+using DorsaTia.Win.Common.Engine;
+using DorsaTia.Win.Common.Licensing;
+using DorsaTia.Logic;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Core.Views;
 using MvvmCross.Platform;
@@ -408,8 +410,8 @@ namespace App.Desktop
             // OnDesktopUiChanged, which reapplies the window settings.
             GetShellWindow()?.SaveWindowBounds();
 
-            // Toggles between the two layouts. Any value other than Folders becomes Folders.
-            _settingsService.DesktopUi = _settingsService.DesktopUi == DesktopUi.Folders ? DesktopUi.Headers : DesktopUi.Folders;
+            // Toggles between the two layouts. Any value other than Default becomes Default.
+            _settingsService.DesktopUi = _settingsService.DesktopUi == DesktopUi.Default ? DesktopUi.Mini : DesktopUi.Default;
         }
 
         private void HideWindow()
@@ -440,27 +442,27 @@ namespace App.Desktop
         private void CreateTrayIcon()
         {
             _trayIcon = new TrayIconController(_settingsService);
-            _trayIcon.SetOpenHandler((s, e) => GetShellWindow()?.ActivateWindow());
-            _trayIcon.SetShutDown((s, e) => ShutDownAbruptly());
-            _trayIcon.SetChangeLayout((s, e) => ChangeClipsLayout());
-            _trayIcon.SetShowHandler(OnTrayShow);
-            _trayIcon.SetShowClipsHandler(OnTrayShowClips);
-            _trayIcon.SetShowFavoritesHandler((s, e) =>
+            _trayIcon.AddClickHook((s, e) => GetShellWindow()?.ActivateWindow());
+            _trayIcon.AddQuitHook((s, e) => ShutDownAbruptly());
+            _trayIcon.AddSettingsClickHook((s, e) => ChangeClipsLayout());
+            _trayIcon.AddQuickClickHook(OnTrayShow);
+            _trayIcon.AddHistoryClickHook(OnTrayShowClips);
+            _trayIcon.AddSyncClickHook((s, e) =>
             {
                 GetShellWindow()?.ActivateWindow();
                 // These tray handlers dereference _homeViewModel, which is set only after
                 // DetermineViewModels has run.
                 _homeViewModel.CurrentPage = DorsaTiaPage.Favorites;
             });
-            _trayIcon.SetShowFoldersHandler((s, e) =>
+            _trayIcon.AddWikiClickHook((s, e) =>
             {
                 GetShellWindow()?.ActivateWindow();
                 _homeViewModel.CurrentPage = DorsaTiaPage.Folders;
             });
-            _trayIcon.SetShowSyncHandler(OnTrayShowSync);
-            _trayIcon.SetSettingsHandler((s, e) => _homeViewModel.OpenSettingsCommand.Execute());
-            _trayIcon.SetSourceCode(OpenSourceCode);
-            _trayIcon.SetContactUs(OpenContactUs);
+            _trayIcon.AddDiscussClickHook(OnTrayShowSync);
+            _trayIcon.AddFeedbackClickHook((s, e) => _homeViewModel.OpenSettingsCommand.Execute());
+            _trayIcon.AddDesktopClickHook(OpenSourceCode);
+            _trayIcon.AddUpdateHook(OpenContactUs);
         }
 
         private void OnTrayShow(object sender, EventArgs e)
@@ -546,7 +548,7 @@ namespace App.Desktop
                 string fixedMessage = message;
                 string fixedDetail = detail;
 
-                MvxSingleton<IMvxMainThreadDispatcher>.Instance.RequestMainThreadAction(() => DorsaTiaDialog.ShowDialog(fixedTitle, fixedMessage, DialogButton.OK, fixedDetail));
+                MvxSingleton<IMvxMainThreadDispatcher>.Instance.RequestMainThreadAction(() => DorsaTiaDialog.ShowDialog(fixedTitle, fixedMessage, DialogButton.Ok, fixedDetail));
             }
             catch (Exception ex)
             {
@@ -596,6 +598,32 @@ namespace App.Desktop
         private void OnSessionEnding(object sender, SessionEndingCancelEventArgs e)
         {
             ShutDownAbruptly();
+        }
+
+        /// <summary>
+        /// Runs once: the clipboard is switched off, the tray icon removed, the database unmounted
+        /// and the bug-reporting session closed, then the process is killed even if a step threw.
+        /// </summary>
+        private void ShutDownAbruptly()
+        {
+            if (_exiting)
+                return;
+
+            _exiting = true;
+
+            try
+            {
+                _clipboardService?.SwitchAsync(false);
+                _trayIcon?.Dispose();
+                _localDatabase?.Unmount();
+                BugSenseHandler.Instance.CloseSession();
+            }
+            catch (Exception ex)
+            {
+                BugHandler.Report(ex);
+            }
+
+            Process.GetCurrentProcess().Kill();
         }
 
         private void OnUnhandledException(object sender, UnhandledExceptionEventArgs e)

@@ -5,9 +5,10 @@ using System.Windows.Forms;
 using System.Windows.Markup;
 using DorsaTia.Core;
 using DorsaTia.Core.Exceptions;
+using DorsaTia.Logic.Exceptions;
 using DorsaTia.Core.Services;
 using DorsaTia.UI.Common;
-using DorsaTia.Windows.Common.Native;
+using DorsaTia.Win.Common.Native;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Exceptions;
 using SQLite;
@@ -19,7 +20,7 @@ namespace App.Desktop
 	/// <summary>
 	///     Interaction logic for DesktopUi.xaml
 	/// </summary>
-	public sealed class ShellWindow : DraggableWindow, IComponentConnector
+	public sealed partial class ShellWindow : DraggableWindow
 	{
 		private static global::System.Reflection.FieldInfo _showSingleParameterMethodInfo;
 
@@ -28,7 +29,6 @@ namespace App.Desktop
 		private IHotkeyService _hotkeyService;
 		private IKeyboardService _keyboardService;
 		private global::System.IntPtr _handle;
-		private bool _isInitialized;
 
 		public ShellWindow()
 		{
@@ -43,7 +43,7 @@ namespace App.Desktop
 			}
 			catch (global::System.Exception ex)
 			{
-				((DesktopApp)Application.Current).ReportCrash(ex);
+				((DesktopApp)Application.Current).HandleException(ex);
 			}
 		}
 
@@ -430,27 +430,6 @@ namespace App.Desktop
 			{
 				BugHandler.Report(ex, true, true, "Error in UpdateSettings", true);
 			}
-		}
-
-		[global::System.Diagnostics.DebuggerNonUserCode]
-		[global::System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-		public void InitializeComponent()
-		{
-			if (_isInitialized)
-			{
-				return;
-			}
-			_isInitialized = true;
-			var resourceLocater = new global::System.Uri("/DorsaTia.App;component/windows/desktopui.xaml", global::System.UriKind.Relative);
-			global::System.Windows.Application.LoadComponent(this, resourceLocater);
-		}
-
-		[global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
-		[global::System.Diagnostics.DebuggerNonUserCode]
-		[global::System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-		void global::System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-		{
-			_isInitialized = true;
 		}
 	}
 }
