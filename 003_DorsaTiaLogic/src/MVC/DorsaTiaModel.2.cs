@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using DorsaTia.Logic.Base;
-using DorsaTia.Logic.ControlsBase.FilterTimeBase;
+using static DorsaTia.Logic.ControlsBase.FilterTimeBase;
 using DorsaTia.Logic.Engine;
 using DorsaTia.Logic.Extensions;
 using DorsaTia.Logic.Guids;

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using DorsaTia.Logic.ControlsBase.Filter;
-using DorsaTia.Logic.ControlsBase.FilterTimeBase;
+using static DorsaTia.Logic.ControlsBase.FilterTimeBase;
 using DorsaTia.Logic.Guids;
 
 using DorsaTia.Logic.ClipTypeSelection;

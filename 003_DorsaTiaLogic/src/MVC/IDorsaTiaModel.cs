@@ -1,6 +1,6 @@
 using DorsaTia.AppBase;
 using DorsaTia.Logic.Base;
-using DorsaTia.Logic.ControlsBase.FilterTimeBase;
+using static DorsaTia.Logic.ControlsBase.FilterTimeBase;
 using DorsaTia.Logic.Guids;
 using DorsaTia.Logic.Timestamps;
 using System.Collections.Generic;

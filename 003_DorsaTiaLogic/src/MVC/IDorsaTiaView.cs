@@ -1,5 +1,5 @@
 using DorsaTia.Logic.Base;
-using DorsaTia.Logic.ControlsBase.FilterTimeBase;
+using static DorsaTia.Logic.ControlsBase.FilterTimeBase;
 using DorsaTia.Logic.Guids;
 using DorsaTia.Logic.Timestamps;
 using System;

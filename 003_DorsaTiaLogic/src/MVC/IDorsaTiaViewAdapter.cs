@@ -5,7 +5,7 @@ namespace DorsaTia.Logic.MVC
   using System.Threading.Tasks;
   using DorsaTia.AppBase;
   using DorsaTia.Logic.Base;
-  using DorsaTia.Logic.ControlsBase.FilterTimeBase;
+  using static DorsaTia.Logic.ControlsBase.FilterTimeBase;
   using DorsaTia.Logic.Guids;
   using DorsaTia.Logic.Timestamps;
 

@@ -1,0 +1,113 @@
+using System.Globalization;
+using System.Runtime.InteropServices;
+using System.Runtime.Serialization;
+using DorsaTia.Logic.Exceptions;
+using DorsaTia.Logic.Types;
+
+namespace DorsaTia.Logic.Base
+{
+	/// <summary>
+	/// A text clip typed as web address. It accepts only the Unicode or ANSI clipboard formats.
+	/// </summary>
+	[ComVisible(false)]
+	[DataContract(Namespace = "http://clipboard.example/2012/11", Name = "ClipWww")]
+	public class ClipWww : Clip<StringDorsaTia, StringDorsaTia>
+	{
+		public ClipWww()
+		{
+			// used by DataContractSerializer
+		}
+
+		public ClipWww(string dataFormat, StringDorsaTia content, string appOrigin)
+			: this(dataFormat, content, appOrigin, null)
+		{
+		}
+
+		public ClipWww(string dataFormat, StringDorsaTia content, string appOrigin, string title)
+			: base(dataFormat, content, ClipType.Www, appOrigin, title)
+		{
+			// The check runs after the base constructor, so the content is already assigned when a
+			// bad format throws.
+			if (dataFormat != ClipBoardUtils.DataFormatUnicode && dataFormat != ClipBoardUtils.DataFormatAnsi)
+				throw new DorsaTiaException(string.Format("Invalid clip data format \"{0}\" for clip type \"{1}\"", dataFormat, GetType()));
+		}
+
+		protected override string ClipTypeIconWhiteInternal
+		{
+			// no ending "Icon" please
+			get { return "ic_action_web_site"; }
+		}
+
+		protected override string ClipTypeIconBlackInternal
+		{
+			// no ending "Icon" please
+			get { return "ic_action_globe"; }
+		}
+
+		protected override StringDorsaTia GeneratePreviewShort()
+		{
+			return GeneratePreview(128);
+		}
+
+		protected override StringDorsaTia GeneratePreviewLong()
+		{
+			return GeneratePreview(MaxPreviewLongTextLength);
+		}
+
+		protected override void AddDefaultAdditionalInfo()
+		{
+			// to complete ClipBoardFilter with DefaultInfoProperties.Count
+			AdditionalInfo.Add(DefaultInfoProperties.Count, Content.ToString().Length.ToString(CultureInfo.InvariantCulture));
+		}
+
+		/// <summary>
+		/// Empty content never matches, even when the description would.
+		/// </summary>
+		protected override bool CorrespondsToTextFilterInternal(string textFilterLowerCase)
+		{
+			if (StringDorsaTia.IsNullOrEmpty(Content))
+				return false;
+
+			return
+				Content.ToString().ToLower().Contains(textFilterLowerCase) ||
+				(!StringDorsaTia.IsNullOrEmpty(Description) && Description.ToLower().Contains(textFilterLowerCase));
+		}
+
+		protected override string GetSize()
+		{
+			// This counts characters in the raw content, before trimming.
+			return Content.Length + " chars";
+		}
+
+		protected override bool PreviewShortEquals(StringDorsaTia otherPreviewShort)
+		{
+			if (otherPreviewShort == null)
+				return false;
+			
+			return PreviewShort == otherPreviewShort;
+		}
+
+		protected override bool ContentEquals(StringDorsaTia otherContent)
+		{
+			return Content == otherContent;
+		}
+
+		/// <summary>
+		/// The limit applies to the trimmed text. With a limit of 128, 200 characters become the
+		/// first 128, while 50 stay as they are. Null or whitespace-only content gives
+		/// EmptyItemPreview.
+		/// </summary>
+		private StringDorsaTia GeneratePreview(int maxPreviewTextLength)
+		{
+			if (Content == null)
+				return EmptyItemPreview;
+
+			var trimmedContent = Content.Trim();
+			
+			if (string.IsNullOrEmpty(trimmedContent))
+				return EmptyItemPreview;
+
+			return new StringDorsaTia(trimmedContent.Length < maxPreviewTextLength ? trimmedContent : trimmedContent.Substring(0, maxPreviewTextLength));
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace DorsaTia.Logic.Base
+{
+    public interface IPattern
+    {
+        string Pattern { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace DorsaTia.Logic.Base
+{
+    public interface IPinnable
+    {
+        bool Pinned { get; set; }
+
+        bool PreventScrollToTop { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace DorsaTia.Logic.ControlsBase
+{
+    public abstract class IconImageButtonBase : FilterBase
+    {
+    }
+}

@@ -1,0 +1,20 @@
+namespace DorsaTia.Logic
+{
+    /// <summary>
+    /// The first four values are the page numbers of the clip window.
+    /// </summary>
+    public enum DorsaTiaPage
+    {
+        History = 0,
+        Favorites = 1,
+        Timestamps = 2,
+        Guids = 3,
+        TimestampPatterns = Timestamps,
+        GuidPatterns = Guids,
+        Clips = History,
+        None = -1,
+        Unchanged = -2,
+        Folders = 4,
+        Sync = 5
+    }
+}

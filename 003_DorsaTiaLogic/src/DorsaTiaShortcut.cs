@@ -1,0 +1,10 @@
+namespace DorsaTia.Logic
+{
+    public enum DorsaTiaShortcut
+    {
+        Ctrl,
+        CtrlCtrl,
+        CtrlCtrlCtrl,
+        Shift
+    }
+}

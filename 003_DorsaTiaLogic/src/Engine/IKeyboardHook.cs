@@ -1,0 +1,7 @@
+namespace DorsaTia.Logic.Engine
+{
+    public interface IKeyboardHook
+    {
+        void SimulateCtrlVSequence();
+    }
+}

@@ -1,0 +1,14 @@
+using DorsaTia.Logic.Base;
+
+namespace DorsaTia.Logic.Timestamps
+{
+    public interface ITimestampPattern : IPattern
+    {
+        int NumericHotkey { get; }
+
+        /// <summary>
+        /// A clip holding the current time formatted with the pattern.
+        /// </summary>
+        CreateClipResult CreateClip();
+    }
+}

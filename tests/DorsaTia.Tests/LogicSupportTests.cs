@@ -1,0 +1,226 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization;
+using System.Threading.Tasks;
+using DorsaTia.AppBase.Patterns;
+using DorsaTia.Logic;
+using DorsaTia.Logic.Base;
+using DorsaTia.Logic.Retry;
+using DorsaTia.Logic.Types;
+using Xunit;
+
+namespace DorsaTia.Tests
+{
+    public class LogicSupportTests
+    {
+        private static ClipText TextClip(string text)
+        {
+            return new ClipText(ClipBoardUtils.DataFormatUnicode, new StringDorsaTia(text), null);
+        }
+
+        [Fact]
+        public void RetryRunsAgainUntilTheActionSucceeds()
+        {
+            var calls = 0;
+
+            var result = Retryable.RetryFunc(() => ++calls < 3 ? throw new IOException() : calls, ThrowIf.RetryCountIs(5), SleepFor.Milliseconds(0));
+
+            Assert.Equal(3, result);
+        }
+
+        [Fact]
+        public void RetryRethrowsTheLastErrorWhenAttemptsRunOut()
+        {
+            var calls = 0;
+
+            Assert.Throws<IOException>(() => Retryable.RetryAction(() => { calls++; throw new IOException(); }, ThrowIf.RetryCountIs(2), SleepFor.Milliseconds(0)));
+            Assert.Equal(2, calls);
+        }
+
+        [Fact]
+        public async Task FinalCallbackSwallowsTheErrorAndGivesTheDefault()
+        {
+            var failedAttempts = 0;
+            var allFailed = false;
+
+            var result = await Retryable.RetryFuncAsync<int>(() => throw new IOException(), ThrowIf.Always, null, () => failedAttempts++, () => allFailed = true);
+
+            Assert.Equal(0, result);
+            Assert.Equal(1, failedAttempts);
+            Assert.True(allFailed);
+        }
+
+        [Fact]
+        public void SleepIsAskedWithTheAttemptNumberAndTheError()
+        {
+            var asked = new List<int>();
+            var error = new IOException();
+
+            Assert.Throws<IOException>(() => Retryable.RetryAction(() => throw error, ThrowIf.RetryCountIs(3), SleepFor.Custom((n, e) => { Assert.Same(error, e); asked.Add(n); return 0; })));
+
+            Assert.Equal(new[] { 1, 2 }, asked);
+        }
+
+        [Fact]
+        public void RandomExponentialSleepGrowsWithTheSquareOfTheAttempt()
+        {
+            var sleep = SleepFor.RandomExponential(50);
+
+            Assert.InRange(sleep.SleepMilliseconds(3, null), 59, 66);
+            Assert.InRange(sleep.SleepMilliseconds(10, null), 150, 171);
+        }
+
+        [Fact]
+        public void ReversedQueueListsTheNewestFirstAndIndexesFromTheOldest()
+        {
+            var queue = new ReversedQueue<IClip>();
+            var old = TextClip("old");
+            var middle = TextClip("middle");
+            var newest = TextClip("newest");
+            queue.Enqueue(old);
+            queue.Enqueue(middle);
+            queue.Enqueue(newest);
+
+            Assert.Equal(new IClip[] { newest, middle, old }, queue.ToList());
+            Assert.Equal(1, queue.IndexOf(middle));
+            Assert.Equal(2, queue.QueueIndexOf(newest));
+            Assert.Same(old, queue[0]);
+        }
+
+        [Fact]
+        public void ReversedQueueKeepsItsOrderThroughSerialization()
+        {
+            var queue = new ReversedQueue<Clip>();
+            queue.Add(TextClip("first"));
+            queue.Add(TextClip("second"));
+            var serializer = new DataContractSerializer(typeof(ReversedQueue<Clip>));
+            var stream = new MemoryStream();
+
+            serializer.WriteObject(stream, queue);
+            stream.Position = 0;
+            var read = (ReversedQueue<Clip>)serializer.ReadObject(stream);
+
+            Assert.Equal(new[] { "first", "second" }, read.Select(c => c.Content.ToString()));
+        }
+
+        [Fact]
+        public void TogglingPriorityPinsTheStoredTwin()
+        {
+            var queue = new ReversedQueue<IClip>();
+            var stored = TextClip("pin me");
+            queue.Enqueue(stored);
+
+            queue.TogglePrioritized(TextClip("pin me"));
+
+            Assert.True(stored.Pinned);
+            Assert.True(queue.IsPrioritized(stored));
+        }
+
+        [Fact]
+        public async Task ClearDequeueHandsImageClipsToTheCallback()
+        {
+            var queue = new ReversedQueue<IClip>();
+            var image = new ClipImage(ClipBoardUtils.DataFormatImage, new ImageDorsaTia("g", 1, 1), null);
+            queue.Enqueue(image);
+            queue.Enqueue(TextClip("text"));
+            var handed = new List<ClipImage>();
+
+            Assert.True(await queue.ClearDequeueAsync(handed.Add));
+            Assert.Equal(new[] { image }, handed);
+            Assert.False(await queue.ClearDequeueAsync(handed.Add));
+        }
+
+        [Fact]
+        public async Task AnySkipsTheClipAtTheGivenQueueIndex()
+        {
+            var queue = new ReversedQueue<IClip>();
+            var clip = TextClip("one");
+            queue.Enqueue(clip);
+
+            var result = await queue.AnyAsyncSkipClipOnIndex(null, c => c.IsEqualTo(clip), queue.QueueIndexOf(clip));
+
+            Assert.False(result.ResultBool);
+            Assert.True((await queue.AnyAsync(c => c.IsEqualTo(clip))).ResultBool);
+        }
+
+        [Fact]
+        public async Task ForEachRemoveEmptiesTheCollectionAfterEachAction()
+        {
+            var collection = new SortableCollection<IClip> { TextClip("a"), TextClip("b") };
+            var seen = new List<IClip>();
+
+            var result = await collection.ForEachRemoveAsync(c => { seen.Add(c); return Task.CompletedTask; });
+
+            Assert.True(result.ResultBool);
+            Assert.Equal(2, seen.Count);
+            Assert.Empty(collection);
+            Assert.Equal(-1, (await collection.IndexOfAsync(seen[0])).ResultInt);
+        }
+
+        [Fact]
+        public void CurrentClipWrapperListsOnlyTheCurrentClip()
+        {
+            var wrapper = new CurrentClipWrapperCollection<IClip>();
+            Assert.Empty(wrapper);
+
+            wrapper.CurrentClip = TextClip("now");
+
+            Assert.Single(wrapper);
+        }
+
+        [Fact]
+        public void ImagesWithTheSameHashAreEqual()
+        {
+            var a = new ImageDorsaTia("guid-a", 1, 1) { Md5 = "HASH" };
+
+            Assert.Equal(a, new ImageDorsaTia("guid-b", 1, 1) { Md5 = "HASH" });
+            Assert.NotEqual(new ImageDorsaTia("guid-a", 1, 1), new ImageDorsaTia("guid-b", 1, 1));
+        }
+
+        [Fact]
+        public void StringDorsaTiaComparesByText()
+        {
+            Assert.True(new StringDorsaTia("x") == new StringDorsaTia("x"));
+            Assert.True(StringDorsaTia.IsNullOrEmpty(new StringDorsaTia(null)));
+        }
+
+        [Fact]
+        public void MetaDataCountsSavedTime()
+        {
+            var metaData = new MetaData();
+
+            metaData.IncreaseCountersForTimeSavingOperation();
+
+            Assert.Equal(1, metaData.ClipUsageCount);
+            Assert.Equal(TimeSpan.FromSeconds(MetaData.SecondsSavedPerOperation).ToString(), metaData.TimeSaved);
+        }
+
+        private interface IService { }
+
+        private class Service : IService { }
+
+        [Fact]
+        public void ContainerGivesOneInstanceOnlyForSingletons()
+        {
+            var container = IocContainer.Instance;
+            container.Register<IService, Service>("transient");
+            container.Register<IService, Service>("single").AsSingleton();
+
+            Assert.NotSame(container.Resolve<IService>("transient"), container.Resolve<IService>("transient"));
+            Assert.Same(container.Resolve<IService>("single"), container.Resolve<IService>("single"));
+            Assert.Throws<InvalidOperationException>(() => container.Resolve<IService>("missing"));
+        }
+
+        [Fact]
+        public void RegisteredInstanceIsResolvedByItsType()
+        {
+            var service = new Service();
+
+            IocContainer.Instance.RegisterInstance<IService>(service);
+
+            Assert.Same(service, IocContainer.Instance.Resolve<IService>());
+        }
+    }
+}
