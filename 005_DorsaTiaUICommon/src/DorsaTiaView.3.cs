@@ -55,6 +55,8 @@ namespace DorsaTia.UI.Common
 
         protected override async void OnClosed(EventArgs e)
         {
+            // Raises Closed, which OnWindowClosed turns into ViewClosed.
+            base.OnClosed(e);
             await Controller.ModelOnWindowClosedAsync();
         }
 
@@ -203,8 +205,8 @@ namespace DorsaTia.UI.Common
         }
 
         /// <summary>
-        /// Restarts the lose-activation countdown each time the view gains focus. Outside standard
-        /// window mode the model is also asked to hide its views.
+        /// Restarts the lose-activation countdown each time the view loses activation. Outside
+        /// standard window mode the model is also asked to hide its views.
         /// </summary>
         private async void OnFocus_View()
         {

@@ -897,9 +897,9 @@ namespace DorsaTia.UI.Wpf2D
                 To = toColor
             };
             Storyboard.SetTarget(colorAnim, element);
-            // The animation targets a property named by this path string on the given element, so
-            // that element must expose a color property under that name.
-            Storyboard.SetTargetProperty(colorAnim, new PropertyPath("BorderColor_PropertyPath"));
+            // The animation targets the colour of the element's border brush, so the element must be
+            // a Border with a SolidColorBrush set.
+            Storyboard.SetTargetProperty(colorAnim, new PropertyPath("(Border.BorderBrush).(SolidColorBrush.Color)"));
 
             sb.Children.Add(colorAnim);
 

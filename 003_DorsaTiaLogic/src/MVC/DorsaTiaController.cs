@@ -656,6 +656,15 @@ namespace DorsaTia.Logic.MVC
     {
       return this.model.ClearGuidPatternsAsync();
     }
+    public async Task ModelOnWindowClosingAsync()
+    {
+      await this.model.SaveAsync();
+      await this.model.HideViewsAsync();
+    }
+    public Task ModelOnWindowClosedAsync()
+    {
+      return this.model.SaveAsync();
+    }
     #endregion Maintenance methods
 
     #region View methods

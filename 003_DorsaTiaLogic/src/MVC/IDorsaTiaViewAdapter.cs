@@ -436,6 +436,16 @@ namespace DorsaTia.Logic.MVC
     /// Clears the favorites.
     /// </summary>
     Task ModelClearFavoritesAsync();
+
+    /// <summary>
+    /// A view is asked to close; it stays open, so the data is saved and the views hidden.
+    /// </summary>
+    Task ModelOnWindowClosingAsync();
+
+    /// <summary>
+    /// A view has closed; the data is saved.
+    /// </summary>
+    Task ModelOnWindowClosedAsync();
     #endregion
     #endregion
   }

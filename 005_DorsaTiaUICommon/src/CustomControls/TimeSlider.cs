@@ -109,7 +109,7 @@ namespace DorsaTia.UI.Common.CustomControls
       m_dMovedCounterValue = 0;
       // Starts at no filter without calling SetCurrentValue, so the display text and plus/minus
       // visibility stay unset until a drag or reset.
-      CurrentValue = FilterTimeBase.TimeFilterValues.FILTER_TIME_NONE;
+      CurrentValue = FilterTimeBase.TimeFilterValues.All;
     }
     protected override void OnMouseDown( MouseButtonEventArgs e )
     {

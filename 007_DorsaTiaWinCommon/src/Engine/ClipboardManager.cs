@@ -243,7 +243,7 @@ namespace DorsaTia.Win.Common.Engine
                     // The image is stored before the duplicate and manual-mode checks, so every
                     // read of an image saves it.
                     var imageClip = await this._imageManager.SaveImageAsync(image);
-                    clip = new ClipImage(ImageDorsaTia.ImageFormat, imageClip);
+                    clip = new ClipImage(ImageDorsaTia.ImageFormat, imageClip, string.Empty);
                 }
             }
 

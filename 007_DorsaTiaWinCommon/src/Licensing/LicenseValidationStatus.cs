@@ -1,0 +1,9 @@
+namespace DorsaTia.Win.Common.Licensing
+{
+    public enum LicenseValidationStatus
+    {
+        Invalid,
+        Valid,
+        Expired,
+    }
+}
