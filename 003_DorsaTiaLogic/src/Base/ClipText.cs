@@ -20,6 +20,11 @@ namespace DorsaTia.Logic.Base
 			// used by DataContractSerializer
 		}
 
+		public ClipText(string dataFormat, StringDorsaTia content)
+			: this(dataFormat, content, null, null)
+		{
+		}
+
 		public ClipText(string dataFormat, StringDorsaTia content, string appOrigin)
 			: this(dataFormat, content, appOrigin, null)
 		{

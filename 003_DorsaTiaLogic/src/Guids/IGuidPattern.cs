@@ -7,7 +7,7 @@ namespace DorsaTia.Logic.Guids
     {
         bool IsDefaultPattern { get; }
 
-        int NumericHotkey { get; }
+        int NumericHotkey { get; set; }
 
         /// <summary>
         /// Makes a new GUID matching the pattern; false when none was made.

@@ -565,11 +565,11 @@ namespace DorsaTia.Logic.MVC
     }
     public Task ModelSaveAsync()
     {
-      return Task.FromResult(this.model.SaveAsync());
+      return this.model.SaveAsync();
     }
     public Task ModelLoadAsync()
     {
-      return Task.FromResult(this.model.LoadAsync());
+      return this.model.LoadAsync();
     }
     /// <summary>
     /// This only raises View2D3DSwitched, with null event args. The model is not called.

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using DorsaTia.Logic.Base;
 using static DorsaTia.Logic.ControlsBase.FilterTimeBase;
 using DorsaTia.Logic.Engine;
-using DorsaTia.Logic.Extensions;
 using DorsaTia.Logic.Guids;
 using DorsaTia.Logic.Timestamps;
 using DorsaTia.Logic.Types;
@@ -19,7 +18,7 @@ namespace DorsaTia.Logic.MVC
 
         private async Task<bool> TryAddToHistory(IClip clip)
         {
-            if (clip == null || IsClipIgnored(clip))
+            if (clip == null || IsCurrentClip(clip))
                 return false;
 
             // The clip that was current before this call is what goes into history; the incoming
@@ -58,7 +57,7 @@ namespace DorsaTia.Logic.MVC
             return true;
         }
 
-        private async Task PersistHistoryAsync()
+        private async Task SaveHistoryAsync()
         {
             ReversedQueue<Clip> autoSavedClipboard;
 
@@ -88,7 +87,7 @@ namespace DorsaTia.Logic.MVC
                LoadGuidPatternsAsync(), LoadMetaDataAsync());
         }
 
-        private async Task SerializeFavoritesAsync()
+        private async Task SaveFavoritesAsync()
         {
             SortableCollection<Clip> autoSavedFavorites;
 
@@ -102,7 +101,7 @@ namespace DorsaTia.Logic.MVC
             await _dorsaTiaSerializer.SerializeAsync(autoSavedFavorites, FileName.DorsaTiaFavourites);
         }
 
-        private async Task SerializeTimestampPatternsAsync()
+        private async Task SaveTimestampPatternsAsync()
         {
             var autoSavedTimestampPattern = new SortableCollection<TimestampPattern>();
 
@@ -116,7 +115,7 @@ namespace DorsaTia.Logic.MVC
             await _dorsaTiaSerializer.SerializeAsync(autoSavedTimestampPattern, FileName.DorsaTiaTimestampPatterns);
         }
 
-        private async Task SerializeGuidPatternsAsync()
+        private async Task SaveGuidPatternsAsync()
         {
             SortableCollection<GuidPattern> autoSavedGuidPattern;
 
@@ -131,15 +130,14 @@ namespace DorsaTia.Logic.MVC
         }
 
         /// <summary>
-        /// The serializer's task is wrapped in an outer task, so awaiting this method completes
-        /// once the serialization task is obtained, not when it finishes writing. The lock covers
-        /// only starting the call.
+        /// The lock covers only starting the call; the returned task completes when the file is
+        /// written.
         /// </summary>
         private Task SerializeMetaDataAsync()
         {
             lock (_metaDataLockObject)
             {
-                return Task.FromResult(_dorsaTiaSerializer.SerializeAsync(MetaData, FileName.DorsaTiaMetaData));
+                return _dorsaTiaSerializer.SerializeAsync(MetaData, FileName.DorsaTiaMetaData);
             }
         }
 
@@ -171,21 +169,21 @@ namespace DorsaTia.Logic.MVC
         private async Task PasteTimestampAsync(ITimestampPattern timestampPattern)
         {
             var timestamp = Timestamper.CreateTimeStamp(timestampPattern.Pattern);
-            IClip clip = new ClipTimestamp("", new StringDorsaTia(timestamp), null);
+            IClip clip = new ClipTimestamp(ClipBoardUtils.DataFormatUnicode, new StringDorsaTia(timestamp), null);
             await WriteToClipboardAndPasteItAsync(clip, CurrentClipboardSource.Timestamps, false);
         }
 
-        private async Task CopyTimestampAsync(ITimestampPattern timestampPattern)
+        public async Task TimestampShouldBeCurrentClipboardAsync(ITimestampPattern timestampPattern)
         {
             var timestamp = Timestamper.CreateTimeStamp(timestampPattern.Pattern);
-            IClip clip = new ClipTimestamp("", new StringDorsaTia(timestamp), null);
+            IClip clip = new ClipTimestamp(ClipBoardUtils.DataFormatUnicode, new StringDorsaTia(timestamp), null);
             await WriteToClipboardAsync(clip, CurrentClipboardSource.Timestamps, false);
         }
         #endregion
 
         #region Settings Methods
 
-        private async Task SwitchToPageAsync(DorsaTiaPage dorsaTiaPage)
+        public async Task SwitchToPageAsync(DorsaTiaPage dorsaTiaPage)
         {
             // Unchanged is a no-op, so the current page, view and analytics report stay as they
             // are.
@@ -195,7 +193,7 @@ namespace DorsaTia.Logic.MVC
             _currentPage = dorsaTiaPage;
             _modelAdapter.ViewsSwitchToPage(dorsaTiaPage);
             await _modelAdapter.ViewsDisplayCurrentPageAsync();
-            _analytics.ReportPage(dorsaTiaPage.ToString());
+            appEventReporter.ReportPage(dorsaTiaPage.ToString());
         }
         #endregion
 

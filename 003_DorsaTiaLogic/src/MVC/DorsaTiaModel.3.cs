@@ -31,7 +31,7 @@ namespace DorsaTia.Logic.MVC
 
 				if (IsLimitationReached(DorsaTiaPage.Favorites))
 				{
-					await this.viewsController.ViewsDisplayLimitationAsync(string.Format(Resources.MsgFavoriteLimit, 99));
+					await this._modelAdapter.ViewsDisplayLimitationAsync(string.Format(Resources.MsgFavoriteLimit, 99));
 				}
 				else
 				{
@@ -44,7 +44,7 @@ namespace DorsaTia.Logic.MVC
 				// Views are redrawn and favorites saved even when the limit blocked the add, so
 				// the limitation message comes with an unchanged, persisted list.
 				await Task.WhenAll(
-					this.viewsController.ViewsDisplayFavoritesAsync(),
+					this._modelAdapter.ViewsDisplayFavoritesAsync(),
 					this.SaveFavoritesAsync()
 					);
 
@@ -59,7 +59,7 @@ namespace DorsaTia.Logic.MVC
 			// Clearing first makes a reload replace the list rather than append to it.
 			this.Favorites.Clear();
 
-			SortableCollection<Clip> items = await this.serializer.DeserializeAsync<SortableCollection<Clip>>(Constants.Filenames.Favorites, Constants.Serialization.Favorites);
+			SortableCollection<Clip> items = await this._dorsaTiaSerializer.DeserializeAsync<SortableCollection<Clip>>(Constants.Filenames.Favorites, Constants.Serialization.Favorites);
 
 			// A null result means nothing was saved, so the help clips are shown as the initial
 			// favorites. A saved empty list is kept empty.
@@ -91,19 +91,19 @@ namespace DorsaTia.Logic.MVC
 			}
 		}
 
-		async private Task ToggleClipFavoriteAsync(IClip clip)
+		async public Task ToggleFavoriteClipAsync(IClip clip)
 		{
 			bool makeFavorite = !clip.IsFavorite;
 
 			if (makeFavorite)
 			{
-				// The favorite flag takes the result of MarkFavoriteAsync, so a refused mark
+				// The favorite flag takes the result of AddFavoriteAsync, so a refused mark
 				// leaves the clip unstarred.
-				clip.IsFavorite = await this.MarkFavoriteAsync(clip);
+				clip.IsFavorite = await this.AddFavoriteAsync(clip);
 			}
 			else
 			{
-				await this.UnmarkFavoriteAsync(clip);
+				await this.RemoveFavorite(clip);
 				this.ClearFavoriteReferences(clip);
 				clip.IsFavorite = false;
 			}
@@ -113,11 +113,11 @@ namespace DorsaTia.Logic.MVC
 
 			if (this.IsCurrentClip(clip))
 			{
-				await this.viewsController.ViewsDisplayCurrentClipAsync();
+				await this._modelAdapter.ViewsDisplayCurrentClipAsync();
 			}
 			else
 			{
-				await this.viewsController.ViewsDisplayHistoryAsync();
+				await this._modelAdapter.ViewsDisplayHistoryAsync();
 			}
 
 			await this.SaveHistoryAsync();
@@ -131,13 +131,13 @@ namespace DorsaTia.Logic.MVC
 			await this.PasteClipAsync(clip, CurrentClipboardSource.Timestamps);
 		}
 
-		async private Task AddTimestampPatternAsync(ITimestampPattern pattern)
+		async public Task AddTimestampPatternAsync(ITimestampPattern pattern)
 		{
 			if (pattern != null)
 			{
 				if (IsLimitationReached(DorsaTiaPage.Timestamps))
 				{
-					await this.viewsController.ViewsDisplayLimitationAsync(this.timestampLimitMessage);
+					await this._modelAdapter.ViewsDisplayLimitationAsync(this.timestampLimitMessage);
 				}
 				else
 				{
@@ -146,7 +146,7 @@ namespace DorsaTia.Logic.MVC
 				}
 
 				await Task.WhenAll(
-					this.viewsController.ViewsDisplayTimestampPatternsAsync(),
+					this._modelAdapter.ViewsDisplayTimestampPatternsAsync(),
 					this.SaveTimestampPatternsAsync()
 					);
 			}
@@ -158,7 +158,7 @@ namespace DorsaTia.Logic.MVC
 			{
 				if (IsLimitationReached(DorsaTiaPage.Guids))
 				{
-					await this.viewsController.ViewsDisplayLimitationAsync(this.guidLimitMessage);
+					await this._modelAdapter.ViewsDisplayLimitationAsync(this.guidLimitMessage);
 				}
 				else
 				{
@@ -167,7 +167,7 @@ namespace DorsaTia.Logic.MVC
 				}
 
 				await Task.WhenAll(
-					this.viewsController.ViewsDisplayGuidPatternsAsync(),
+					this._modelAdapter.ViewsDisplayGuidPatternsAsync(),
 					this.SaveGuidPatternsAsync()
 					);
 			}
@@ -180,7 +180,7 @@ namespace DorsaTia.Logic.MVC
 			// never appears twice.
 			this.GuidPatterns.Add(new GuidPattern(Constants.Guids.StandardPattern, Resources.PatternHelpStandard));
 
-			SortableCollection<GuidPattern> items = await this.serializer.DeserializeAsync<SortableCollection<GuidPattern>>(Constants.Filenames.GuidPatterns, Constants.Serialization.GuidPatterns);
+			SortableCollection<GuidPattern> items = await this._dorsaTiaSerializer.DeserializeAsync<SortableCollection<GuidPattern>>(Constants.Filenames.GuidPatterns, Constants.Serialization.GuidPatterns);
 
 			// With no saved patterns, the numbers pattern is added as a default next to the
 			// standard one.

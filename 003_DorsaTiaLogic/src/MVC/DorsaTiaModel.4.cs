@@ -14,19 +14,19 @@ namespace DorsaTia.Logic.MVC
         #region Common IDorsaTiaModel methods
         #region History/favorite mgmt
 
-        public async Task ToggleFavoriteAsync(IClip clip)
+        public async Task TogglePinAsync(IClip clip)
         {
             if (clip == null)
                 return;
             // The reported value reflects the Pinned state before toggling, so "Set" means the
             // clip was not pinned yet.
-            _tracker.ReportAppEvent("Toggle favorite", clip.Pinned ? "Unset" : "Set");
+            appEventReporter.ReportAppEvent("Toggle favorite", clip.Pinned ? "Unset" : "Set");
 
             History.TogglePrioritized(clip);
-            await Task.WhenAll(_views.ViewsDisplayHistoryAsync(), SaveHistoryIfHistoryHasChangedAsync());
+            await Task.WhenAll(_modelAdapter.ViewsDisplayHistoryAsync(), SaveHistoryAsync());
         }
 
-        public async Task DeleteCurrentClip()
+        public async Task ClearCurrentClipboardAsync()
         {
             // Meta clips and an absent clip are left alone; otherwise the current clip becomes an
             // empty clip and the system clipboard is cleared too.
@@ -35,41 +35,41 @@ namespace DorsaTia.Logic.MVC
 
             CurrentClipboard.CurrentClip = new ClipEmpty();
             _clipboardObserver.ClearClipboard();
-            await Task.WhenAll(_views.ViewsDisplayCurrentClipAsync(), SaveHistoryIfHistoryHasChangedAsync());
+            await Task.WhenAll(_modelAdapter.ViewsDisplayCurrentClipAsync(), SaveHistoryAsync());
         }
 
         public async Task DeleteFavoritesAsync()
         {
             // Nothing is changed if the user declines; on confirmation every favorite loses its
             // flag before the collection is emptied, so the history view no longer marks them.
-            if (!_views.ViewsUserConfirmedDeletionOfFavorites(Favorites))
+            if (!_modelAdapter.ViewsUserConfirmedDeletionOfFavorites(Favorites))
                 return;
 
             foreach (IClip clip in Favorites)
             {
                 // Not awaited, so image files may still be in removal when the favorites are
                 // cleared and saved.
-                RemoveImageFileIfExistsAsync(clip);
+                clip.DeleteAssociatedDataAsync();
                 clip.IsFavorite = false;
             }
             Favorites.Clear();
-            await Task.WhenAll(_views.ViewsDisplayHistoryAsync(), _views.ViewsDisplayFavoritesAsync(), SaveFavoritesIfFavoritesHasChangedAsync());
+            await Task.WhenAll(_modelAdapter.ViewsDisplayHistoryAsync(), _modelAdapter.ViewsDisplayFavoritesAsync(), SaveFavoritesAsync());
         }
         #endregion
         #region Clipboard
 
-        public async Task CopyClipToClipboardAsync(IClip clip, CurrentClipboardSource source)
+        public async Task WriteToClipboardAndPasteItAsync(IClip clip, CurrentClipboardSource source, bool allowAutoMonitoring = false)
         {
             // The clip is written with source Unknown regardless of the caller's source; the
             // caller's source is used only in the usage event below.
-            await WriteToClipboardAsync(clip, CurrentClipboardSource.Unknown, false);
+            await WriteToClipboardAsync(clip, CurrentClipboardSource.Unknown, allowAutoMonitoring);
             await PasteCurrentClipboardAsync();
-            _tracker.ReportAppEvent("New current clip", source.ToString(), "Success");
+            appEventReporter.ReportAppEvent("New current clip", source.ToString(), "Success");
         }
 
-        public async Task AddAsCurrentClipAsync(IClip clip, CurrentClipboardSource source, bool allowAutoMonitoring)
+        public async Task WriteToClipboardAsync(IClip clip, CurrentClipboardSource source, bool allowAutoMonitoring = false)
         {
-            if (clip == null || IsContainedInValues(clip))
+            if (clip == null || IsCurrentClip(clip))
                 return;
 
             // The flag is consumed once: it is cleared on the clip and moved to the model, so the
@@ -85,14 +85,14 @@ namespace DorsaTia.Logic.MVC
             // Set before the write below, so the observer skips the change this method makes to
             // the clipboard itself instead of adding the clip a second time.
             _clipboardObserver.IgnoreNextClip = true;
-            await AddToHistoryAsync(clip);
+            await TryAddToHistory(clip);
             await _clipboardObserver.WriteClipToClipboardAsync(clip, false);
-            await Task.WhenAll(DisplayViewsAsync(true), SaveMetadataAsync(), SaveHistoryIfHistoryHasChangedAsync());
+            await Task.WhenAll(DisplayCurrentClipAsync(true), SerializeMetaDataAsync(), SaveHistoryAsync());
             if (source != CurrentClipboardSource.Unknown)
             {
-                _tracker.ReportAppEvent("New current clip", source.ToString(), "New clip");
+                appEventReporter.ReportAppEvent("New current clip", source.ToString(), "New clip");
             }
-            OnCurrentClipAdded();
+            ScrollListToTop();
         }
         #endregion
         #region Timestamps
@@ -100,7 +100,7 @@ namespace DorsaTia.Logic.MVC
         public async Task LoadTimestampPatternsAsync()
         {
             TimestampPatterns.Clear();
-            SortableCollection<TimestampPattern> patterns = await _fs.DeserializeAsync<SortableCollection<TimestampPattern>>(Constants.TIMESTAMP_FILE_NAME, Constants.NOTEPAD_APP_FOLDER_NAME);
+            SortableCollection<TimestampPattern> patterns = await _dorsaTiaSerializer.DeserializeAsync<SortableCollection<TimestampPattern>>(Constants.TIMESTAMP_FILE_NAME, Constants.NOTEPAD_APP_FOLDER_NAME);
             // A missing or empty file falls back to two default patterns, which are not saved
             // here.
             if ((patterns == null) || (patterns.Count == 0))
@@ -125,25 +125,25 @@ namespace DorsaTia.Logic.MVC
 
         public async Task DeleteGuidPatternsAsync()
         {
-            if (!_views.ViewsUserConfirmedDeletionOfGuidPatterns(GuidPatterns))
+            if (!_modelAdapter.ViewsUserConfirmedDeletionOfGuidPatterns(GuidPatterns))
                 return;
             GuidPatterns.Clear();
-            await Task.WhenAll(_views.ViewsDisplayGuidPatternsAsync(), RemoveGuidPatternFileIfExistsAsync());
+            await Task.WhenAll(_modelAdapter.ViewsDisplayGuidPatternsAsync(), SaveGuidPatternsAsync());
         }
         #endregion
         #region File load/save
 
-        public async Task LoadMetadataAsync()
+        public async Task LoadMetaDataAsync()
         {
-            // A missing file yields fresh default metadata, so Metadata is never null after
+            // A missing file yields fresh default metadata, so MetaData is never null after
             // loading.
-            Metadata = await _fs.DeserializeAsync<MetaData>(Constants.METADATA_FILE_NAME, Constants.NOTEPAD_APP_FOLDER_NAME) ?? new MetaData();
+            MetaData = await _dorsaTiaSerializer.DeserializeAsync<MetaData>(Constants.METADATA_FILE_NAME, Constants.NOTEPAD_APP_FOLDER_NAME) ?? new MetaData();
         }
 
         public async Task LoadHistoryAsync()
         {
             History.Clear();
-            ReversedQueue<Clip> history = await _fs.DeserializeAsync<ReversedQueue<Clip>>(Constants.HISTORY_FILE_NAME, Constants.NOTEPAD_APP_FOLDER_NAME);
+            ReversedQueue<Clip> history = await _dorsaTiaSerializer.DeserializeAsync<ReversedQueue<Clip>>(Constants.HISTORY_FILE_NAME, Constants.NOTEPAD_APP_FOLDER_NAME);
             // Without a history file, placeholder help clips are shown and the history counts as
             // loaded.
             if (history == null)

@@ -1,16 +1,8 @@
 using DorsaTia.AppBase;
-using DorsaTia.Logic.Assemblies;
 using DorsaTia.Logic.Base;
-using DorsaTia.Logic.Csv;
 using DorsaTia.Logic.Engine;
-using DorsaTia.Logic.FileLists;
-using DorsaTia.Logic.Filters;
 using DorsaTia.Logic.Guids;
-using DorsaTia.Logic.Messaging;
-using DorsaTia.Logic.Persistence;
-using DorsaTia.Logic.ProgramVersions;
 using DorsaTia.Logic.Timestamps;
-using DorsaTia.Logic.Trace;
 using DorsaTia.Logic.Types;
 using System;
 using System.Collections.Generic;
@@ -25,11 +17,11 @@ namespace DorsaTia.Logic.MVC
         /// When a filter is active only the visible clips are removed, so hidden history survives
         /// the clear.
         /// </summary>
-        async Task ClearHistoryAsync()
+        public async Task ClearHistoryAsync()
         {
             bool historyIsFiltered = HistoryFiltered.Count < History.Count;
 
-            if (!viewsController.ViewsUserConfirmedDeletionOfHistoryClips(HistoryFiltered, historyIsFiltered))
+            if (!_modelAdapter.ViewsUserConfirmedDeletionOfHistoryClips(HistoryFiltered, historyIsFiltered))
                 return;
 
             if (historyIsFiltered)
@@ -47,25 +39,26 @@ namespace DorsaTia.Logic.MVC
 
             await Task.WhenAll
             (
-                viewsController.ViewsDisplayHistoryAsync(),
-                OnHistoryChangedAsync()
+                _modelAdapter.ViewsDisplayHistoryAsync(),
+                SaveHistoryAsync()
             ); ;
+            DeleteUnusedImageFilesAsync();
         }
 
         async Task ClearTimestampPatternsAsync()
         {
-            if (!viewsController.ViewsUserConfirmedDeletionOfTimestampPatterns(TimestampPatterns)) return;
+            if (!_modelAdapter.ViewsUserConfirmedDeletionOfTimestampPatterns(TimestampPatterns)) return;
 
             TimestampPatterns.Clear();
 
             await Task.WhenAll
             (
-                viewsController.ViewsDisplayTimestampPatternsAsync(),
-                OnTimestampPatternsChangedAsync()
+                _modelAdapter.ViewsDisplayTimestampPatternsAsync(),
+                SaveTimestampPatternsAsync()
             );
         }
 
-        async Task DeleteGuidPatternsAsync(ICollection<IGuidPattern> patterns)
+        public async Task DeleteGuidPatternsAsync(ICollection<IGuidPattern> patterns)
         {
             // Returns early when nothing is given or at most one pattern remains; default patterns
             // are never removed.
@@ -76,16 +69,16 @@ namespace DorsaTia.Logic.MVC
 
             await Task.WhenAll
             (
-                viewsController.ViewsDisplayGuidPatternsAsync(),
-                OnGuidPatternsChangedAsync()
+                _modelAdapter.ViewsDisplayGuidPatternsAsync(),
+                SaveGuidPatternsAsync()
             );
         }
 
-        async void OnAutoMonitorClipboardChanged(ClipboardContentChangedEventArgs e)
+        async Task OnAutoMonitorClipboardChanged(ClipboardContentChangedEventArgs e)
         {
             // Automatic monitoring is allowed only temporarily, so it is switched off as soon as
             // one change arrives.
-            engine.TemporaryAllowAutoMonitoring = false;
+            _clipboardObserver.TemporaryAllowAutoMonitoring = false;
 
             var currentClip = e.Clip;
 
@@ -93,17 +86,17 @@ namespace DorsaTia.Logic.MVC
             // it to the clipboard.
             if (autoMonitorTaskPending)
             {
-                currentClip = new ClipText(word.autoMonitorTask_Id(), new StringDorsaTia(word.autoMonitorTask_Desc()), null);
-                await engine.WriteClipToClipboardAsync(currentClip, false);
+                currentClip = new ClipText(ClipBoardUtils.DataFormatUnicode, new StringDorsaTia(word.autoMonitorTask_Desc()), null);
+                await _clipboardObserver.WriteClipToClipboardAsync(currentClip, false);
                 autoMonitorTaskPending = false;
             }
 
             // Enforce 100 images max.
             if (currentClip is ClipImage)
-                if (ImagesCountRelevantForFiltering() >= 99)
+                if (HistoryCountWithOffsetCurrentClip() >= 99)
                     currentClip = new ClipLimitedImagesCount(word.general_StatusHistory_LimitReached(), word.general_StatusHistory_Reset());
 
-            bool needsAddingToHistory = await CurrentClipboardSourceIncludedInFilterAsync(currentClip);
+            bool needsAddingToHistory = await TryAddToHistory(currentClip);
             bool currentClipChanged = needsAddingToHistory;
 
             // A change caused by restoring the clipboard after a switch-and-paste keeps the user's
@@ -111,62 +104,62 @@ namespace DorsaTia.Logic.MVC
             if (skipFilterResetOnNextClip)
             {
                 skipFilterResetOnNextClip = false;
-                await AddCurrentClipboardToHistoryAsync(currentClipChanged);
+                await DisplayCurrentClipAsync(currentClipChanged);
             }
             else
             {
                 await ResetAllFiltersAsync();
-                await AddCurrentClipboardToHistoryAsync(currentClipChanged);
+                await DisplayCurrentClipAsync(currentClipChanged);
 
                 // Scroll to top of Clipboard or History lists after receiving new clipboard content.
                 ScrollListToTop();
             }
 
-            await OnHistoryChangedAsync();
+            await SaveHistoryAsync();
         }
 
         /// <summary>
         /// Paste the chosen clip, then write the previous clipboard content back so the user's
         /// clipboard looks untouched.
         /// </summary>
-        async void SwitchAndPasteClip(IClip clipToChangeInClipboard)
+        async Task SwitchAndPasteClip(IClip clipToChangeInClipboard)
         {
             // Ignore clips that are selected for internal switch operation.
             if (switchInProgress) return;
             switchInProgress = true;
             // Read before switching, because the switch changes which clipboard the engine reads.
-            IClip currentSelectedClip = await engine.ReadClipFromClipboardAsync(false);
+            IClip currentSelectedClip = await _clipboardObserver.ReadClipFromClipboardAsync(false);
 
-            await engine.SwitchAsync(false);
+            await _clipboardObserver.SwitchAsync(false);
 
-            await engine.WriteClipToClipboardAsync(clipToChangeInClipboard, true);
+            await _clipboardObserver.WriteClipToClipboardAsync(clipToChangeInClipboard, true);
 
             await PasteCurrentClipboardAsync();
 
             // Set before the restore write so the resulting change event does not reset filters.
             skipFilterResetOnNextClip = true;
-            await engine.WriteClipToClipboardAsync(currentSelectedClip, true);
+            await _clipboardObserver.WriteClipToClipboardAsync(currentSelectedClip, true);
 
-            await engine.SwitchAsync(true);
+            await _clipboardObserver.SwitchAsync(true);
 
             switchInProgress = false;
         }
 
-        async Task PasteToLastActiveAppAsync()
+        public async Task PasteCurrentClipboardAsync()
         {
             // A repeated request while a paste is running is ignored rather than queued.
             if (pasteInProgress) return;
             pasteInProgress = true;
             // When the app's own views have focus, the target application must be brought back
             // before Ctrl+V is sent.
-            if (viewsController.ViewsActive)
+            if (_modelAdapter.ViewsActive)
                 lastActiveAppTracker.ReactivateLastActiveApp();
             keyboardSimulator.SimulateCtrlVSequence();
-            await FinishPasteAsync();
+            await Return2DefaultOperationAsync();
             pasteInProgress = false;
         }
 
-        async Task SendClipToPasteAsync(IClip clipToPaste, CurrentClipboardSource source)
+        public async Task PasteClipAsync(IClip clipToPaste, CurrentClipboardSource source)
         {
             if (clipToPaste == null) return;
 
@@ -175,15 +168,12 @@ namespace DorsaTia.Logic.MVC
             // Nothing is pasted when no last active application is known.
             if (string.IsNullOrWhiteSpace(sourceActiveApplication)) return;
 
-            SetClipboardClip(clipToPaste);
-            await FinishPasteAsync();
+            await SwitchAndPasteClip(clipToPaste);
 
             appEventReporter.ReportAppEvent(word.engine_AppEvent_SendToPaste(), source.ToString(), "", 0);
-
-            ForceResetStatus();
         }
 
-        async Task DeleteFavoriteClipsAsync(ICollection<IClip> clips)
+        public async Task DeleteFavoriteClipsAsync(ICollection<IClip> clips)
         {
             if ((clips == null) || (clips.Count == 0)) return;
 
@@ -193,22 +183,22 @@ namespace DorsaTia.Logic.MVC
             {
                 await li.DeleteAssociatedDataAsync();
                 Favorites.Remove(li);
-                RestoreDefaultStatusColors(li);
+                ClearFavoriteReferences(li);
                 // Only the first match needs recording; the current clip view is redrawn at most
                 // once after the loop.
-                if ((!clearCurrentClipBecauseIsFavorite) && IsCurrentClipFavorite(li))
+                if ((!clearCurrentClipBecauseIsFavorite) && IsCurrentClip(li))
                     clearCurrentClipBecauseIsFavorite = true;
             }
 
             if (clearCurrentClipBecauseIsFavorite)
-                await viewsController.ViewsDisplayCurrentClipAsync();
+                await _modelAdapter.ViewsDisplayCurrentClipAsync();
 
             await Task.WhenAll
             (
-                viewsController.ViewsDisplayHistoryAsync(),
-                viewsController.ViewsDisplayFavoritesAsync(),
-                OnHistoryChangedAsync(),
-                OnFavoritesChangedAsync()
+                _modelAdapter.ViewsDisplayHistoryAsync(),
+                _modelAdapter.ViewsDisplayFavoritesAsync(),
+                SaveHistoryAsync(),
+                SaveFavoritesAsync()
             );
         }
     }

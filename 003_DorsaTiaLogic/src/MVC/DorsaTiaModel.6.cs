@@ -5,9 +5,7 @@ using System.Threading.Tasks;
 using DorsaTia.Logic.Base;
 using DorsaTia.Logic.Engine;
 using DorsaTia.Logic.Guids;
-using DorsaTia.Logic.Search;
 using DorsaTia.Logic.Timestamps;
-using DorsaTia.AppBase.Patterns;
 
 namespace DorsaTia.Logic.MVC
 {
@@ -19,11 +17,12 @@ namespace DorsaTia.Logic.MVC
 			{
 				// The favourites view is refreshed before the clip is added back to history.
 				Favorites.Remove(clip);
-				await dc.ViewsDisplayFavoritesAsync();
+				await _modelAdapter.ViewsDisplayFavoritesAsync();
 				AddToHistory(clip);
 				await Task.WhenAll(
-									ViewClipInBrowserAsync(),
-									DeleteUnusedImageFilesAsync());
+									SaveFavoritesAsync(),
+									SaveHistoryAsync());
+				DeleteUnusedImageFilesAsync();
 			}
 		}
 
@@ -33,8 +32,8 @@ namespace DorsaTia.Logic.MVC
 			{
 				TimestampPatterns.Remove(timestampPattern);
 				await Task.WhenAll(
-									dc.ViewsDisplayTimestampPatternsAsync(),
-									ViewTimestampResultCurrentClipAsync());
+									_modelAdapter.ViewsDisplayTimestampPatternsAsync(),
+									SaveTimestampPatternsAsync());
 			}
 		}
 
@@ -47,8 +46,8 @@ namespace DorsaTia.Logic.MVC
 			{
 				GuidPatterns.Remove(guidPattern);
 				await Task.WhenAll(
-									dc.ViewsDisplayGuidPatternsAsync(),
-									ViewGuidResultsCurrentClipAsync());
+									_modelAdapter.ViewsDisplayGuidPatternsAsync(),
+									SaveGuidPatternsAsync());
 			}
 		}
 
@@ -72,8 +71,8 @@ namespace DorsaTia.Logic.MVC
 					}
 				}
 				await Task.WhenAll(
-            dc.ViewsDisplayHistoryAsync(),
-            ViewClipInBrowserAsync()
+            _modelAdapter.ViewsDisplayHistoryAsync(),
+            SaveHistoryAsync()
           );
 			}
 		}
@@ -99,32 +98,32 @@ namespace DorsaTia.Logic.MVC
 						TimestampPatterns.Remove(pattern);
 				}
 				await Task.WhenAll(
-					dc.ViewsDisplayTimestampPatternsAsync(),
-					ViewTimestampResultCurrentClipAsync()
+					_modelAdapter.ViewsDisplayTimestampPatternsAsync(),
+					SaveTimestampPatternsAsync()
 				);
 			}
 		}
 
-		public async Task DisplayPagesAsync(List<DorsaTiaPage> whatPages)
+		public async Task RefreshAsync(List<DorsaTiaPage> whatPages)
 		{
 			// The current clip is always shown; other pages are added only when requested, and all
 			// refreshes run concurrently.
 			var tasks = new List<Task>();
 
 			// always display the current clip
-			tasks.Add(dc.ViewsDisplayCurrentClipAsync());
+			tasks.Add(_modelAdapter.ViewsDisplayCurrentClipAsync());
 
 			if (whatPages.Contains(DorsaTiaPage.History))
-				tasks.Add(dc.ViewsDisplayHistoryAsync());
+				tasks.Add(_modelAdapter.ViewsDisplayHistoryAsync());
 
 			if (whatPages.Contains(DorsaTiaPage.Favorites))
-				tasks.Add(dc.ViewsDisplayFavoritesAsync());
+				tasks.Add(_modelAdapter.ViewsDisplayFavoritesAsync());
 
 			if (whatPages.Contains(DorsaTiaPage.Timestamps))
-				tasks.Add(dc.ViewsDisplayTimestampPatternsAsync());
+				tasks.Add(_modelAdapter.ViewsDisplayTimestampPatternsAsync());
 
 			if (whatPages.Contains(DorsaTiaPage.Guids))
-				tasks.Add(dc.ViewsDisplayGuidPatternsAsync());
+				tasks.Add(_modelAdapter.ViewsDisplayGuidPatternsAsync());
 
 			await Task.WhenAll(tasks);
 		}
@@ -134,43 +133,40 @@ namespace DorsaTia.Logic.MVC
 		/// </summary>
 		/// <returns>The task.</returns>
 		/// <param name="temporarilyAllowAutoMonitoring">If set to <c>true</c> auto monitoring is allowed for this read.</param>
-		public async Task MonitorClipboardAsync(bool temporarilyAllowAutoMonitoring)
+		public async Task ReadFromClipboardAndFireAsync(bool temporarilyAllowAutoMonitoring)
 		{
 			// The flag is raised only around this one read and cleared right after, so later reads
 			// fall back to the normal auto-monitoring setting.
-			co.TemporaryAllowAutoMonitoring = temporarilyAllowAutoMonitoring;
-			var clip = await co.ReadClipFromClipboardAsync(false);
-			co.TemporaryAllowAutoMonitoring = false;
+			_clipboardObserver.TemporaryAllowAutoMonitoring = temporarilyAllowAutoMonitoring;
+			var clip = await _clipboardObserver.ReadClipFromClipboardAsync(false);
+			_clipboardObserver.TemporaryAllowAutoMonitoring = false;
 
 			// A null read or a clip equal to the current one raises no event, so re-reading
 			// unchanged content does not add duplicates.
 			if (clip != null &&
-			    !IsSameClip(clip))
-			  OnClipboardContentChanged(this, new ClipboardContentChangedEventArgs(clip));
+			    !IsCurrentClip(clip))
+			  await OnAutoMonitorClipboardChanged(new ClipboardContentChangedEventArgs(clip));
 		}
 
 		/// <summary>
-		/// Saves the clipboard. Content can be from the user, 
-		/// the result of cycling, timestamping or guids or content can be new from the 
-		/// Windows clipboard.
+		/// Edits the current clip and writes the result to the Windows clipboard.
 		/// </summary>
 		/// <returns>The task.</returns>
 		/// <param name="clip">Clip.</param>
-		public async Task SaveContentOfClipboardToWindowsClipboardAsync(IClip clip)
+		public async Task EditCurrentClipAsync(IClip clip)
 		{
 			// The order matters: the history is edited first, then the clipboard is written, then
 			// the current clip is shown, so the view reflects what was written.
 			await EditHistoryClipAsync(clip);
-			await co.WriteClipToClipboardAsync(clip, false);
+			await _clipboardObserver.WriteClipToClipboardAsync(clip, false);
 			await DisplayCurrentClipAsync(false);
 		}
 
 		/// <summary>
 		/// Being async void, failures here cannot be awaited by a caller.
 		/// </summary>
-		async void DeleteUnusedImageFiles()
+		public async void DeleteUnusedImageFilesAsync()
 		{
-			var imageManager = IocContainer.Instance.Resolve<IImageManager>();
 			await imageManager.DeleteUnusedImageFilesAsync(cx);
 		}
 
@@ -178,10 +174,10 @@ namespace DorsaTia.Logic.MVC
 		{
 			if (includeHistory)
 				await Task.WhenAll(
-								dc.ViewsDisplayCurrentClipAsync(),
-								dc.ViewsDisplayHistoryAsync());
+								_modelAdapter.ViewsDisplayCurrentClipAsync(),
+								_modelAdapter.ViewsDisplayHistoryAsync());
 			else
-				await dc.ViewsDisplayCurrentClipAsync();
+				await _modelAdapter.ViewsDisplayCurrentClipAsync();
 		}
 	}
 

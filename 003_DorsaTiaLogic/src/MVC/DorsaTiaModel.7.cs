@@ -19,40 +19,40 @@ namespace DorsaTia.Logic.MVC {
       anyReset |= await ResetTimeFilterAsync(false);
       if(anyReset) {
         await Task.WhenAll(
-          viewsController.ViewsDisplayHistoryAsync(),
-          viewsController.ViewsDisplayFavoritesAsync()
+          _modelAdapter.ViewsDisplayHistoryAsync(),
+          _modelAdapter.ViewsDisplayFavoritesAsync()
         );
-        eventReporter.ReportAppEvent("SignalAnyFilterIsActiveAsync", "Display History/Favorites");
+        appEventReporter.ReportAppEvent("SignalAnyFilterIsActiveAsync", "Display History/Favorites");
       }
       // This runs whether or not anything was reset, so the indicator is always refreshed.
-      await viewsController.ViewsSignalAnyFilterIsActive();
+      await _modelAdapter.ViewsSignalAnyFilterIsActive(IsAnyFilterIsActive());
       return anyReset;
     }
 
-    public async Task MakeCopyOfHistoryClipAsync(IClip clip) {
+    public async Task EditHistoryClipAsync(IClip clip) {
       // The clone is a snapshot taken before the edit form changes the clip; it is used to find
       // the stored copy and to check the clipboard.
       var clone = await clip.CloneAsync();
-      await viewsController.ViewsShowEditClipFormAsync(clip);
+      await _modelAdapter.ViewsShowEditClipFormAsync(clip);
       await Task.WhenAll(
-        viewsController.ViewsDisplayFavoritesAsync(),
-        SyncFavoritesAsync()
+        _modelAdapter.ViewsDisplayFavoritesAsync(),
+        SaveFavoritesAsync()
       );
       var src = History.GetClone(clone);
       if(null != src) {
         var index = ((IList<IClip>)History).IndexOf(src);
-        var newClip = await clip.CloneAsync();
+        var newClip = (IClip)await clip.CloneAsync();
         // History's indexer is addressed from the other end: slot Count - 1 - index. With 5 clips
         // and the match at index 1, slot 3 is replaced.
         History[((ICollection<IClip>)History).Count - 1 - index] = newClip;
         await Task.WhenAll(
-          viewsController.ViewsDisplayHistoryAsync(),
-          SyncHistoryAsync()
+          _modelAdapter.ViewsDisplayHistoryAsync(),
+          SaveHistoryAsync()
         );
       }
       // The clipboard is rewritten only when it held the clip as it was before editing.
-      if(CurrentClipboard.CurrentClip.Equals(clone)) {
-        await clipboardWriter.WriteClipToClipboardAsync(clip);
+      if(clone.Equals(CurrentClipboard.CurrentClip)) {
+        await _clipboardObserver.WriteClipToClipboardAsync(clip);
       }
     }
 
@@ -60,38 +60,38 @@ namespace DorsaTia.Logic.MVC {
       if(!IsClipTypeFilterIsActive()) {
         return false;
       }
-      SetClipTypeFilter(ClipType.All);
-      await viewsController.ViewsDisplayClipTypeFilterAsync();
+      _ClipTypeFilter = ClipType.All;
+      await _modelAdapter.ViewsDisplayClipTypeFilterAsync();
       // The indicator is updated only once no filter is left active.
       if(!IsAnyFilterIsActive()) {
-        await viewsController.ViewsSignalAnyFilterIsActive();
+        await _modelAdapter.ViewsSignalAnyFilterIsActive(false);
       }
       if(refresh) {
         await Task.WhenAll(
-          viewsController.ViewsDisplayHistoryAsync(),
-          viewsController.ViewsDisplayFavoritesAsync()
+          _modelAdapter.ViewsDisplayHistoryAsync(),
+          _modelAdapter.ViewsDisplayFavoritesAsync()
         );
       }
       return true;
     }
 
-    public async Task MakeCopyOfFavoritesClipAsync(IClip clip) {
+    public async Task EditFavoriteClipAsync(IClip clip) {
       var clone = await clip.CloneAsync();
-      await viewsController.ViewsShowEditClipFormAsync(clip);
+      await _modelAdapter.ViewsShowEditClipFormAsync(clip);
       await Task.WhenAll(
-        viewsController.ViewsDisplayHistoryAsync(),
-        SyncHistoryAsync()
+        _modelAdapter.ViewsDisplayHistoryAsync(),
+        SaveHistoryAsync()
       );
       var src = Favorites.GetClone(clone);
       if(null != src) {
         // Favorites is indexed straight, unlike History, so the found index is the slot that gets
         // replaced.
         var index = ((Collection<IClip>)Favorites).IndexOf(src);
-        var newClip = await clip.CloneAsync();
+        var newClip = (IClip)await clip.CloneAsync();
         ((Collection<IClip>)Favorites)[index] = newClip;
         await Task.WhenAll(
-          viewsController.ViewsDisplayFavoritesAsync(),
-          SyncFavoritesAsync()
+          _modelAdapter.ViewsDisplayFavoritesAsync(),
+          SaveFavoritesAsync()
         );
       }
     }
@@ -100,21 +100,23 @@ namespace DorsaTia.Logic.MVC {
       if(!IsFavoritesFilterIsActive()) {
         return false;
       }
-      SetFavoritesFilter(false);
-      await viewsController.ViewsDisplayFavoritesFilterAsync();
+      _FavoritesFilter = false;
+      await _modelAdapter.ViewsDisplayFavoritesFilterAsync();
       if(!IsAnyFilterIsActive()) {
-        await viewsController.ViewsSignalAnyFilterIsActive();
+        await _modelAdapter.ViewsSignalAnyFilterIsActive(false);
       }
       if(refresh) {
-        // Only History is redrawn here, even though the favourites filter changed.
-        await viewsController.ViewsDisplayHistoryAsync();
+        await Task.WhenAll(
+          _modelAdapter.ViewsDisplayHistoryAsync(),
+          _modelAdapter.ViewsDisplayFavoritesAsync()
+        );
       }
       return true;
     }
 
     public async Task MakeVisibleFromQrGeneratorAsync(IGuidPattern guidPattern) {
       var value = guidGenerator.GenerateCustomGuid(guidPattern);
-      var clip = new ClipGuid("GUID-QR", new StringDorsaTia(value), "QR");
+      var clip = new ClipGuid(ClipBoardUtils.DataFormatUnicode, new StringDorsaTia(value), "QR");
       await WriteToClipboardAsync(clip, CurrentClipboardSource.Guids);
     }
   }

@@ -4,14 +4,12 @@ using System.Linq;
 using System.Threading.Tasks;
 
 using DorsaTia.AppBase;
-using DorsaTia.AppBase.Extensions;
 using DorsaTia.AppBase.Feedback;
 using DorsaTia.Logic.Base;
 using DorsaTia.Logic.ControlsBase;
 using DorsaTia.Logic.Engine;
 using DorsaTia.Logic.Guids;
 using DorsaTia.Logic.Timestamps;
-using DorsaTia.Logic.MvcViewBase;
 
 namespace DorsaTia.Logic.MVC
 {
@@ -28,7 +26,7 @@ namespace DorsaTia.Logic.MVC
         /// </summary>
         public async Task TimestampShouldBePastedAsync(ITimestampPattern timestampPattern)
         {
-            await Task.Run(() => Win32API.SendPasteEvent(2));
+            await PasteCurrentClipboardAsync();
             await DisplayTimeSavedAsync();
         }
 
@@ -44,7 +42,7 @@ namespace DorsaTia.Logic.MVC
             var clipResult = timestampPattern.CreateClip();
             if (clipResult.HasText)
             {
-                CurrentClipboard.CurrentClip = clipResult.Clip;
+                await WriteToClipboardAsync(clipResult.Clip, CurrentClipboardSource.Timestamps);
                 await TimestampShouldBePastedAsync(timestampPattern);
             }
             return;
@@ -58,44 +56,17 @@ namespace DorsaTia.Logic.MVC
         {
             if (IsLimitationReached(DorsaTiaPage.Timestamps))
             {
-                dc.ViewsDisplayLimitationAsync(cy);
-                return cy;
+                _modelAdapter.ViewsDisplayLimitationAsync(timestampLimitMessage);
+                return timestampLimitMessage;
             }
             return null;
-        }
-
-
-        /// <summary>
-        /// The pattern is added before duplicates are removed, so an identical existing entry is
-        /// collapsed. The list is then displayed and saved in that order.
-        /// </summary>
-        public async Task AddTimestampPatternAsync(ITimestampPattern timestampPattern)
-        {
-            TimestampPatterns.Add(timestampPattern);
-            await RemoveDoublesTimestampPatternsAsync();
-            await DisplayUpdatedTimestampPatternsAsync(timestampPattern);
-            await SaveTimestampPatternsAsync();
         }
 
 
         public async Task RemoveTimestampPatternAsync(ITimestampPattern timestampPattern)
         {
             TimestampPatterns.Remove(timestampPattern);
-            await DisplayUpdatedTimestampPatternsAsync(timestampPattern, true);
-            await SaveTimestampPatternsAsync();
-        }
-
-
-        /// <summary>
-        /// Every removal is displayed one at a time, but the list is saved once at the end.
-        /// </summary>
-        public async Task DeleteTimestampPatternsAsync(ICollection<ITimestampPattern> timestampPatterns)
-        {
-            foreach (ITimestampPattern timestampPattern in timestampPatterns)
-            {
-                TimestampPatterns.Remove(timestampPattern);
-                await DisplayUpdatedTimestampPatternsAsync(timestampPattern, true);
-            }
+            await _modelAdapter.ViewsDisplayTimestampPatternsAsync();
             await SaveTimestampPatternsAsync();
         }
 
@@ -106,8 +77,8 @@ namespace DorsaTia.Logic.MVC
         {
             if (IsLimitationReached(DorsaTiaPage.Guids))
             {
-                dc.ViewsDisplayLimitationAsync(cz);
-                return cz;
+                _modelAdapter.ViewsDisplayLimitationAsync(guidLimitMessage);
+                return guidLimitMessage;
             }
             return null;
         }
@@ -124,14 +95,14 @@ namespace DorsaTia.Logic.MVC
             var clipResult = guidPattern.CreateClip();
             if (clipResult.HasText)
             {
-                CurrentClipboard.CurrentClip = clipResult.Clip;
+                await WriteToClipboardAsync(clipResult.Clip, CurrentClipboardSource.Guids);
             }
         }
 
 
         public async Task GuidShouldBePastedAsync(IGuidPattern guidPattern)
         {
-            await Task.Run(() => Win32API.SendPasteEvent(2));
+            await PasteCurrentClipboardAsync();
             await DisplayTimeSavedAsync();
         }
 
@@ -143,33 +114,10 @@ namespace DorsaTia.Logic.MVC
         }
 
 
-        public async Task AddGuidPatternAsync(IGuidPattern guidPattern)
-        {
-            GuidPatterns.Add(guidPattern);
-            await RemoveDoublesGuidPatternsAsync();
-            await DisplayUpdatedGuidPatternsAsync(guidPattern);
-            await SaveGuidPatternsAsync();
-        }
-
-
         public async Task RemoveGuidPatternAsync(IGuidPattern guidPattern)
         {
             GuidPatterns.Remove(guidPattern);
-            await DisplayUpdatedGuidPatternsAsync(guidPattern, true);
-            await SaveGuidPatternsAsync();
-        }
-
-
-        /// <summary>
-        /// Same as for timestamps: per-item display, single save.
-        /// </summary>
-        public async Task DeleteGuidPatternsAsync(ICollection<IGuidPattern> guidPatterns)
-        {
-            foreach (var gp in guidPatterns)
-            {
-                GuidPatterns.Remove(gp);
-                await DisplayUpdatedGuidPatternsAsync(gp, true);
-            }
+            await _modelAdapter.ViewsDisplayGuidPatternsAsync();
             await SaveGuidPatternsAsync();
         }
 
@@ -191,8 +139,8 @@ namespace DorsaTia.Logic.MVC
             {
                 HistoryFiltered.Clear();
                 FavoritesFiltered.Clear();
-                await DisplayHistoryAsync();
-                await DisplayFavoritesAsync();
+                await _modelAdapter.ViewsDisplayHistoryAsync();
+                await _modelAdapter.ViewsDisplayFavoritesAsync();
                 return true;
             }
             return false;
@@ -210,31 +158,8 @@ namespace DorsaTia.Logic.MVC
             await ResetFavoritesFilterAsync(false);
             await ResetClipTypeFilterAsync(false);
             await ResetTimeFilterAsync(false);
-            await DisplayHistoryAsync();
-            await DisplayFavoritesAsync();
-        }
-
-
-        /// <summary>
-        /// Returns true only when a filter was actually cleared. The refreshViews argument lets
-        /// batch callers defer the redraw.
-        /// </summary>
-        public async Task<bool> ResetTextFilterAsync(bool refreshViews)
-        {
-            if (_TextFilter == string.Empty)
-            {
-                return false;
-            }
-            else
-            {
-                _TextFilter = string.Empty;
-                if (refreshViews)
-                {
-                    await DisplayHistoryAsync();
-                    await DisplayFavoritesAsync();
-                }
-                return true;
-            }
+            await _modelAdapter.ViewsDisplayHistoryAsync();
+            await _modelAdapter.ViewsDisplayFavoritesAsync();
         }
 
 
@@ -243,27 +168,8 @@ namespace DorsaTia.Logic.MVC
             _FavoritesFilter = true;
             await ResetClipTypeFilterAsync(false);
             await ResetTimeFilterAsync(false);
-            await DisplayHistoryAsync();
-            await DisplayFavoritesAsync();
-        }
-
-
-        public async Task<bool> ResetFavoritesFilterAsync(bool refreshViews)
-        {
-            if (_FavoritesFilter == false)
-            {
-                return false;
-            }
-            else
-            {
-                _FavoritesFilter = false;
-                if (refreshViews)
-                {
-                    await DisplayHistoryAsync();
-                    await DisplayFavoritesAsync();
-                }
-                return true;
-            }
+            await _modelAdapter.ViewsDisplayHistoryAsync();
+            await _modelAdapter.ViewsDisplayFavoritesAsync();
         }
 
 
@@ -272,77 +178,35 @@ namespace DorsaTia.Logic.MVC
             _ClipTypeFilter = clipType;
             await ResetFavoritesFilterAsync(false);
             await ResetTimeFilterAsync(false);
-            await DisplayHistoryAsync();
-            await DisplayFavoritesAsync();
-        }
-
-
-        public async Task<bool> ResetClipTypeFilterAsync(bool refreshViews)
-        {
-            if (_ClipTypeFilter == ClipType.All)
-            {
-                return false;
-            }
-            else
-            {
-                _ClipTypeFilter = ClipType.All;
-                if (refreshViews)
-                {
-                    await DisplayHistoryAsync();
-                    await DisplayFavoritesAsync();
-                }
-                return true;
-            }
+            await _modelAdapter.ViewsDisplayHistoryAsync();
+            await _modelAdapter.ViewsDisplayFavoritesAsync();
         }
 
 
         public async Task SetTimeFilterAsync(FilterTimeBase.TimeFilterValues timeFilterValue)
         {
-            _TimeFilter = FilterTimeBase.DateTimeForTimeFilterValue(timeFilterValue);
+            _TimeFilter = timeFilterValue;
             await ResetFavoritesFilterAsync(false);
             await ResetClipTypeFilterAsync(false);
-            await DisplayHistoryAsync();
-            await DisplayFavoritesAsync();
-        }
-
-
-        /// <summary>
-        /// DateTime.MinValue marks the time filter as inactive.
-        /// </summary>
-        public async Task<bool> ResetTimeFilterAsync(bool refreshViews)
-        {
-            if (_TimeFilter == DateTime.MinValue)
-            {
-                return false;
-            }
-            else
-            {
-                _TimeFilter = DateTime.MinValue;
-                if (refreshViews)
-                {
-                    await DisplayHistoryAsync();
-                    await DisplayFavoritesAsync();
-                }
-                return true;
-            }
+            await _modelAdapter.ViewsDisplayHistoryAsync();
+            await _modelAdapter.ViewsDisplayFavoritesAsync();
         }
 
 
 
 
         /// <summary>
-        /// Each save is started on the thread pool and not awaited, so the five saves run
-        /// concurrently and their exceptions are never observed. The returned task is already
-        /// complete and does not mean the data is written.
+        /// Each save is started on the thread pool, so the five saves run concurrently. The
+        /// returned task completes when all of them have written their data.
         /// </summary>
         public Task SaveAsync()
         {
-            Task.Run(() => SavePreferencesAsync());
-            Task.Run(() => SaveHistoryAsync());
-            Task.Run(() => SaveFavoritesAsync());
-            Task.Run(() => SaveTimestampPatternsAsync());
-            Task.Run(() => SaveGuidPatternsAsync());
-            return Task.FromResult(false);
+            return Task.WhenAll(
+            Task.Run(() => SavePreferencesAsync()),
+            Task.Run(() => SaveHistoryAsync()),
+            Task.Run(() => SaveFavoritesAsync()),
+            Task.Run(() => SaveTimestampPatternsAsync()),
+            Task.Run(() => SaveGuidPatternsAsync()));
         }
 
 
@@ -357,7 +221,7 @@ namespace DorsaTia.Logic.MVC
             await LoadFavoritesAsync();
             await LoadTimestampPatternsAsync();
             await LoadGuidPatternsAsync();
-            await Task.FromResult(false);
+            await LoadMetaDataAsync();
         }
 
 
@@ -365,35 +229,35 @@ namespace DorsaTia.Logic.MVC
 
         public void SetStayOnTop(bool yes)
         {
-            cp.StayOnTop = yes;
+            DorsaTiaSettings.StayOnTop = yes;
             ApplyStayOnTop();
         }
 
 
         public void SetWindowMode(bool standard)
         {
-            cp.WindowMode = standard;
+            DorsaTiaSettings.WindowMode = standard;
             ApplyWindowMode();
         }
 
 
         public void SetShortcutsHelpExpanded(bool yes)
         {
-            cp.ShortcutsHelpExpanded = yes;
+            DorsaTiaSettings.ShortcutsHelpExpanded = yes;
             ApplyShortcutsHelpExpanded();
         }
 
 
         public void SetClipboardAutoMonitoring(bool yes)
         {
-            cp.ClipboardAutoMonitoring = yes;
+            DorsaTiaSettings.ClipboardAutoMonitoring = yes;
             ApplyClipboardAutoMonitoring();
         }
 
 
         public void SetHistoryRecording(bool yes)
         {
-            cp.HistoryRecording = yes;
+            DorsaTiaSettings.HistoryRecording = yes;
             ApplyHistoryRecording();
         }
 
@@ -406,11 +270,11 @@ namespace DorsaTia.Logic.MVC
         /// </summary>
         public void ApplyDefaultValues()
         {
-            cp.StayOnTop = Constants.DefaultStayOnTop;
-            cp.WindowMode = Constants.DefaultWindowMode;
-            cp.ShortcutsHelpExpanded = Constants.DefaultShortcutsHelpExpanded;
-            cp.ClipboardAutoMonitoring = Constants.DefaultAutoClipboardMonitoring;
-            cp.HistoryRecording = Constants.DefaultHistoryRecording;
+            DorsaTiaSettings.StayOnTop = Constants.DefaultStayOnTop;
+            DorsaTiaSettings.WindowMode = Constants.DefaultWindowMode;
+            DorsaTiaSettings.ShortcutsHelpExpanded = Constants.DefaultShortcutsHelpExpanded;
+            DorsaTiaSettings.ClipboardAutoMonitoring = Constants.DefaultAutoClipboardMonitoring;
+            DorsaTiaSettings.HistoryRecording = Constants.DefaultHistoryRecording;
             ApplyStayOnTop();
             ApplyWindowMode();
             ApplyShortcutsHelpExpanded();
@@ -421,22 +285,22 @@ namespace DorsaTia.Logic.MVC
 
         public void ApplyStayOnTop()
         {
-            dh = cp.StayOnTop;
-            dc.ViewsApplyStayOnTop(cp.StayOnTop);
+            dh = DorsaTiaSettings.StayOnTop;
+            _modelAdapter.ViewsApplyStayOnTop(DorsaTiaSettings.StayOnTop);
         }
 
 
         public void ApplyWindowMode()
         {
-            di = cp.WindowMode;
-            dc.ViewsApplyWindowMode(cp.WindowMode);
+            di = DorsaTiaSettings.WindowMode;
+            _modelAdapter.ViewsApplyWindowMode(DorsaTiaSettings.WindowMode);
         }
 
 
         public void ApplyShortcutsHelpExpanded()
         {
-            dg = cp.ShortcutsHelpExpanded;
-            dc.ViewsApplyShortcutsHelpExpanded(dg);
+            dg = DorsaTiaSettings.ShortcutsHelpExpanded;
+            _modelAdapter.ViewsApplyShortcutsHelpExpanded(dg);
         }
 
 
@@ -446,17 +310,17 @@ namespace DorsaTia.Logic.MVC
         /// </summary>
         public void ApplyClipboardAutoMonitoring()
         {
-            dd = cp.ClipboardAutoMonitoring;
-            co.AutoMonitoring = dd;
-            co.SimulateClipboardContentChangedAsync();
-            dc.ViewsDisplayClipboardAutoMonitoringState(dd);
+            dd = DorsaTiaSettings.ClipboardAutoMonitoring;
+            _clipboardObserver.AutoMonitoring = dd;
+            _clipboardObserver.SimulateClipboardContentChangedAsync();
+            _modelAdapter.ViewsDisplayClipboardAutoMonitoringState(dd);
         }
 
 
         public void ApplyHistoryRecording()
         {
-            de = cp.HistoryRecording;
-            dc.ViewsDisplayHistoryRecordingState(de);
+            _isHistoryEnabled = DorsaTiaSettings.HistoryRecording;
+            _modelAdapter.ViewsDisplayHistoryRecordingState(_isHistoryEnabled);
         }
 
 
@@ -474,7 +338,7 @@ namespace DorsaTia.Logic.MVC
                 return CurrentClipboard.CurrentClip;
             }
             List<IClip> clips;
-            switch (dm)
+            switch (_currentPage)
             {
                 case DorsaTiaPage.History:
                     clips = HistoryFiltered.ToList();
@@ -529,7 +393,7 @@ namespace DorsaTia.Logic.MVC
         public async Task GenerateGuidAsync()
         {
             IGuidPattern guidPattern = null;
-            if (_FavoritesFilter == true || _TimeFilter != DateTime.MinValue)
+            if (_FavoritesFilter == true || _TimeFilter != FilterTimeBase.TimeFilterValues.All)
             {
                 guidPattern = Constants.EmptyIGuidPattern;
             }
@@ -565,12 +429,12 @@ namespace DorsaTia.Logic.MVC
 
 
         /// <summary>
-        /// The size limits apply only while db is true; otherwise the lists are unbounded. For
-        /// example, with db set, the 999th history entry reaches the limit.
+        /// The size limits apply only while Constants.IsLimited is true; otherwise the lists are unbounded. For
+        /// example, with the limits on, the 999th history entry reaches the limit.
         /// </summary>
         public bool IsLimitationReached(DorsaTiaPage collectionPage)
         {
-            if (db == false)
+            if (Constants.IsLimited == false)
                 return false;
 
             bool isLimitationReached = false;
@@ -628,30 +492,6 @@ namespace DorsaTia.Logic.MVC
 
 
 
-        public async Task ClearHistoryAsync()
-        {
-            // A pending temporary clear of the current clip takes priority: it blanks only the
-            // current clip, and the history stays untouched for this call.
-            if (_isCurrentClipClearedTemporary)
-            {
-                CurrentClipboard.CurrentClip = Constants.EmptyIClip;
-                _isCurrentClipClearedTemporary = false;
-                await DisplayHistoryCurrentClipAsync();
-                return;
-            }
-
-            // Each dequeued image clip has its file deleted through the callback. The view is
-            // refreshed and the history saved only when the clear reports a change.
-            var resultBool = await History.ClearDequeueAsync((ClipImage i) => Win32API.DeleteFile(i.ImageDirectory, i.ImageFileName));
-
-            if (resultBool)
-            {
-                await DisplayHistoryAsync();
-                await SaveHistoryAsync();
-            }
-        }
-
-
         public async Task ClearFavoritesAsync()
         {
             // Each favourite is removed together with its starred instances in the history before
@@ -660,7 +500,7 @@ namespace DorsaTia.Logic.MVC
 
             if (resultRemove.ResultBool)
             {
-                await DisplayFavoritesAsync();
+                await _modelAdapter.ViewsDisplayFavoritesAsync();
                 await SaveFavoritesAsync();
             }
         }
@@ -673,7 +513,7 @@ namespace DorsaTia.Logic.MVC
 
             if (resultClearAdd.ResultBool)
             {
-                await DisplayTimestampPatternsAsync();
+                await _modelAdapter.ViewsDisplayTimestampPatternsAsync();
                 await SaveTimestampPatternsAsync();
             }
         }
@@ -686,7 +526,7 @@ namespace DorsaTia.Logic.MVC
 
             if (resultClearAdd.ResultBool)
             {
-                await DisplayGuidPatternsAsync();
+                await _modelAdapter.ViewsDisplayGuidPatternsAsync();
                 await SaveGuidPatternsAsync();
             }
         }
@@ -699,7 +539,7 @@ namespace DorsaTia.Logic.MVC
         {
             if (MetaData != null)
             {
-                await dc.ViewsDisplayTimeSavedAsync(MetaData.TimeSaved);
+                await _modelAdapter.ViewsDisplayTimeSavedAsync(MetaData.TimeSaved);
             }
             else
             {
@@ -708,71 +548,6 @@ namespace DorsaTia.Logic.MVC
         }
 
 
-        /// <summary>
-        /// Fire-and-forget async void: callers cannot await it or catch its exceptions. The first
-        /// pass deletes an image file when no other history entry shares it; the second pass
-        /// deletes it when the image is referenced at most once in the history.
-        /// </summary>
-        public async void DeleteUnusedImageFilesAsync()
-        {
-            // check if image file in queue
-            await DeletedAsync(CurrentClipboard.CurrentClip);
-            foreach (var clip in History)
-            {
-                await DeletedAsync(clip);
-            }
-            // check if image file in history
-            await HistoryContainsAsync(CurrentClipboard.CurrentClip);
-            foreach (var clip in History)
-            {
-                await HistoryContainsAsync(clip);
-            }
-
-            async Task DeletedAsync(IClip fileToCheck)
-            {
-                if (fileToCheck is ClipImage)
-                {
-                    var clipImage = fileToCheck as ClipImage;
-                    // Skips the clip's own queue index so the clip is not counted as a duplicate
-                    // of itself; a false result means no other entry uses the file.
-                    var result = await History.AnyAsyncSkipClipOnIndex(clipImage, (IClip c) => clipImage.IsEqualTo(c) == true, History.QueueIndexOf(clipImage));
-                    if (result.ResultBool == false)
-                    {
-                        await Task.Run(() => Win32API.DeleteFile(clipImage.ImageDirectory, clipImage.ImageFileName));
-                    }
-                }
-            }
-
-            async Task HistoryContainsAsync(IClip fileToCheck)
-            {
-                if (fileToCheck is ClipImage)
-                {
-                    var clipImage = fileToCheck as ClipImage;
-                    int imageUsedCount = 0;
-                    // The counter lives outside the predicate, so the predicate returns true only
-                    // on the second match. A single reference in the history still leads to the
-                    // delete below.
-                    var result = await History.AnyAsync(
-                        (IClip c) =>
-                        {
-                            if (clipImage.IsEqualTo(c))
-                            {
-                                imageUsedCount++;
-                                if (imageUsedCount > 1)
-                                {
-                                    return true;
-                                }
-                            }
-                            return false;
-                        });
-                    if (result.ResultBool == true)
-                    {
-                        return;
-                    }
-                    await Task.Run(() => Win32API.DeleteFile(clipImage.ImageDirectory, clipImage.ImageFileName));
-                }
-            }
-        }
         #endregion
 
         #endregion
@@ -780,7 +555,7 @@ namespace DorsaTia.Logic.MVC
 
         #region   P A R T I A L
 
-        private void EnqueueCurrentToHistory(IClip current)
+        private void ClearFavoriteReferences(IClip current)
         {
             var isFavoriteCurrent = FavoriteStarShown(current, History);
             if (isFavoriteCurrent != null)
@@ -844,7 +619,7 @@ namespace DorsaTia.Logic.MVC
         }
 
 
-        private void UpdateStarShown(IClip clip)
+        private void UpdateCurrentClip(IClip clip)
         {
             clip.IsFavorite = ClipIsFavorite(clip);
             clip.FavoriteStarShown = clip.IsFavorite;
@@ -852,12 +627,12 @@ namespace DorsaTia.Logic.MVC
         }
 
 
-        private void EnqueueToHistory(IClip clip)
+        private void AddToHistory(IClip clip)
         {
             clip.IsFavorite = ClipIsFavorite(clip);
             clip.FavoriteStarShown = clip.IsFavorite;
             History.Enqueue(clip);
-            ct.ReportAppEvent("clipboard content changed", "history count: ", (string)null, 0);
+            appEventReporter.ReportAppEvent("clipboard content changed", "history count: ", (string)null, 0);
         }
 
 

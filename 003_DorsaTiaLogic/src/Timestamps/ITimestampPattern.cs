@@ -4,7 +4,7 @@ namespace DorsaTia.Logic.Timestamps
 {
     public interface ITimestampPattern : IPattern
     {
-        int NumericHotkey { get; }
+        int NumericHotkey { get; set; }
 
         /// <summary>
         /// A clip holding the current time formatted with the pattern.
