@@ -8,6 +8,9 @@ using MvvmCross.Platform.Platform;
 using MvvmCross.Plugins.File;
 using MvvmCross.Wpf.Platform;
 using Chance.MvvmCross.Plugins.UserInteraction;
+using DorsaTia.AppBase.Patterns;
+using DorsaTia.Logic.Engine;
+using DorsaTia.Win.Common.Engine;
 
 
 public sealed class AppSetup : MvxWpfSetup
@@ -52,6 +55,8 @@ public sealed class AppSetup : MvxWpfSetup
 		Mvx.RegisterSingleton<IMvxFileStore>(fileStore);
 		Mvx.RegisterSingleton<IMvxFileStoreAsync>(fileStore);
 		Mvx.RegisterSingleton<IUserInteraction>(Mvx.IocConstruct<UserInteractionService>);
+		// The engine classes of 003 and 007 (ClipboardManager, ImageDorsaTia) resolve their image store here.
+		IocContainer.Instance.Register<IImageManager, ImageManager>(typeof(IImageManager).FullName).AsSingleton();
 		base.CreatableTypes().EndingWith(StringTable.vt(-1662751927)).AsInterfaces()
 			.RegisterAsLazySingleton();
 		MoveLegacyFile(fileStore);

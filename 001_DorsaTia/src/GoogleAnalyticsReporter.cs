@@ -2,7 +2,6 @@ using System;
 using DorsaTia.AppBase;
 using DorsaTia.AppBase.Feedback;
 using DorsaTia.AppBase.Patterns;
-using DorsaTia.AppBase.System.Windows;
 using GoogleAnalytics;
 
 public sealed class GoogleAnalyticsReporter : IGoogleAnalyticsReporter

@@ -3,8 +3,7 @@ using System.Globalization;
 using System.Windows;
 using DorsaTia.AppBase;
 using DorsaTia.AppBase.Patterns;
-using DorsaTia.AppBase.System.Windows;
-using Size = DorsaTia.AppBase.System.Windows.Size;
+using Size = System.Windows.Size;
 
 public sealed class PlatformInfoProvider : GoogleAnalytics.IPlatformInfoProvider
 {

@@ -83,7 +83,7 @@ public sealed class TrayIconController : IDisposable
         // OnCustomGlobalHotkeyChanged rebuilds this caption with the same format string, so change
         // both together. The lambdas read the handler field at click time, which means hooks added
         // after construction still take effect.
-        _quickSearchCurrentContextMenuItem = new MenuItem(string.Format("Show Clip.VU\n{0}", GetCurrentlyBoundHotkey()), (s, e) => _quickClickHandler?.Invoke(s, e));
+        _quickSearchCurrentContextMenuItem = new MenuItem(string.Format("Show\n{0}", GetCurrentlyBoundHotkey()), (s, e) => _quickClickHandler?.Invoke(s, e));
         // This entry raises the history hook, not the settings hook. The settings hook is raised
         // by the Open entry.
         MenuItem proxySettingsMenuItem = new MenuItem("Clips", (s, e) => _historyClickHandler?.Invoke(s, e));
@@ -472,6 +472,6 @@ public sealed class TrayIconController : IDisposable
     /// </summary>
     private void OnCustomGlobalHotkeyChanged(object sender, ValueChangedEventArgs<string> e)
     {
-        _quickSearchCurrentContextMenuItem.Text = string.Format("Show Clip.VU\n{0}", GetCurrentlyBoundHotkey());
+        _quickSearchCurrentContextMenuItem.Text = string.Format("Show\n{0}", GetCurrentlyBoundHotkey());
     }
 }

@@ -2,7 +2,7 @@ namespace App
 {
     #region Using Directives
 
-    using DorsaTia.Core.Engine;
+    using DorsaTia.Logic.Engine;
     using DorsaTia.Core.Services;
     using DorsaTia.UI.Common;
     using Dropbox.Api;
@@ -76,7 +76,7 @@ namespace App
             // Clipboard changes are ignored until the external browser has been chosen.
             if (this._awaitDiscovery)
             {
-                var clipboardContent = e.Clip.TextContent.ToString();
+                var clipboardContent = e.Clip.Content.ToString();
 
                 // This is a silent probe with showResult false, so unrelated clipboard text shows
                 // no error. Only a matching state leads to the second call, which stores the token

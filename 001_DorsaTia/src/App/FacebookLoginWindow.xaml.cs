@@ -2,7 +2,7 @@ namespace App
 {
 	using System;
 
-	using DorsaTia.Core.Engine;
+	using DorsaTia.Logic.Engine;
 	using DorsaTia.Core.Services;
 	using DorsaTia.UI.Common;
 	using System.Dynamic;
@@ -232,7 +232,7 @@ namespace App
 				return;
 			}
 
-			var clipboardContent = e.Clip.TextContent.ToString();
+			var clipboardContent = e.Clip.Content.ToString();
 
 			// Probes first so unrelated clipboard text produces no error message.
 			var result = await this.TryProcessUrl(clipboardContent, false);

@@ -357,6 +357,7 @@ namespace App.Desktop
         private static void RegisterViews()
         {
             Mvx.Resolve<IMvxViewsContainer>().Add<HomeViewModel, DorsaTia.Windows.Desktop.Views.HomeView>();
+            Mvx.Resolve<IMvxViewsContainer>().Add<SettingsViewModel, DorsaTia.Windows.Desktop.Views.SettingsView>();
         }
 
         private static void StartApp()
@@ -601,8 +602,8 @@ namespace App.Desktop
         }
 
         /// <summary>
-        /// Runs once: the clipboard is switched off, the tray icon removed, the database unmounted
-        /// and the bug-reporting session closed, then the process is killed even if a step threw.
+        /// Runs once: the clipboard is switched off, the tray icon removed and the database
+        /// unmounted, then the process is killed even if a step threw.
         /// </summary>
         private void ShutDownAbruptly()
         {
@@ -616,7 +617,6 @@ namespace App.Desktop
                 _clipboardService?.SwitchAsync(false);
                 _trayIcon?.Dispose();
                 _localDatabase?.Unmount();
-                BugSenseHandler.Instance.CloseSession();
             }
             catch (Exception ex)
             {

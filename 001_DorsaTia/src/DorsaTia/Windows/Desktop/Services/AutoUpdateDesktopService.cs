@@ -3,6 +3,7 @@
 using System;
 using System.Threading.Tasks;
 using DorsaTia.Core.Services;
+using DorsaTia.Product;
 using DorsaTia.UI.Common.AutoUpdate;
 using DorsaTia.Windows.Common.Licensing;
 
@@ -19,7 +20,7 @@ namespace DorsaTia.Windows.Desktop.Services
         {
             this.browsingService = browsingService;
             var desktopLicensingService = (LicensingDesktopService)licensingService;
-            autoUpdater = new AutoUpdater(ApplicationConstants.UpdateAppSourceUrl, desktopLicensingService.LicensingSettings, desktopLicensingService.LicensingManager, analyticsService);
+            autoUpdater = new AutoUpdater(ProductInfo.AutoUpdateInfoUrl, desktopLicensingService.LicensingSettings, desktopLicensingService.LicensingManager, analyticsService);
         }
 
         public override async Task<bool> CheckForUpdatesAsync()
@@ -42,7 +43,7 @@ namespace DorsaTia.Windows.Desktop.Services
 
         public override void Update()
         {
-            browsingService.TryToOpenUrl(ApplicationConstants.UpdateAppUrl);
+            browsingService.TryToOpenUrl(ProductInfo.DownloadsUrl);
         }
 
         Version IAutoUpdateService.NewVersion { get { return base.NewVersion; } }

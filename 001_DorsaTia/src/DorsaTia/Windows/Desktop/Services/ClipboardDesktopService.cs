@@ -3,12 +3,12 @@
 using System;
 using System.Threading.Tasks;
 using System.Windows;
-using DorsaTia.Core.Base;
+using DorsaTia.Logic.Base;
 using DorsaTia.Core.Data;
-using DorsaTia.Core.Engine;
+using DorsaTia.Logic.Engine;
 using DorsaTia.Core.Services;
-using DorsaTia.Windows.Common.Engine;
-using PeltaTia.Com.System.Threading.Tasks;
+using DorsaTia.Win.Common.Engine;
+using JanZeman.Com.System.Threading.Tasks;
 
 #endregion
 
@@ -24,7 +24,7 @@ namespace DorsaTia.Windows.Desktop.Services
 
         public ClipboardDesktopService(IImageService imageService, IIconService iconService, ISettingsService settings, ILimitationService limitationService)
         {
-            clipboardManager = new ClipboardManager(imageService, iconService, settings, limitationService);
+            clipboardManager = new ClipboardManager();
             clipboardManager.ClipboardContentChanged += OnClipboardContentChanged;
         }
 
@@ -44,7 +44,7 @@ namespace DorsaTia.Windows.Desktop.Services
 
         public Task WriteClipToClipboardAsync(IClip clip, bool fireClipboardChanged = true)
         {
-            return clipboardManager.WriteClipToClipboardAsync(clip, fireClipboardChanged);
+            return clipboardManager.WriteClipToClipboardAsync(clip, !fireClipboardChanged);
         }
 
         public Task ClearClipboardAsync()
@@ -59,7 +59,7 @@ namespace DorsaTia.Windows.Desktop.Services
 
             if (ClipboardContentChanged != null)
             {
-                ClipboardContentChanged(this, new ClipboardContentChangedEventArgs(clip, false));
+                ClipboardContentChanged(this, new ClipboardContentChangedEventArgs(clip));
             }
         }
 

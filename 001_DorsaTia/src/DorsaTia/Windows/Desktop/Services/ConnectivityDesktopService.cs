@@ -3,7 +3,6 @@
 using System;
 using System.Threading.Tasks;
 using DorsaTia.Core.Services;
-using DorsaTia.Engines;
 
 #endregion
 

@@ -4,7 +4,7 @@ using System.Dynamic;
 using App;
 using DorsaTia.Core.Services;
 using Facebook;
-using PeltaTia.Com.System;
+using JanZeman.Com.System;
 using System.Linq;
 
 namespace DorsaTia.Windows.Desktop.Services

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 using DorsaTia.Core.Services;
-using DorsaTia.Windows.Common.Native;
+using DorsaTia.Win.Common.Native;
 using MvvmCross.Plugins.File;
 
 namespace DorsaTia.Windows.Desktop.Services

@@ -1,10 +1,10 @@
 using System;
-using PeltaTia.Com.System;
+using JanZeman.Com.System;
 using System.Drawing;
 using System.IO;
 using DorsaTia.Core.Services;
-using DorsaTia.Windows.Common.Engine;
-using DorsaTia.Windows.Common.Native;
+using DorsaTia.Win.Common.Engine;
+using DorsaTia.Win.Common.Native;
 using MvvmCross.Platform;
 using DorsaTia.Core;
 
@@ -31,7 +31,7 @@ namespace DorsaTia.Windows.Desktop.Services
             // Lowercasing first means differently cased names for one process share the same cache
             // files.
             processName = NativeMethods.GetWindowProcessName32(windowHandle).ToLowerInvariant().UppercaseFirst();
-            processFilename = ProcessManager.GetMainModuleFilepath(processId);
+            processFilename = System.Diagnostics.Process.GetProcessById(processId).MainModule.FileName;
 
             return GetIcon(iconSize, iconColorMode, processName, processFilename);
         }

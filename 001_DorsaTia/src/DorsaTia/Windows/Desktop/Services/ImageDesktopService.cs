@@ -1,5 +1,5 @@
 using DorsaTia.Core.Services;
-using DorsaTia.Core.Types;
+using DorsaTia.Logic.Types;
 using System;
 using System.Threading.Tasks;
 using System.Collections.Generic;

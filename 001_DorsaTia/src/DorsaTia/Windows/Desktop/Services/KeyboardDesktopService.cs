@@ -1,5 +1,5 @@
 using DorsaTia.Core.Services;
-using DorsaTia.Windows.Common.Engine;
+using DorsaTia.Win.Common.Engine;
 using System;
 using System.Windows.Forms;
 
@@ -22,9 +22,9 @@ namespace DorsaTia.Windows.Desktop.Services
             keyboardHook.CtrlTriplePressed += (sender, args) => FireCtrlTriplePressed();
             keyboardHook.CtrlHoldDown += (sender, args) => FireCtrlHoldDown();
             keyboardHook.CtrlReleased += (sender, args) => FireCtrlReleased();            
-            keyboardHook.CtrlLetterHoldDown += (sender, args) =>
+            keyboardHook.CtrlLetterLong += (sender, args) =>
             {
-                if (args.KeyVirtualWin32 == Keys.C)
+                if (args.Key == Keys.C)
                 {
                     FireCtrlCHoldDown();
                 }

@@ -4,7 +4,8 @@ using System.Threading.Tasks;
 using Chance.MvvmCross.Plugins.UserInteraction;
 using DorsaTia.Core.Licensing;
 using DorsaTia.Core.Services;
-using DorsaTia.Windows.Common.Engine;
+using DorsaTia.Win.Common.Engine;
+using DorsaTia.Win.Common.Licensing;
 using DorsaTia.Windows.Common.Licensing;
 using MvvmCross.Plugins.File;
 

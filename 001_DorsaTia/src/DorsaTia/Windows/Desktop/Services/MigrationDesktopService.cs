@@ -3,12 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using DorsaTia.Core.Base;
+using DorsaTia.Logic;
+using DorsaTia.Logic.Base;
 using DorsaTia.Core.Data;
 using DorsaTia.Core.Services;
-using DorsaTia.Core.Timestamps;
-using DorsaTia.Core.Types;
+using DorsaTia.Logic.Timestamps;
 using DorsaTia.UI.Common;
+using DorsaTia.Win.Common.Engine;
 using DorsaTia.Windows.Common.Engine;
 using DorsaTia.Windows.Common.Licensing;
 
@@ -84,7 +85,7 @@ namespace DorsaTia.Windows.Desktop.Services
         public override async Task<List<GuidPatternEntry>> GetVersion3GuidPatternsAsync()
         {
             var deserializedPatterns = await 
-                dorsaTiaSerializer.DeserializeAsync<SortableCollection<DorsaTia.Core.Guids.GuidPattern>>("guidPatterns", "guidPatterns.dc.txt");
+                dorsaTiaSerializer.DeserializeAsync<SortableCollection<DorsaTia.Logic.Guids.GuidPattern>>("guidPatterns", "guidPatterns.dc.txt");
             return MigrateVersion3GuidPatterns(deserializedPatterns);
         }
 
@@ -109,10 +110,10 @@ namespace DorsaTia.Windows.Desktop.Services
             {
                 // Null clips and clips without text are skipped; clips longer than 10000
                 // characters are skipped as well.
-                var textContent = clip == null ? null : clip.TextContent;
+                var textContent = clip == null ? null : clip.Content?.ToString();
 
                 //MAKE SURE ClipEntry CAN BE SAVED TO SQLITE
-                if (textContent != null && clip.TextContent.Length <= 10000) 
+                if (textContent != null && textContent.Length <= 10000) 
                 {
                     var imageClip = clip as ClipImage;
                     if(imageClip != null)
@@ -138,17 +139,17 @@ namespace DorsaTia.Windows.Desktop.Services
             return clipEntries;
         }
 
-        private static List<TimestampPatternEntry> MigrateVersion3TimestampPatterns(IEnumerable<ITimestampPattern> version3Patterns)
+        private static List<TimestampPatternEntry> MigrateVersion3TimestampPatterns(IEnumerable<TimestampPattern> version3Patterns)
         {
             var patternEntries = new List<TimestampPatternEntry>();
             if(version3Patterns == null)
                 return patternEntries;
 
             // AddRange enumerates the Select at once, so every pattern is converted before the
-            // list is returned. Each gets a null third argument and a null look-forward value.
+            // list is returned. Each gets a null look-forward value.
             patternEntries.AddRange(version3Patterns.Select((s) => 
                              {
-                                 var newPattern = new DorsaTia.Core.Timestamps.TimestampPattern(s.Content, s.Nickname, null);
+                                 var newPattern = new DorsaTia.Logic.Timestamps.TimestampPattern(s.Pattern, s.FriendlyName);
                                  int? lookForwardValue = null;
                                  var patternEntry = new TimestampPatternEntry(newPattern,lookForwardValue);
                                  return patternEntry;
@@ -156,18 +157,17 @@ namespace DorsaTia.Windows.Desktop.Services
             return patternEntries;
         }
 
-        private static List<GuidPatternEntry> MigrateVersion3GuidPatterns(IEnumerable<DorsaTia.Core.Guids.IGuidPattern> version3Patterns)
+        private static List<GuidPatternEntry> MigrateVersion3GuidPatterns(IEnumerable<DorsaTia.Logic.Guids.GuidPattern> version3Patterns)
         {
             var patternEntries = new List<GuidPatternEntry>();
             if(version3Patterns == null)
                 return patternEntries;
 
                                              // Same conversion as for timestamp patterns: null
-                                             // third argument and null look-forward value for
-                                             // every entry.
+                                             // look-forward value for every entry.
                                              patternEntries.AddRange(version3Patterns.Select((s) => 
                              {
-                                 var newPattern = new DorsaTia.Core.Guids.GuidPattern(s.Content, s.Nickname, null);
+                                 var newPattern = new DorsaTia.Logic.Guids.GuidPattern(s.Pattern, s.FriendlyName);
                                  int? lookForwardValue = null;
                                  var patternEntry = new GuidPatternEntry(newPattern, lookForwardValue);
                                  return patternEntry;

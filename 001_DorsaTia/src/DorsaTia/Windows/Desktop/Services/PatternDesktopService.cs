@@ -1,7 +1,7 @@
-using DorsaTia.Core.Base;
-using DorsaTia.Core.Guids;
+using DorsaTia.Logic.Base;
+using DorsaTia.Logic.Guids;
 using DorsaTia.Core.Services;
-using DorsaTia.Core.Timestamps;
+using DorsaTia.Logic.Timestamps;
 using DorsaTia.UI.Common.Dialogs;
 using System.Windows.Forms;
 

@@ -1,10 +1,10 @@
 using BugSense;
-using BugSense.Core.TinyJson;
 using DorsaTia.Core.Exceptions;
+using DorsaTia.Logic.Exceptions;
 using DorsaTia.Core.Services;
-using DorsaTia.Windows.Common.Engine;
+using DorsaTia.Win.Common.Engine;
 using DorsaTia.Windows.Common.Licensing;
-using PeltaTia.Com.System;
+using JanZeman.Com.System;
 using MvvmCross.Platform;
 using System;
 using System.Threading.Tasks;

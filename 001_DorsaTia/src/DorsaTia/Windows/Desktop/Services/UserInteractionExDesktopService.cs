@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 using DorsaTia.Core.Services;
 using DorsaTia.UI.Common.Dialogs;
-using PeltaTia.Com.System.Threading.Tasks;
+using JanZeman.Com.System.Threading.Tasks;
 using DorsaTia.Windows.Common;
 using System;
 

@@ -1,9 +1,8 @@
 using System;
 using System.Diagnostics;
-using DorsaTia.UI.CrossCutting.Enums;
 using DorsaTia.Core.Services;
-using DorsaTia.Windows.Common.Engine;
-using DorsaTia.Windows.Common.Native;
+using DorsaTia.Win.Common.Engine;
+using DorsaTia.Win.Common.Native;
 
 namespace DorsaTia.Windows.Desktop.Services
 {

@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Chance.MvvmCross.Plugins.UserInteraction;
 using DorsaTia.UI.Common;
-using PeltaTia.Com;
+using JanZeman.Com;
 using MvvmCross.Platform;
 using DorsaTia.UI.Common.CustomControls;
 using Xceed.Wpf.Toolkit;

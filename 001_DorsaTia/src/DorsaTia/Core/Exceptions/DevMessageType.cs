@@ -1,0 +1,8 @@
+namespace DorsaTia.Core.Exceptions
+{
+    public enum DevMessageType
+    {
+        Warning,
+        Error
+    }
+}

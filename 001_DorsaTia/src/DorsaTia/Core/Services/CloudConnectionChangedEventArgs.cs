@@ -1,0 +1,14 @@
+using System;
+
+namespace DorsaTia.Core.Services
+{
+    public class CloudConnectionChangedEventArgs : EventArgs
+    {
+        public CloudConnectionChangedEventArgs(bool connected)
+        {
+            Connected = connected;
+        }
+
+        public bool Connected { get; private set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace DorsaTia.Core.Services
+{
+    public enum HotkeyError
+    {
+        None,
+        AlreadyRegistered,
+        RegistrationFailed,
+        UnregistrationFailed,
+        InvalidName
+    }
+}

@@ -1,0 +1,7 @@
+namespace DorsaTia.Core.Services
+{
+    public interface IAutoStartService
+    {
+        bool IsEnabled { get; set; }
+    }
+}

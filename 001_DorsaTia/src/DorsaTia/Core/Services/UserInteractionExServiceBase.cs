@@ -1,0 +1,6 @@
+namespace DorsaTia.Core.Services
+{
+    public abstract class UserInteractionExServiceBase
+    {
+    }
+}

@@ -1,0 +1,65 @@
+using DorsaTia.Core.Services;
+using MvvmCross.Core.ViewModels;
+using CoreResources = DorsaTia.Core.Properties.Resources;
+
+namespace DorsaTia.Core.ViewModels
+{
+    public class LicenseViewModel : MvxViewModel
+    {
+        public enum Actions
+        {
+            None,
+            EnterKey,
+            Trial
+        }
+
+        private readonly ILicensingService licensingService;
+        private Actions focusedAction;
+        private string status;
+
+        public LicenseViewModel(ILicensingService licensingService)
+        {
+            this.licensingService = licensingService;
+            EnterKeyCommand = new MvxCommand(() => ShowViewModel<EnterLicenseViewModel>());
+            TryCommand = new MvxCommand(ActivateTrial);
+            RelaxLimitationsCommand = new MvxCommand(() => ShowViewModel<RelaxLimitationsViewModel>());
+        }
+
+        public string WindowTitle
+        {
+            get { return CoreResources.License_WindowTitle; }
+        }
+
+        /// <summary>
+        /// The action whose button has the keyboard focus.
+        /// </summary>
+        public Actions FocusedAction
+        {
+            get { return focusedAction; }
+            set { SetProperty(ref focusedAction, value); }
+        }
+
+        public IMvxCommand EnterKeyCommand { get; private set; }
+        public IMvxCommand TryCommand { get; private set; }
+        public IMvxCommand RelaxLimitationsCommand { get; private set; }
+
+        /// <summary>
+        /// The licence status after the last action.
+        /// </summary>
+        public string Status
+        {
+            get { return status; }
+            private set { SetProperty(ref status, value); }
+        }
+
+        /// <summary>
+        /// Asks the licence server for a trial licence, then shows the licence status.
+        /// </summary>
+        private async void ActivateTrial()
+        {
+            await licensingService.ActivateLicenseAsync();
+            await licensingService.ValidateLicenseAsync();
+            Status = licensingService.LicenseStatusDescription;
+        }
+    }
+}
