@@ -10,4 +10,9 @@ public static class StringTable
     {
         return id.ToString(CultureInfo.InvariantCulture);
     }
+
+    public static string kr(int id)
+    {
+        return id.ToString(CultureInfo.InvariantCulture);
+    }
 }

@@ -1,8 +1,9 @@
 using DorsaTia.Core;
 using DorsaTia.Core.Exceptions;
+using DorsaTia.Logic.Exceptions;
 using DorsaTia.Core.Services;
 using DorsaTia.UI.Common;
-using DorsaTia.Windows.Common.Native;
+using DorsaTia.Win.Common.Native;
 using MvvmCross.Platform;
 using SQLite;
 using System;
@@ -40,7 +41,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                ((MainApplication)System.Windows.Application.Current).ReportException(ex);
+                ((Desktop.DesktopApp)System.Windows.Application.Current).HandleException(ex);
             }
         }
 
@@ -85,13 +86,13 @@ namespace App
         {
             base.OnInitialized(e);
             // Applied both at initialization and on each render.
-            RenderWorkarounds.PreventMinimizeWhenDoubleClicked(this);
+            RenderWorkarounds.DisableContentRenderingOptimization(this);
         }
 
         protected override void OnRender(System.Windows.Media.DrawingContext drawingContext)
         {
             base.OnRender(drawingContext);
-            RenderWorkarounds.PreventMinimizeWhenDoubleClicked(this);
+            RenderWorkarounds.DisableContentRenderingOptimization(this);
         }
 
         protected override void OnSourceInitialized(EventArgs e)

@@ -3,15 +3,12 @@ using System.Linq;
 using System.ComponentModel;
 using System.Threading;
 using System.Windows;
-using DorsaTia.Core.Messages;
 using DorsaTia.Core.Services;
 using DorsaTia.UI.Common;
 using DorsaTia.Win.Common.Native;
-using DorsaTia.Win.Common.Services;
 using System.Windows.Interop;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
-using MvvmCross.Plugins.Messenger;
 
 namespace Overlay
 {

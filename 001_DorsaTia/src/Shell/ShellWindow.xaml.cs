@@ -1,7 +1,7 @@
 using DorsaTia.Core.Services;
 using DorsaTia.UI.Common;
 using DorsaTia.Win.Common.Native;
-using PeltaTia.Com.Generic.System.Threading.Tasks;
+using JanZeman.Com.Generic.System.Threading.Tasks;
 using MvvmCross.Platform;
 using System;
 using System.Collections.Generic;
@@ -33,7 +33,7 @@ namespace Shell
             }
             catch (Exception ex)
             {
-                ((MainApplication)Application.Current).HandleExceptionAsync(ex).FireAndForget(null);
+                ((App.Desktop.DesktopApp)Application.Current).HandleException(ex);
             }
         }
 
@@ -144,7 +144,7 @@ namespace Shell
             }
             catch (Exception ex)
             {
-                reportingService.ReportWarningAsync(ex);
+                reportingService.ReportBugAsync(ex);
             }
         }
 
@@ -161,7 +161,7 @@ namespace Shell
             }
             catch (Exception ex)
             {
-                reportingService.ReportWarningAsync(ex);
+                reportingService.ReportBugAsync(ex);
             }
         }
 
@@ -192,14 +192,14 @@ namespace Shell
 
         public bool IsWithinWorkingArea()
         {
-            IEnumerable<ScreenWithBounds<System.Windows.Forms.Screen, System.Drawing.Rectangle>> screensWithBounds =
+            IEnumerable<Tuple<System.Windows.Forms.Screen, System.Drawing.Rectangle>> screensWithBounds =
                 System.Windows.Forms.Screen.AllScreens.Select(screen => PairWithBounds(screen));
             // True if at least one screen's working area fully contains the window rectangle. For
             // example, an 800x600 window at (100,100) fits a 1920x1040 area, but at Left=1500 its
             // right edge reaches 2300 and it does not.
             return screensWithBounds
-                .Where(pair => pair.baj().WorkingArea.Contains(pair.bak()))
-                .Select(pair => pair.baj())
+                .Where(pair => pair.Item1.WorkingArea.Contains(pair.Item2))
+                .Select(pair => pair.Item1)
                 .Any();
         }
 
@@ -211,10 +211,10 @@ namespace Shell
                 keyboardService.CtrlCHoldDown -= OnCtrlCHoldDown;
         }
 
-        private ScreenWithBounds<System.Windows.Forms.Screen, System.Drawing.Rectangle> PairWithBounds(System.Windows.Forms.Screen screen)
+        private Tuple<System.Windows.Forms.Screen, System.Drawing.Rectangle> PairWithBounds(System.Windows.Forms.Screen screen)
         {
             // Left, Top, Width and Height are truncated to int, so 10.7 becomes 10.
-            return new ScreenWithBounds<System.Windows.Forms.Screen, System.Drawing.Rectangle>(screen,
+            return new Tuple<System.Windows.Forms.Screen, System.Drawing.Rectangle>(screen,
                 new System.Drawing.Rectangle((int)Left, (int)Top, (int)Width, (int)Height));
         }
     }

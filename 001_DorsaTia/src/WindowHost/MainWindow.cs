@@ -9,14 +9,15 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using DorsaTia.Core;
 using DorsaTia.Core.Exceptions;
+using DorsaTia.Logic.Exceptions;
 using DorsaTia.Core.Services;
 using DorsaTia.UI.Common;
-using DorsaTia.Windows.Common.Native;
+using DorsaTia.Win.Common.Native;
 using MvvmCross.Platform;
 
 namespace WindowHost
 {
-    public sealed class MainWindow : DraggableWindow, System.Windows.Markup.IComponentConnector
+    public sealed partial class MainWindow : DraggableWindow
     {
         // ReSharper disable once InconsistentNaming
         private static FieldInfo _menuDropAlignmentField;
@@ -37,7 +38,6 @@ namespace WindowHost
 
         private IntPtr _windowHandle;
         private bool _isClosing;
-        private bool _isInitializeComponentCalled;
 
         public MainWindow()
         {
@@ -49,11 +49,11 @@ namespace WindowHost
 
                 System.Windows.Forms.Application.EnableVisualStyles();
 
-                Title = Strings.ApplicationName;
+                Title = global::DorsaTia.Windows.Common.App.Common.Name;
             }
             catch (Exception e)
             {
-                ((ApplicationHost)Application.Current).HandleGlobalUnhandledException(e);
+                ((App.Desktop.DesktopApp)Application.Current).HandleException(e);
             }
         }
 
@@ -108,14 +108,14 @@ namespace WindowHost
         {
             base.OnInitialized(e);
 
-            WindowRegistry.SetNoActivate(this);
+            RenderWorkarounds.DisableContentRenderingOptimization(this);
         }
 
         protected override void OnRender(DrawingContext drawingContext)
         {
             base.OnRender(drawingContext);
 
-            WindowRegistry.SetNoActivate(this);
+            RenderWorkarounds.DisableContentRenderingOptimization(this);
         }
 
         protected override void OnSourceInitialized(EventArgs e)
@@ -412,7 +412,7 @@ namespace WindowHost
             {
                 switch (_settings.DesktopUi)
                 {
-                    case DesktopUi.Normal:
+                    case DesktopUi.Default:
                         _settings.DesktopLeft = Left;
                         _settings.DesktopTop = Top;
                         _settings.DesktopWidth = Width;
@@ -432,29 +432,6 @@ namespace WindowHost
             }
         }
 
-        [System.Diagnostics.DebuggerNonUserCode]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent()
-        {
-            if (_isInitializeComponentCalled)
-            {
-                return;
-            }
-            _isInitializeComponentCalled = true;
-            
-            System.Uri resourceLocater = new System.Uri("/DorsaTia;component/app/main_window.xaml", System.UriKind.Relative);
-            
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-        }
-        
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.ComponentModel.EditorBrowsableAttribute(EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-        {
-           _isInitializeComponentCalled = true;
-        }
-        
         private void EnableCtrlCHoldDownChanged(object sender,
             ValueChangedEventArgs<bool> valueChangedEventArgs)
         {

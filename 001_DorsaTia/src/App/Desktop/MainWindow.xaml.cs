@@ -7,14 +7,15 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using DorsaTia.Core;
 using DorsaTia.Core.Exceptions;
+using DorsaTia.Logic.Exceptions;
 using DorsaTia.Core.Services;
 using DorsaTia.UI.Common;
-using DorsaTia.Windows.Common.Native;
+using DorsaTia.Win.Common.Native;
 using MvvmCross.Platform;
 
 namespace App.Desktop
 {
-  public sealed class MainWindow : DraggableWindow, System.Windows.Markup.IComponentConnector
+  public sealed partial class MainWindow : DraggableWindow
   {
     private static FieldInfo menuDropAlignmentField;
 
@@ -23,7 +24,6 @@ namespace App.Desktop
     private IHotkeyService _hs;
     private IKeyboardService _ks;
     private IntPtr _handle;
-    private bool _contentLoaded;
 
     public MainWindow()
     {
@@ -37,7 +37,7 @@ namespace App.Desktop
       }
       catch (Exception ex)
       {
-        ((DesktopApplication)Application.Current).HandleUnhandledException(ex);
+        ((DesktopApp)Application.Current).HandleException(ex);
       }
     } // MainWindow
 
@@ -71,14 +71,14 @@ namespace App.Desktop
     {
       base.OnInitialized(e);
       
-      WindowAppearance.Apply(this);
+      RenderWorkarounds.DisableContentRenderingOptimization(this);
     } // OnInitialized
 
     protected override void OnRender(DrawingContext dc)
     {
       base.OnRender(dc);
 
-      WindowAppearance.Apply(this);
+      RenderWorkarounds.DisableContentRenderingOptimization(this);
     } // OnRender
 
     protected override void OnSourceInitialized(EventArgs e)
@@ -342,7 +342,7 @@ namespace App.Desktop
 
         switch (desktopUi)
         {
-          case DesktopUi.Full:
+          case DesktopUi.Default:
             _ss.DesktopLeft = Left;
             _ss.DesktopTop = Top;
             _ss.DesktopWidth = Width;
@@ -362,27 +362,6 @@ namespace App.Desktop
         BugHandler.Report(sqlException, axmlOrPowerConfigurationSettings);
       }
     } // SaveDesktopBounds
-
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-    [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    public void InitializeComponent()
-    {
-      if (_contentLoaded)
-        return;
-
-      _contentLoaded = true;
-      var resourceLocater = new Uri(StringResolver.Get(-1457202290), UriKind.Relative);
-
-      Application.LoadComponent(this, resourceLocater);
-    } // InitializeComponent
-
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-    [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    void System.Windows.Markup.IComponentConnector.Connect(int _, object target)
-    {
-      _contentLoaded = true;
-    } // Connect
 
     private void Stay_Handler(object sender, ValueChangedEventArgs<bool> e)
     {

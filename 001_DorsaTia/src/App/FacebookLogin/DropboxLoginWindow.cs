@@ -42,7 +42,7 @@ namespace App.FacebookLogin
             {
                 if (_isLogin)
                 {
-                    var accessToken = e.Clip.TextContent.ToString();
+                    var accessToken = e.Clip.Content.ToString();
                     await finishAuthorize(accessToken);
                 }
             };

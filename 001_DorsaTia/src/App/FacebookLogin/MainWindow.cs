@@ -1,5 +1,6 @@
 using DorsaTia.Core;
 using DorsaTia.Core.Exceptions;
+using DorsaTia.Logic.Exceptions;
 using DorsaTia.Core.Services;
 using DorsaTia.UI.Common;
 using DorsaTia.Win.Common.Native;
@@ -20,7 +21,7 @@ using System.Windows.Media;
 
 namespace App.FacebookLogin
 {
-	public sealed class MainWindow : DraggableWindow, System.Windows.Markup.IComponentConnector
+	public sealed partial class MainWindow : DraggableWindow
 	{
 		private ISettingsService settingsService;
 
@@ -34,8 +35,6 @@ namespace App.FacebookLogin
 
 		private bool closingRequested;
 
-		private bool contentLoaded;
-
 		public MainWindow()
 		{
 			try
@@ -46,7 +45,7 @@ namespace App.FacebookLogin
 			}
 			catch (System.Exception exception)
 			{
-				((DesktopApp)System.Windows.Application.Current).ReportCrash(exception);
+				((Desktop.DesktopApp)System.Windows.Application.Current).HandleException(exception);
 			}
 		}
 
@@ -81,13 +80,13 @@ namespace App.FacebookLogin
 		protected override void OnInitialized(System.EventArgs e)
 		{
 			base.OnInitialized(e);
-			StartupTasks.art(this);
+			RenderWorkarounds.DisableContentRenderingOptimization(this);
 		}
 
 		protected override void OnRender(System.Windows.Media.DrawingContext drawingContext)
 		{
 			base.OnRender(drawingContext);
-			StartupTasks.art(this);
+			RenderWorkarounds.DisableContentRenderingOptimization(this);
 		}
 
 		protected override void OnSourceInitialized(System.EventArgs e)
@@ -240,9 +239,9 @@ namespace App.FacebookLogin
 
 		private bool IsOnAnyScreen()
 		{
-			IEnumerable<ScreenBoundsPair<System.Windows.Forms.Screen, Rectangle>> pairs = System.Linq.Enumerable.Select<System.Windows.Forms.Screen, ScreenBoundsPair<System.Windows.Forms.Screen, Rectangle>>(System.Windows.Forms.Screen.AllScreens, (System.Windows.Forms.Screen screen) => new ScreenBoundsPair<System.Windows.Forms.Screen, Rectangle>(screen, new Rectangle((int)base.Left, (int)base.Top, (int)base.Width, (int)base.Height)));
-			IEnumerable<ScreenBoundsPair<System.Windows.Forms.Screen, Rectangle>> source = System.Linq.Enumerable.Where<ScreenBoundsPair<System.Windows.Forms.Screen, Rectangle>>(pairs, (ScreenBoundsPair<System.Windows.Forms.Screen, Rectangle> pair) => pair.azd().WorkingArea.Contains(pair.aze()));
-			bool result = System.Linq.Enumerable.Any<System.Windows.Forms.Screen>(System.Linq.Enumerable.Select<ScreenBoundsPair<System.Windows.Forms.Screen, Rectangle>, System.Windows.Forms.Screen>(source, (ScreenBoundsPair<System.Windows.Forms.Screen, Rectangle> pair) => pair.azd()));
+			IEnumerable<Tuple<System.Windows.Forms.Screen, Rectangle>> pairs = System.Linq.Enumerable.Select<System.Windows.Forms.Screen, Tuple<System.Windows.Forms.Screen, Rectangle>>(System.Windows.Forms.Screen.AllScreens, (System.Windows.Forms.Screen screen) => new Tuple<System.Windows.Forms.Screen, Rectangle>(screen, new Rectangle((int)base.Left, (int)base.Top, (int)base.Width, (int)base.Height)));
+			IEnumerable<Tuple<System.Windows.Forms.Screen, Rectangle>> source = System.Linq.Enumerable.Where<Tuple<System.Windows.Forms.Screen, Rectangle>>(pairs, (Tuple<System.Windows.Forms.Screen, Rectangle> pair) => pair.Item1.WorkingArea.Contains(pair.Item2));
+			bool result = System.Linq.Enumerable.Any<System.Windows.Forms.Screen>(System.Linq.Enumerable.Select<Tuple<System.Windows.Forms.Screen, Rectangle>, System.Windows.Forms.Screen>(source, (Tuple<System.Windows.Forms.Screen, Rectangle> pair) => pair.Item1));
 			return result;
 		}
 
@@ -325,26 +324,6 @@ namespace App.FacebookLogin
 			{
 				BugHandler.Report(exception, true, true, LocalizedStrings.asu(1017257998));
 			}
-		}
-
-		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		[DebuggerNonUserCode]
-		public void InitializeComponent()
-		{
-			if (this.contentLoaded)
-			{
-				return;
-			}
-			this.contentLoaded = true;
-			System.Windows.Application.LoadComponent(this, new System.Uri(LocalizedStrings.asu(1017258475), System.UriKind.Relative));
-		}
-
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		[DebuggerNonUserCode]
-		void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-		{
-			this.contentLoaded = true;
 		}
 
 		private void OnEnableTripleCtrlChanged(object sender, DorsaTia.Core.Services.ValueChangedEventArgs<bool> e)

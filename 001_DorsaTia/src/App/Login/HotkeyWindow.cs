@@ -11,6 +11,7 @@ using System.Windows.Forms;
 using System.Windows.Interop;
 using System.Windows.Markup;
 using DorsaTia.Core.Exceptions;
+using DorsaTia.Logic.Exceptions;
 using DorsaTia.Core.Services;
 using DorsaTia.UI.Common;
 using DorsaTia.Win.Common.Native;
@@ -21,7 +22,7 @@ using IWin32Window = System.Windows.Interop.IWin32Window;
 
 namespace App.Login
 {
-    public sealed class HotkeyWindow : DraggableWindow, IComponentConnector
+    public sealed partial class HotkeyWindow : DraggableWindow
     {
         private bool _isLoaded;
         private ISettingsService _iSettingsService;
@@ -30,7 +31,6 @@ namespace App.Login
         private IKeyboardService _keyboardService;
         private IntPtr _win32WindowHandle;
         private bool _isClosing;
-        private bool _contentLoaded;
 
         public HotkeyWindow()
         {
@@ -38,11 +38,11 @@ namespace App.Login
             {
                 InitializeComponent();
                 System.Windows.Forms.Application.EnableVisualStyles();
-                Title = AppConstants.Title;
+                Title = global::DorsaTia.Windows.Common.App.Common.Name;
             }
             catch (Exception ex)
             {
-                ((ShellApplication) Application.Current).BugHandlerReport(ex);
+                ((Desktop.DesktopApp) Application.Current).HandleException(ex);
             }
         }
 
@@ -197,25 +197,6 @@ namespace App.Login
                 .Where(v => v.Item1.WorkingArea.Contains(v.Item2))
                 .Select(v => v.Item1);
             return strictlyContained.Any();
-        }
-
-        [DebuggerNonUserCode]
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent()
-        {
-            if (_contentLoaded)
-                return;
-            _contentLoaded = true;
-            var resourceLocater = new Uri("/DorsaTia;component/dorsatiawin.xaml", UriKind.Relative);
-            Application.LoadComponent(this, resourceLocater);
-        }
-
-        [DebuggerNonUserCode]
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        [EditorBrowsable(EditorBrowsableState.Never)]
-        void IComponentConnector.Connect(int connectionId, object target)
-        {
-            _contentLoaded = true;
         }
 
         private void _iSettingsService_EnableTripleCtrlChanged(object sender,

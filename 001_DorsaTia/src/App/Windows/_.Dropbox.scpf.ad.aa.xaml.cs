@@ -7,7 +7,7 @@ using System.Windows.Navigation;
 using MvvmCross.Platform;
 using Dropbox.Api;
 using DorsaTia.Core.Services;
-using DorsaTia.Core.Engine;
+using DorsaTia.Logic.Engine;
 using DorsaTia.UI.Common;
 
 namespace App.Windows
@@ -36,7 +36,7 @@ namespace App.Windows
             {
                 if (_isBrowserLaunched)
                 {
-                    var content = e.Clip.TextContent.ToString();
+                    var content = e.Clip.Content.ToString();
                     // The first pass only tests the copied text without touching state or labels;
                     // the second pass stores the token and closes.
                     if (await ChangeAndAuthorizeAsync(content, false))

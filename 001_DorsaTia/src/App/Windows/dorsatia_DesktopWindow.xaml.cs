@@ -1,8 +1,9 @@
 using DorsaTia.Core;
 using DorsaTia.Core.Exceptions;
+using DorsaTia.Logic.Exceptions;
 using DorsaTia.Core.Services;
 using DorsaTia.UI.Common;
-using DorsaTia.Windows.Common.Native;
+using DorsaTia.Win.Common.Native;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Exceptions;
 using System;
@@ -95,7 +96,7 @@ namespace App.Windows
 			}
 			catch (Exception ex)
 			{
-				((MainApplication)Application.Current).beu(ex);
+				((Desktop.DesktopApp)Application.Current).HandleException(ex);
 			}
 		}
 
@@ -106,13 +107,13 @@ namespace App.Windows
 		protected override void OnInitialized(EventArgs e)
 		{
 			base.OnInitialized(e);
-			AppBootstrap.mi(this);
+			RenderWorkarounds.DisableContentRenderingOptimization(this);
 		}
 
 		protected override void OnRender(DrawingContext drawingContext)
 		{
 			base.OnRender(drawingContext);
-			AppBootstrap.mi(this);
+			RenderWorkarounds.DisableContentRenderingOptimization(this);
 		}
 
 		protected override void OnSourceInitialized(EventArgs e)
