@@ -10,6 +10,8 @@ using MvvmCross.Wpf.Platform;
 using Chance.MvvmCross.Plugins.UserInteraction;
 using DorsaTia.AppBase.Patterns;
 using DorsaTia.Logic.Engine;
+using DorsaTia.Logic.MVC;
+using DorsaTia.Win.Common;
 using DorsaTia.Win.Common.Engine;
 
 
@@ -57,9 +59,21 @@ public sealed class AppSetup : MvxWpfSetup
 		Mvx.RegisterSingleton<IUserInteraction>(Mvx.IocConstruct<UserInteractionService>);
 		// The engine classes of 003 and 007 (ClipboardManager, ImageDorsaTia) resolve their image store here.
 		IocContainer.Instance.Register<IImageManager, ImageManager>(typeof(IImageManager).FullName).AsSingleton();
+		Mvx.RegisterSingleton<ModelFactory>(CreateModel);
 		base.CreatableTypes().EndingWith(StringTable.vt(-1662751927)).AsInterfaces()
 			.RegisterAsLazySingleton();
 		MoveLegacyFile(fileStore);
+	}
+
+
+	/// <summary>
+	/// The clip model of the home view, over the Windows engine; its files go to the data folder.
+	/// </summary>
+	private static IDorsaTiaModel CreateModel()
+	{
+		DorsaTiaSettingsDesktop settings = new DorsaTiaSettingsDesktop();
+		settings.SetBuiltInSettings(new DorsaTiaSettingsStore());
+		return new DorsaTiaModel(settings, new ClipboardManager(), new WindowManager(), new KeyboardHook(), IocContainer.Instance.Resolve<IImageManager>(), new GoogleAnalyticsReporter(), System.IO.Path.GetDirectoryName(new FileManager().DesktopDataFolder));
 	}
 
 

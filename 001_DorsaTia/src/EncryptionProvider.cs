@@ -16,8 +16,7 @@ public sealed class EncryptionProvider : IEncryptionProvider
     /// </returns>
     public byte[] Encrypt(string key, string textToEncrypt)
     {
-        var parameters = new CspParameters { ProviderType = 1 }; //PROV_RSA_FULL 
-        var rsaProvider = new RSACryptoServiceProvider(parameters);
+        var rsaProvider = new RSACryptoServiceProvider();
         rsaProvider.ImportCspBlob(Convert.FromBase64String(key));
         byte[] plainbytes = Encoding.UTF8.GetBytes(textToEncrypt);
         byte[] bytesCypherText = rsaProvider.Encrypt(plainbytes, false);
@@ -33,8 +32,7 @@ public sealed class EncryptionProvider : IEncryptionProvider
     /// <returns>Decrypted string from encrypted byte array</returns>
     public string Decrypt(string key, byte[] bytesToDecrypt)
     {
-        var parameters = new CspParameters { ProviderType = 1 }; // PROV_RSA_FULL 
-        var rsaProvider = new RSACryptoServiceProvider(parameters);
+        var rsaProvider = new RSACryptoServiceProvider();
         rsaProvider.ImportCspBlob(Convert.FromBase64String(key));
         byte[] plaindata = rsaProvider.Decrypt(bytesToDecrypt, false);
         string plaintext = Encoding.UTF8.GetString(plaindata, 0, plaindata.Length);
@@ -47,9 +45,7 @@ public sealed class EncryptionProvider : IEncryptionProvider
     /// <returns>The key pair in a tuple (private key, public key)</returns>
     public Tuple<string, string> CreateKeyPair()
     {
-        var parameters = new CspParameters { ProviderType = 1 }; // PROV_RSA_FULL 
-
-        var rsaProvider = new RSACryptoServiceProvider(1024, parameters);
+        var rsaProvider = new RSACryptoServiceProvider(1024);
 
         string publicKey = Convert.ToBase64String(rsaProvider.ExportCspBlob(false));
         string privateKey = Convert.ToBase64String(rsaProvider.ExportCspBlob(true));

@@ -4,71 +4,38 @@ using System.Threading;
 
 public sealed class NetworkTimeService
 {
-    private static readonly string[] DaytimeServers = new string[]
+    /// <summary>
+    /// Asks the host for the time over TCP (daytime) and SNTP; the first valid answer wins.
+    /// </summary>
+    public static DateTime GetNetworkTime(string host, DateTime fallbackTime, int timeout)
     {
-        "time-server-01.example",
-        "time-server-02.example",
-        "time-server-03.example",
-        "time-server-04.example",
-        "time-server-05.example",
-        "time-server-06.example",
-        "time-server-07.example",
-        "time-server-08.example",
-        "time-server-09.example",
-        "time-server-10.example",
-        "time-server-11.example",
-        "time-server-12.example",
-        "time-server-13.example",
-        "time-server-14.example",
-        "time-server-15.example",
-        "time-server-16.example",
-        "time-server-17.example",
-        "time-server-18.example",
-        "time-server-19.example",
-        "time-server-20.example",
-        "time-server-21.example",
-        "time-server-22.example",
-        "time-server-23.example",
-        "time-server-24.example",
-        "time-server-25.example",
-        "time-server-26.example"
-    };
+        string[] daytimeServers = { host };
+        string[] sntpServers = { host };
 
-    private static readonly string[] SntpServers = new string[]
-    {
-        "sntp-server-01.example",
-        "sntp-server-02.example",
-        "sntp-server-03.example",
-        "time-server-05.example",
-        "sntp-server-05.example"
-    };
-
-    public static DateTime GetNetworkTime(DateTime fallbackTime, int timeout)
-    {
         if (!IsNetworkAvailable())
         {
             return fallbackTime;
         }
 
-        int queryCount = DaytimeServers.Length + SntpServers.Length;
+        int queryCount = daytimeServers.Length + sntpServers.Length;
         var waitHandles = new WaitHandle[queryCount];
         var queries = new TimeQuery[queryCount];
         int index = -1;
 
-        foreach (string host in DaytimeServers)
+        foreach (string server in daytimeServers)
         {
             var completedEvent = new ManualResetEvent(false);
             waitHandles[++index] = completedEvent;
-            var query = new TcpTimeQuery(host, timeout, completedEvent);
+            var query = new TcpTimeQuery(server, timeout, completedEvent);
             queries[index] = query;
             ThreadPool.QueueUserWorkItem(query.Accept, index);
         }
 
-        foreach (string host in SntpServers)
+        foreach (string server in sntpServers)
         {
             var completedEvent = new ManualResetEvent(false);
             waitHandles[++index] = completedEvent;
-            var query = new SntpTimeQuery(host, timeout, completedEvent);
+            var query = new SntpTimeQuery(server, timeout, completedEvent);
             queries[index] = query;
             ThreadPool.QueueUserWorkItem(query.Accept, index);
         }

@@ -8,9 +8,19 @@ namespace MvvmCross.Platform.IoC
 {
     public static class MvxTypeExtensions
     {
+        /// <summary>Types that fail to load (their assemblies are absent) are skipped.</summary>
         public static IEnumerable<Type> CreatableTypes(this Assembly assembly)
         {
-            return assembly.GetTypes().Where(t => t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters && t.GetConstructors().Length > 0);
+            Type[] types;
+            try
+            {
+                types = assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException ex)
+            {
+                types = ex.Types.Where(t => t != null).ToArray();
+            }
+            return types.Where(t => t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters && t.GetConstructors().Length > 0);
         }
 
         public static IEnumerable<Type> EndingWith(this IEnumerable<Type> types, string suffix)

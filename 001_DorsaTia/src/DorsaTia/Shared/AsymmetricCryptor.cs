@@ -40,7 +40,7 @@ namespace DorsaTia.Shared
 
         private static RSACryptoServiceProvider CreateRsa(string key)
         {
-            var rsa = new RSACryptoServiceProvider(new CspParameters { ProviderType = 1 }); // PROV_RSA_FULL
+            var rsa = new RSACryptoServiceProvider();
             rsa.ImportCspBlob(Convert.FromBase64String(key));
             return rsa;
         }

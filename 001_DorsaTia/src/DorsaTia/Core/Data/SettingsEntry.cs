@@ -23,6 +23,7 @@ namespace DorsaTia.Core.Data
         public bool PopupOnMouseHover { get; set; }
         public DesktopUi DesktopUi { get; set; }
         public string CustomGlobalHotkey { get; set; }
+        public string TimeServer { get; set; }
 
         public double DesktopLeft { get; set; }
         public double DesktopTop { get; set; }

@@ -5,8 +5,9 @@ using System.Text.RegularExpressions;
 namespace DorsaTia.Core.Licensing
 {
     /// <summary>
-    /// Synchronous licence key checks. A key is eight groups of five letters or digits joined by
-    /// dashes. No giveaway key or e-mail is known to this build, so none is accepted as one.
+    /// Synchronous licence key checks. A key has the format of LicensingDesktopService's template:
+    /// eight groups of five letters or digits joined by dashes. No giveaway key or e-mail is known
+    /// to this build, so none is accepted as one.
     /// </summary>
     public static class SyncManager
     {

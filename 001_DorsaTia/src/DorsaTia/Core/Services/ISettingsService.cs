@@ -25,6 +25,7 @@ namespace DorsaTia.Core.Services
         bool PopupOnMouseHover { get; set; }
         DesktopUi DesktopUi { get; set; }
         string CustomGlobalHotkey { get; set; }
+        string TimeServer { get; set; }
 
         double DesktopLeft { get; set; }
         double DesktopTop { get; set; }

@@ -25,6 +25,7 @@ namespace DorsaTia.Core.Services
                 ShowTooltips = true,
                 ShowSplash = true,
                 CustomGlobalHotkey = string.Empty,
+                TimeServer = "127.0.0.1",
                 DesktopLeft = DesktopLeftDefault,
                 DesktopTop = DesktopTopDefault,
                 DesktopWidth = DesktopWidthDefault,
@@ -115,6 +116,15 @@ namespace DorsaTia.Core.Services
         {
             get { return entry.CustomGlobalHotkey; }
             set { Set(entry.CustomGlobalHotkey, value, v => entry.CustomGlobalHotkey = v, CustomGlobalHotkeyChanged); }
+        }
+
+        /// <summary>
+        /// The host LicensingManager asks for the time; by default this machine.
+        /// </summary>
+        public string TimeServer
+        {
+            get { return entry.TimeServer; }
+            set { Set(entry.TimeServer, value, v => entry.TimeServer = v); }
         }
 
         public double DesktopLeft

@@ -4,26 +4,27 @@ using System.Threading.Tasks;
 using Chance.MvvmCross.Plugins.UserInteraction;
 using DorsaTia.Core.Services;
 using DorsaTia.Win.Common.Licensing;
+using MvvmCross.Platform;
 
 namespace DorsaTia.Windows.Common.Licensing
 {
     /// <summary>
-    /// Activates and validates the licence stored in LicensingSettings against the licence server.
+    /// Activates and validates the licence kept in LicensingSettings with the licence server.
     /// </summary>
     public class LicensingManager
     {
-        private const string TrialKeyPrefix = "TRIAL";
+        /// <summary>
+        /// The key LicensingDesktopService activates for a trial.
+        /// </summary>
+        public const string TrialLicenseKey = "TRIAL-LICENSE-KEY-PLACEHOLDER";
 
-        private readonly IUserInteraction userInteraction;
-        private readonly IEncryptionService encryptionService;
-        private readonly IFacebookService facebookService;
+        private const int TimeServerTimeout = 3000;
+        private static readonly TimeSpan ClockTolerance = TimeSpan.FromDays(1);
+
         private readonly LicensingSettings licensingSettings;
 
         public LicensingManager(IUserInteraction userInteraction, IEncryptionService encryptionService, IFacebookService facebookService, LicensingSettings licensingSettings)
         {
-            this.userInteraction = userInteraction;
-            this.encryptionService = encryptionService;
-            this.facebookService = facebookService;
             this.licensingSettings = licensingSettings;
         }
 
@@ -32,24 +33,26 @@ namespace DorsaTia.Windows.Common.Licensing
 
         public bool IsTrialLicenseKey(string key)
         {
-            return key != null && key.StartsWith(TrialKeyPrefix, StringComparison.OrdinalIgnoreCase);
+            return key == TrialLicenseKey;
         }
 
         /// <summary>
-        /// The licence is stored only when the server returns an activation key.
+        /// The licence is saved only when the server grants it.
         /// </summary>
         public async Task<LicenseActivationResult> ActivateLicenseAsync(string key, string email)
         {
             var hardwareId = Environment.MachineName;
-            var activationKey = await RequestActivationKeyAsync(key, email, hardwareId);
-            if (!string.IsNullOrEmpty(activationKey))
-                licensingSettings.Save(email, key, activationKey, DateTime.UtcNow.AddYears(1).ToString("o", CultureInfo.InvariantCulture));
+            var licence = await RequestLicenseAsync(key, email, hardwareId);
+            if (licence != null)
+                licensingSettings.Save(email, key, licence.Item1, licence.Item2);
 
-            return new LicenseActivationResult(key, activationKey, hardwareId);
+            return new LicenseActivationResult(key, licence?.Item1, hardwareId);
         }
 
         /// <summary>
-        /// Valid only for a stored, unexpired licence whose signature the server confirms.
+        /// Valid only for a saved licence that has not expired by the time of the time server
+        /// (ISettingsService.TimeServer) and whose signature the server confirms. A system clock
+        /// more than a day behind that time throws ClockManipulationException.
         /// </summary>
         public async Task<LicenseValidationResult> ValidateLicenseAsync()
         {
@@ -59,20 +62,26 @@ namespace DorsaTia.Windows.Common.Licensing
                 || !DateTime.TryParse(licensingSettings.Expiration, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out expiration))
                 return new LicenseValidationResult(LicenseValidationStatus.Invalid);
 
-            if (expiration < DateTime.UtcNow)
+            var timeServer = Mvx.Resolve<ISettingsService>().TimeServer;
+            var now = await Task.Run(() => NetworkTimeService.GetNetworkTime(timeServer, DateTime.UtcNow, TimeServerTimeout));
+            if (now - DateTime.UtcNow > ClockTolerance)
+                throw new ClockManipulationException();
+
+            if (expiration < now)
                 return new LicenseValidationResult(LicenseValidationStatus.Expired, expiration);
 
-            var activationKey = await RequestActivationKeyAsync(LicenseKey, Email, Environment.MachineName);
-            return new LicenseValidationResult(activationKey == licensingSettings.Signature ? LicenseValidationStatus.Valid : LicenseValidationStatus.Invalid, expiration);
+            var licence = await RequestLicenseAsync(LicenseKey, Email, Environment.MachineName);
+            var confirmed = licence != null && licence.Item1 == licensingSettings.Signature;
+            return new LicenseValidationResult(confirmed ? LicenseValidationStatus.Valid : LicenseValidationStatus.Invalid, expiration);
         }
 
         /// <summary>
-        /// Stand-in for the licence server, which is not reachable from this build: it refuses
-        /// every request (null).
+        /// Stand-in for the licence server (not reachable from this build): it refuses every
+        /// request (null). A grant would be the signature and the expiration.
         /// </summary>
-        private static Task<string> RequestActivationKeyAsync(string key, string email, string hardwareId)
+        private static Task<Tuple<string, string>> RequestLicenseAsync(string key, string email, string hardwareId)
         {
-            return Task.FromResult<string>(null);
+            return Task.FromResult<Tuple<string, string>>(null);
         }
     }
 }

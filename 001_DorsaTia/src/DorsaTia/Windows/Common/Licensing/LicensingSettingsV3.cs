@@ -1,18 +1,20 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
+using System.Runtime.Serialization;
+using System.Xml;
 using DorsaTia.Core.Services;
 using DorsaTia.Win.Common.Engine;
 
 namespace DorsaTia.Windows.Common.Licensing
 {
     /// <summary>
-    /// The version 3 licence file, license.dc in the desktop meta folder: "name=value" lines
-    /// protected with IEncryptionService.Protect.
+    /// The version 3 licence file, license.dc in the desktop meta folder: its properties as a
+    /// data-contract dictionary, protected with IEncryptionService.Protect.
     /// </summary>
     public class LicensingSettingsV3
     {
+        private static readonly DataContractSerializer Serializer = new DataContractSerializer(typeof(Dictionary<string, string>));
+
         private readonly IEncryptionService encryptionService;
         private readonly string filePath;
         private Dictionary<string, string> properties = new Dictionary<string, string>();
@@ -37,13 +39,8 @@ namespace DorsaTia.Windows.Common.Licensing
             if (!File.Exists(filePath))
                 return;
 
-            var text = encryptionService.Unprotect(File.ReadAllText(filePath)) ?? string.Empty;
-            foreach (var line in text.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries))
-            {
-                var separator = line.IndexOf('=');
-                if (separator > 0)
-                    properties[line.Substring(0, separator)] = line.Substring(separator + 1).TrimEnd('\r');
-            }
+            using (var reader = XmlReader.Create(new StringReader(encryptionService.Unprotect(File.ReadAllText(filePath)))))
+                properties = (Dictionary<string, string>)Serializer.ReadObject(reader);
         }
 
         public string GetProperty(string name)
@@ -59,8 +56,12 @@ namespace DorsaTia.Windows.Common.Licensing
 
         protected void Store()
         {
+            var text = new StringWriter();
+            using (var writer = XmlWriter.Create(text))
+                Serializer.WriteObject(writer, properties);
+
             Directory.CreateDirectory(Path.GetDirectoryName(filePath));
-            File.WriteAllText(filePath, encryptionService.Protect(string.Join("\n", properties.Select(p => p.Key + "=" + p.Value))));
+            File.WriteAllText(filePath, encryptionService.Protect(text.ToString()));
         }
     }
 }

@@ -89,7 +89,7 @@ namespace DorsaTia.Windows.Desktop.Services
                 return await LicensingManager.ActivateLicenseAsync(key, email);
             }
 
-            string licenseKey = "TRIAL-LICENSE-KEY-PLACEHOLDER";
+            string licenseKey = LicensingManager.TrialLicenseKey;
             string emailAddress = "trial.user@mail.example";
 
             return await LicensingManager.ActivateLicenseAsync(licenseKey, emailAddress);

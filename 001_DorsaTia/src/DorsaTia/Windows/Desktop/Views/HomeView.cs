@@ -29,7 +29,17 @@ namespace DorsaTia.Windows.Desktop.Views
                 viewModel = value;
                 DataContext = value;
                 controller = new DorsaTiaController(((HomeViewModel)value).Model, new List<IDorsaTiaView> { this });
+                LoadModelAsync();
             }
+        }
+
+        /// <summary>
+        /// Loads the clips and patterns, then applies the stored settings to this view.
+        /// </summary>
+        private async void LoadModelAsync()
+        {
+            await controller.ModelLoadAsync();
+            controller.ModelApplyConfigurationAsync();
         }
     }
 }
