@@ -123,6 +123,8 @@ namespace App.Desktop
 				_windowService = global::MvvmCross.Platform.Mvx.Resolve<IWindowService>();
 				_hotkeyService = global::MvvmCross.Platform.Mvx.Resolve<IHotkeyService>();
 				_hotkeyService.GlobalHotkeyPressed += this.OnGlobalHotkeyPressed;
+				if (!string.IsNullOrEmpty(_settings.CustomGlobalHotkey))
+					_hotkeyService.RegisterCustomGlobalHotkey(_settings.CustomGlobalHotkey);
 				_keyboardService = global::MvvmCross.Platform.Mvx.Resolve<IKeyboardService>();
 			}
 			catch (MvxIoCResolveException ex)

@@ -5,14 +5,18 @@ namespace DorsaTia.Core.ViewModels
 {
     /// <summary>
     /// The settings dialog's controls bind to Settings and AutoStart (e.g. Settings.StayOnTop,
-    /// AutoStart.IsEnabled); the two layout radio buttons bind to UiTypeDefault and UiTypeMini.
+    /// AutoStart.IsEnabled); the two layout radio buttons bind to UiTypeDefault and UiTypeMini, the
+    /// hotkey control to CustomGlobalHotkey.
     /// </summary>
     public class SettingsViewModel : MvxViewModel
     {
-        public SettingsViewModel(ISettingsService settings, IAutoStartService autoStart)
+        private readonly IHotkeyService hotkeys;
+
+        public SettingsViewModel(ISettingsService settings, IAutoStartService autoStart, IHotkeyService hotkeys)
         {
             Settings = settings;
             AutoStart = autoStart;
+            this.hotkeys = hotkeys;
         }
 
         public ISettingsService Settings { get; private set; }
@@ -22,6 +26,19 @@ namespace DorsaTia.Core.ViewModels
         {
             get { return Settings.DesktopUi == DesktopUi.Default; }
             set { if (value) Settings.DesktopUi = DesktopUi.Default; }
+        }
+
+        /// <summary>
+        /// Setting it registers the new global hotkey in place of the old one; the service saves it.
+        /// </summary>
+        public string CustomGlobalHotkey
+        {
+            get { return Settings.CustomGlobalHotkey; }
+            set
+            {
+                hotkeys.UnregisterCustomGlobalHotkey();
+                hotkeys.RegisterCustomGlobalHotkey(value);
+            }
         }
 
         public bool UiTypeMini
