@@ -152,22 +152,9 @@ namespace DorsaTia.UI.Common
 
         protected Color GetPageColor(DorsaTiaPage page)
         {
-            DiffuseMaterial material;
-            switch (page)
-            {
-                case DorsaTiaPage.Favorites:
-                    material = FavoritesColorProxy;
-                    break;
-                case DorsaTiaPage.Timestamps:
-                    material = TimestampsColorProxy;
-                    break;
-                case DorsaTiaPage.Guids:
-                    material = GuidsColorProxy;
-                    break;
-                default:
-                    material = HistoryColorProxy;
-                    break;
-            }
+            DiffuseMaterial material = page == DorsaTiaPage.Favorites ? FavoritesColorProxy
+                : page == DorsaTiaPage.Timestamps ? TimestampsColorProxy
+                : page == DorsaTiaPage.Guids ? GuidsColorProxy : HistoryColorProxy;
             return ((SolidColorBrush)material.Brush).Color;
         }
 

@@ -5,13 +5,10 @@ using System.Windows.Input;
 namespace DorsaTia.UI.Common
 {
     /// <summary>
-    /// A window that is dragged by a left press anywhere on it not handled by a child; OnMoved runs
-    /// after a drag that changed its position.
+    /// A window dragged by a left press not handled by a child; OnMoved runs after a drag that moved it.
     /// </summary>
     public class DraggableWindow : Window
     {
-        public event EventHandler Moved;
-
         protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
         {
             base.OnMouseLeftButtonDown(e);
@@ -31,7 +28,6 @@ namespace DorsaTia.UI.Common
 
         protected virtual void OnMoved(EventArgs e)
         {
-            Moved?.Invoke(this, e);
         }
     }
 }

@@ -16,10 +16,7 @@ namespace Facebook
 
         public FacebookClient(string accessToken)
         {
-            this.AccessToken = accessToken;
         }
-
-        public string AccessToken { get; }
 
         public dynamic Get(string path)
         {
@@ -92,19 +89,11 @@ namespace Facebook
 
     public class FacebookApiException : Exception
     {
-        public FacebookApiException(string message, int errorCode) : base(message)
-        {
-            this.ErrorCode = errorCode;
-        }
-
         public int ErrorCode { get; }
     }
 
     public class FacebookOAuthException : FacebookApiException
     {
-        public FacebookOAuthException(string message, int errorCode) : base(message, errorCode)
-        {
-        }
     }
 
     /// <summary>A network failure; not a FacebookApiException.</summary>

@@ -4,22 +4,8 @@ using System.Diagnostics;
 
 namespace GoogleAnalytics
 {
-    /// <summary>The platform facts a tracker reads (the screen sizes, typed by DorsaTia.AppBase, are left out).</summary>
     public interface IPlatformInfoProvider
     {
-        event EventHandler<object> ViewPortResolutionChanged;
-
-        event EventHandler<object> ScreenResolutionChanged;
-
-        string AnonymousClientId { get; }
-
-        string UserLanguage { get; }
-
-        int? ScreenColorDepthBits { get; }
-
-        string DocumentEncoding { get; }
-
-        void OnTracking();
     }
 
     public sealed class EasyTrackerConfig
@@ -45,7 +31,6 @@ namespace GoogleAnalytics
     {
         private static Tracker tracker;
 
-        /// <param name="application">The program's IDorsaTiaApplication (typed object: the stubs reference no DorsaTia part).</param>
         public static void Init(object application, EasyTrackerConfig config)
         {
             tracker = new Tracker(config);

@@ -8,10 +8,6 @@ namespace MvvmCross.Platform.Exceptions
         public MvxException(string message) : base(message)
         {
         }
-
-        public MvxException(string message, Exception innerException) : base(message, innerException)
-        {
-        }
     }
 
     public class MvxIoCResolveException : MvxException

@@ -3,13 +3,9 @@ namespace MvvmCross.Platform.Platform
 {
     public enum MvxTraceLevel
     {
-        Diagnostic,
-        Warning,
-        Error
     }
 
     public interface IMvxTrace
     {
-        void Trace(MvxTraceLevel level, string tag, string message);
     }
 }

@@ -110,49 +110,32 @@ namespace MvvmCross.Core.ViewModels
     public interface IMvxCommand : ICommand
     {
         void Execute();
-
-        bool CanExecute();
-
-        void RaiseCanExecuteChanged();
     }
 
     public class MvxCommand : IMvxCommand
     {
         private readonly Action execute;
-        private readonly Func<bool> canExecute;
 
-        public MvxCommand(Action execute, Func<bool> canExecute = null)
+        public MvxCommand(Action execute)
         {
             this.execute = execute;
-            this.canExecute = canExecute;
         }
 
         public event EventHandler CanExecuteChanged;
 
-        public bool CanExecute()
-        {
-            return this.canExecute == null || this.canExecute();
-        }
-
         public bool CanExecute(object parameter)
         {
-            return this.CanExecute();
+            return true;
         }
 
         public void Execute()
         {
-            if (this.CanExecute())
-                this.execute();
+            this.execute();
         }
 
         public void Execute(object parameter)
         {
             this.Execute();
-        }
-
-        public void RaiseCanExecuteChanged()
-        {
-            this.CanExecuteChanged?.Invoke(this, EventArgs.Empty);
         }
     }
 }

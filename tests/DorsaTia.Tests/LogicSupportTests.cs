@@ -85,7 +85,6 @@ namespace DorsaTia.Tests
 
             Assert.Equal(new IClip[] { newest, middle, old }, queue.ToList());
             Assert.Equal(1, queue.IndexOf(middle));
-            Assert.Equal(2, queue.QueueIndexOf(newest));
             Assert.Same(old, queue[0]);
         }
 
@@ -116,33 +115,6 @@ namespace DorsaTia.Tests
 
             Assert.True(stored.Pinned);
             Assert.True(queue.IsPrioritized(stored));
-        }
-
-        [Fact]
-        public async Task ClearDequeueHandsImageClipsToTheCallback()
-        {
-            var queue = new ReversedQueue<IClip>();
-            var image = new ClipImage(ClipBoardUtils.DataFormatImage, new ImageDorsaTia("g", 1, 1), null);
-            queue.Enqueue(image);
-            queue.Enqueue(TextClip("text"));
-            var handed = new List<ClipImage>();
-
-            Assert.True(await queue.ClearDequeueAsync(handed.Add));
-            Assert.Equal(new[] { image }, handed);
-            Assert.False(await queue.ClearDequeueAsync(handed.Add));
-        }
-
-        [Fact]
-        public async Task AnySkipsTheClipAtTheGivenQueueIndex()
-        {
-            var queue = new ReversedQueue<IClip>();
-            var clip = TextClip("one");
-            queue.Enqueue(clip);
-
-            var result = await queue.AnyAsyncSkipClipOnIndex(null, c => c.IsEqualTo(clip), queue.QueueIndexOf(clip));
-
-            Assert.False(result.ResultBool);
-            Assert.True((await queue.AnyAsync(c => c.IsEqualTo(clip))).ResultBool);
         }
 
         [Fact]
@@ -211,16 +183,6 @@ namespace DorsaTia.Tests
             Assert.NotSame(container.Resolve<IService>("transient"), container.Resolve<IService>("transient"));
             Assert.Same(container.Resolve<IService>("single"), container.Resolve<IService>("single"));
             Assert.Throws<InvalidOperationException>(() => container.Resolve<IService>("missing"));
-        }
-
-        [Fact]
-        public void RegisteredInstanceIsResolvedByItsType()
-        {
-            var service = new Service();
-
-            IocContainer.Instance.RegisterInstance<IService>(service);
-
-            Assert.Same(service, IocContainer.Instance.Resolve<IService>());
         }
     }
 }

@@ -1,15 +1,11 @@
 namespace DorsaTia.AppBase.Feedback
 {
     /// <summary>
-    /// Usage reporting: application events, errors and shown pages.
+    /// Usage reporting: application events and shown pages.
     /// </summary>
     public interface IGoogleAnalyticsReporter
     {
-        void Init(IDorsaTiaApplication application, string trackingId, string appName, string appVersion);
-
         void ReportAppEvent(string category, string eventName, string label = null, int value = 0);
-
-        void ReportError(string text);
 
         void ReportPage(string page);
     }

@@ -27,11 +27,6 @@ namespace DorsaTia.AppBase.Patterns
             return registration;
         }
 
-        public void RegisterInstance<T>(T value)
-        {
-            this.Register<T, T>(typeof(T).FullName).Instance = value;
-        }
-
         public T Resolve<T>()
         {
             return this.Resolve<T>(typeof(T).FullName);

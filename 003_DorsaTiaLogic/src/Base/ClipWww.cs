@@ -26,8 +26,6 @@ namespace DorsaTia.Logic.Base
 		public ClipWww(string dataFormat, StringDorsaTia content, string appOrigin, string title)
 			: base(dataFormat, content, ClipType.Www, appOrigin, title)
 		{
-			// The check runs after the base constructor, so the content is already assigned when a
-			// bad format throws.
 			if (dataFormat != ClipBoardUtils.DataFormatUnicode && dataFormat != ClipBoardUtils.DataFormatAnsi)
 				throw new DorsaTiaException(string.Format("Invalid clip data format \"{0}\" for clip type \"{1}\"", dataFormat, GetType()));
 		}

@@ -2,8 +2,5 @@ namespace DorsaTia.Logic.Base
 {
     public interface IPinnable
     {
-        bool Pinned { get; set; }
-
-        bool PreventScrollToTop { get; set; }
     }
 }

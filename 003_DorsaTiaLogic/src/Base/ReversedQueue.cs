@@ -71,12 +71,6 @@ namespace DorsaTia.Logic.Base
             return items.IndexOf(item);
         }
 
-        public int QueueIndexOf(T item)
-        {
-            var index = items.IndexOf(item);
-            return index < 0 ? -1 : items.Count - 1 - index;
-        }
-
         public void CopyTo(T[] array, int arrayIndex)
         {
             items.CopyTo(array, arrayIndex);
@@ -99,33 +93,6 @@ namespace DorsaTia.Logic.Base
             item.Pinned = !item.Pinned;
             if (stored != null && !ReferenceEquals(stored, item))
                 stored.Pinned = item.Pinned;
-        }
-
-        /// <summary>
-        /// Empties the queue and hands every image clip to the callback. Returns false when the
-        /// queue was already empty.
-        /// </summary>
-        public Task<bool> ClearDequeueAsync(Action<ClipImage> onImageDequeued)
-        {
-            var dequeued = items.ToList();
-            items.Clear();
-            foreach (var image in dequeued.OfType<ClipImage>())
-                onImageDequeued(image);
-            return Task.FromResult(dequeued.Count > 0);
-        }
-
-        public Task<CollectionResult> AnyAsync(Func<T, bool> predicate)
-        {
-            return Task.FromResult(new CollectionResult(items.ToList().Any(predicate)));
-        }
-
-        /// <summary>
-        /// Like AnyAsync, but the item at queueIndex (usually the clip itself) is not tested.
-        /// </summary>
-        public Task<CollectionResult> AnyAsyncSkipClipOnIndex(ClipImage clip, Func<T, bool> predicate, int queueIndex)
-        {
-            var any = items.ToList().Where((item, index) => items.Count - 1 - index != queueIndex).Any(predicate);
-            return Task.FromResult(new CollectionResult(any));
         }
 
         public Task<CollectionResult> RemoveAsync(T item)

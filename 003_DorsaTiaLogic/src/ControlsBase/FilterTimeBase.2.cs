@@ -119,23 +119,5 @@ namespace DorsaTia.Logic.ControlsBase
             var currentValue = GetCurrentValue(value);
             return EnumToString(currentValue);
         }
-
-        private static readonly TimeSpan[] TimeSpans =
-        {
-            TimeSpan.Zero, TimeSpan.FromMinutes(15), TimeSpan.FromHours(1), TimeSpan.FromHours(4),
-            TimeSpan.FromDays(1), TimeSpan.FromDays(7), TimeSpan.FromDays(31), TimeSpan.FromDays(365)
-        };
-
-        /// <summary>
-        /// The UTC boundary of the filter (now minus its span); DateTime.MinValue for All. Older
-        /// and NotOlder values of the same span give the same boundary.
-        /// </summary>
-        public static DateTime DateTimeForTimeFilterValue(TimeFilterValues timeFilterValue)
-        {
-            if (timeFilterValue == TimeFilterValues.All)
-                return DateTime.MinValue;
-
-            return DateTime.UtcNow - TimeSpans[Math.Abs((int)timeFilterValue)];
-        }
     }
 }

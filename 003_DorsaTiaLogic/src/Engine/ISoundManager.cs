@@ -2,6 +2,5 @@ namespace DorsaTia.Logic.Engine
 {
     public interface ISoundManager
     {
-        void PlaySound();
     }
 }

@@ -12,7 +12,7 @@ namespace DorsaTia.Shared
     public class SymmetricCryptor
     {
         private const string DefaultKey = "DorsaTia.Desktop";
-        private const string DefaultSalt = "Clip.Vu.";
+        private const string DefaultSalt = "DorsaTia";
 
         private readonly EncryptionProvider encryptionProvider = new EncryptionProvider();
 

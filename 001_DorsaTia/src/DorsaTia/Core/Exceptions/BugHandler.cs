@@ -43,12 +43,7 @@ namespace DorsaTia.Core.Exceptions
             Send(ex, logMessage, writeToFile, true, false, warningOnly);
         }
 
-        public static void ReportToAnalytics(Exception ex)
-        {
-            ReportToAnalytics(ex, null, false);
-        }
-
-        public static void ReportToAnalytics(Exception ex, string category, bool writeToFile)
+        public static void ReportToAnalytics(Exception ex, string category = null, bool writeToFile = false)
         {
             if (ex == null) return;
 

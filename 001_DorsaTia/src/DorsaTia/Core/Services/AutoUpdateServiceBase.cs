@@ -7,12 +7,7 @@ namespace DorsaTia.Core.Services
     {
         protected AutoUpdateServiceBase(ILicensingService licensingService, IAnalyticsService analyticsService)
         {
-            LicensingService = licensingService;
-            AnalyticsService = analyticsService;
         }
-
-        protected ILicensingService LicensingService { get; private set; }
-        protected IAnalyticsService AnalyticsService { get; private set; }
 
         public Version NewVersion { get; protected set; }
         public string Message { get; protected set; }

@@ -6,9 +6,6 @@ namespace DorsaTia.Core.Services
     {
         public CloudConnectionChangedEventArgs(bool connected)
         {
-            Connected = connected;
         }
-
-        public bool Connected { get; private set; }
     }
 }

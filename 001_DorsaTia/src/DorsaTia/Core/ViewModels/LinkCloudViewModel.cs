@@ -12,19 +12,11 @@ namespace DorsaTia.Core.ViewModels
     public class LinkCloudViewModel : MvxViewModel, ICloudServiceLinker
     {
         private readonly ICloudService cloudService;
-        private bool isLinked;
 
         public LinkCloudViewModel(ICloudService cloudService)
         {
             this.cloudService = cloudService;
             LinkUnlinkCommand = new MvxCommand(LinkOrUnlink);
-            UpdateIsLinked();
-        }
-
-        public bool IsLinked
-        {
-            get { return isLinked; }
-            private set { SetProperty(ref isLinked, value); }
         }
 
         public IMvxCommand LinkUnlinkCommand { get; private set; }
@@ -41,13 +33,6 @@ namespace DorsaTia.Core.ViewModels
                 await cloudService.UnlinkAccountAsync();
             else
                 await cloudService.LinkAccountAsync(this);
-
-            UpdateIsLinked();
-        }
-
-        private async void UpdateIsLinked()
-        {
-            IsLinked = await cloudService.HasLinkedAccountAsync();
         }
     }
 }

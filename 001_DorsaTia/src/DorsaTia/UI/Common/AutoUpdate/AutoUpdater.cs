@@ -21,15 +21,11 @@ namespace DorsaTia.UI.Common.AutoUpdate
         private const int RemindAfterDays = 7;
 
         private readonly string sourceUrl;
-        private readonly LicensingSettings licensingSettings;
-        private readonly LicensingManager licensingManager;
         private readonly IAnalyticsService analyticsService;
 
         public AutoUpdater(string sourceUrl, LicensingSettings licensingSettings, LicensingManager licensingManager, IAnalyticsService analyticsService)
         {
             this.sourceUrl = sourceUrl;
-            this.licensingSettings = licensingSettings;
-            this.licensingManager = licensingManager;
             this.analyticsService = analyticsService;
         }
 

@@ -34,15 +34,10 @@ namespace DorsaTia.Windows.Common.SystemEx.Drawing
                 await fileStream.WriteAsync(bytes, 0, bytes.Length);
         }
 
-        public static Task<object> LoadImageAsync(this string filePath)
-        {
-            return filePath.LoadImageAsync(null);
-        }
-
         /// <summary>
         /// The image keeps its stream open for its lifetime, as System.Drawing requires.
         /// </summary>
-        public static async Task<object> LoadImageAsync(this string filePath, Func<byte[], string, string, byte[]> decrypt)
+        public static async Task<object> LoadImageAsync(this string filePath, Func<byte[], string, string, byte[]> decrypt = null)
         {
             var stream = await filePath.LoadFileAsync(decrypt);
             return Image.FromStream(stream);
