@@ -656,6 +656,7 @@ namespace DorsaTia.UI.Common
 		public void ApplyStayOnTop(bool stayOnTop)
 		{
 			StayOnTopFlag = stayOnTop;
+			Topmost = stayOnTop;
 			// If the check box already shows the requested state it is left untouched; a null
 			// check state counts as unchecked.
 			if (stayOnTop && StayOnTopCheckBoxProxy.IsChecked == true || !stayOnTop && (!StayOnTopCheckBoxProxy.IsChecked ?? true))

@@ -11,11 +11,15 @@ namespace DorsaTia.Win.Common
     /// <summary>
     /// The built-in settings given to DorsaTiaSettingsDesktop.SetBuiltInSettings: named values read
     /// from an XML file at construction and written back by Save. A value never set reads as
-    /// false, 0 or null.
+    /// false, 0 or null, except the model's defaults below (Logic.MVC.Constants).
     /// </summary>
     public class DorsaTiaSettingsStore : DorsaTiaSettings, IDorsaTiaSettings
     {
-        private readonly Dictionary<string, string> values = new Dictionary<string, string>();
+        private readonly Dictionary<string, string> values = new Dictionary<string, string>
+        {
+            { nameof(WindowMode), bool.TrueString }, { nameof(ShortcutsHelpExpanded), bool.TrueString },
+            { nameof(HistoryRecording), bool.TrueString }, { nameof(ClipboardAutoMonitoring), bool.TrueString },
+        };
         private readonly string filePath;
 
         /// <summary>

@@ -213,6 +213,15 @@ namespace DorsaTia.Tests
         }
 
         [Fact]
+        public async Task DefaultTimestampPatternsMakeTimestampsAndAreRegisteredForRecognition()
+        {
+            await model.LoadAsync();
+
+            Assert.Matches("^[0-9]{6}$", model.TimestampPatterns[0].CreateClip().Clip.Content.ToString());
+            Assert.Same(model.TimestampPatterns, clipboard.Values["RegisteredTimestampPatterns"]);
+        }
+
+        [Fact]
         public async Task GeneratedGuidIsCopiedAndPasted()
         {
             await model.LoadAsync();

@@ -40,6 +40,18 @@ namespace DorsaTia.Tests
         }
 
         [Fact]
+        public void FirstStartRecordsHistoryAndMonitorsTheClipboard_AChangeIsKept()
+        {
+            var settings = this.NewDesktopSettings();
+
+            Assert.True(settings.HistoryRecording && settings.ClipboardAutoMonitoring && settings.WindowMode && settings.ShortcutsHelpExpanded);
+            Assert.False(settings.StayOnTop);
+
+            settings.HistoryRecording = false;
+            Assert.False(new DorsaTiaSettingsStore(this.file).HistoryRecording);
+        }
+
+        [Fact]
         public void BoolChangeIsSavedAndRaisedWithTheNewValue_SameValueDoesNothing()
         {
             var settings = this.NewDesktopSettings();

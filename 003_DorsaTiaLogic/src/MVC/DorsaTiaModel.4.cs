@@ -105,9 +105,9 @@ namespace DorsaTia.Logic.MVC
             // here.
             if ((patterns == null) || (patterns.Count == 0))
             {
-                TimestampPatterns.Add(new TimestampPattern("%H%M%S", "000102"));
+                TimestampPatterns.Add(new TimestampPattern("HHmmss", "000102"));
                 // Month and day are not zero-padded, so 5 March 2024 gives "202435".
-                TimestampPatterns.Add(new TimestampPattern("%Y%m%d", $"{DateTime.Now.Year}{DateTime.Now.Month}{DateTime.Now.Day}"));
+                TimestampPatterns.Add(new TimestampPattern("yyyyMMdd", $"{DateTime.Now.Year}{DateTime.Now.Month}{DateTime.Now.Day}"));
                 return;
             }
 

@@ -73,6 +73,7 @@ namespace DorsaTia.Logic.MVC
             this.appEventReporter = appEventReporter;
             _dorsaTiaSerializer = new DorsaTiaSerializer(dataFolder);
 
+            _clipboardObserver.RegisteredTimestampPatterns = TimestampPatterns;
             _clipboardObserver.ClipboardContentChanged += async (sender, e) => await OnAutoMonitorClipboardChanged(e);
             lastActiveAppTracker.ActiveAppChanged += _dorsaTiaApp_OnDetectedActive;
         }

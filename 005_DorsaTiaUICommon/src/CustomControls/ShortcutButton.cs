@@ -26,9 +26,9 @@ namespace DorsaTia.UI.Common.CustomControls
       ScaleTransform scale = new ScaleTransform( 1, 1 );
       // Centre origin so the scale grows evenly on all sides instead of from the top-left corner.
       RenderTransformOrigin = new Point( 0.5, 0.5 );
-      // Each call replaces the render transform with a fresh scale, dropping any transform set
-      // elsewhere on this button.
-      RenderTransform = scale;
+      // Each call replaces the render transform with a fresh group holding the scale, dropping any
+      // transform set elsewhere on this button.
+      RenderTransform = new TransformGroup { Children = { scale } };
 
       DoubleAnimation growXAnimation = new DoubleAnimation();
       growXAnimation.Name = "scale";
@@ -38,8 +38,7 @@ namespace DorsaTia.UI.Common.CustomControls
       growXAnimation.AccelerationRatio= .8;
       growXAnimation.DecelerationRatio= .2;
       Storyboard.SetTarget( growXAnimation, this );
-      // The property path indexes Children[0], which a bare ScaleTransform does not have, so the
-      // path depends on this transform shape.
+      // The property path indexes Children[0] of the group set above.
       Storyboard.SetTargetProperty( growXAnimation, new PropertyPath( "RenderTransform.Children[0].ScaleX" ) );
       storyboard.Children.Add( growXAnimation );
 

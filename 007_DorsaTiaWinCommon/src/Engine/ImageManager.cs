@@ -36,7 +36,7 @@ namespace DorsaTia.Win.Common.Engine
 
             var imageDorsaTia = new ImageDorsaTia(guid, image.Width, image.Height);
 
-            ImageCodecInfo jgpEncoder = GetEncoder(ImageFormat.Jpeg.Guid.ToString());
+            ImageCodecInfo jgpEncoder = GetEncoder("image/jpeg");
 
             EncoderParameters myEncoderParameters = new EncoderParameters(1);
             System.Drawing.Imaging.Encoder myEncoder = System.Drawing.Imaging.Encoder.Quality;

@@ -417,16 +417,15 @@ namespace App.Desktop
 
         private void HideWindow()
         {
-            // Re-entrancy guard for when StartApp or ApplyWindowSettings raises another layout
-            // change. The flag is cleared in finally, so a failure does not block later calls.
+            // Re-entrancy guard for when ApplyWindowSettings raises another layout change. The
+            // flag is cleared in finally, so a failure does not block later calls. The app is not
+            // started again: that would open a second clip window over the same model.
             if (_applyingDefaultLayout)
                 return;
 
             try
             {
                 _applyingDefaultLayout = true;
-
-                StartApp();
 
                 GetShellWindow()?.ApplyWindowSettings(false);
             }
