@@ -23,6 +23,8 @@ namespace DorsaTia.Windows.Desktop.Views
         public HomeView()
         {
             clipWindow.OptionsRequested += (s, e) => (ViewModel as HomeViewModel)?.OpenSettingsCommand.Execute();
+            // Shown with the shell window that hosts this view (tray, hotkeys).
+            IsVisibleChanged += (s, e) => { if ((bool)e.NewValue) clipWindow.Show(); };
         }
 
         public IMvxViewModel ViewModel
