@@ -633,9 +633,9 @@ namespace DorsaTia.Win.Common.Engine
 
         private void HandleMultikeyDownEvents(uint key, UInt32 time)
         {
-            // GetKeyState sets the high bit for a pressed key, which makes the short value
-            // negative.
-            bool isCtrlPressed = NativeMethods.GetKeyState(VK_CONTROL) < 0;
+            // The high bit is set for a pressed key, which makes the short value negative. The
+            // asynchronous state is read, because this thread sees no key messages of other apps.
+            bool isCtrlPressed = NativeMethods.GetAsyncKeyState(VK_CONTROL) < 0;
 
             // Control key was released again
             if (!isCtrlPressed)

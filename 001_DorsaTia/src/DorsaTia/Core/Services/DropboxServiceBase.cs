@@ -19,7 +19,7 @@ namespace DorsaTia.Core.Services
     /// </summary>
     public abstract class DropboxServiceBase : ICloudService
     {
-        private const string AppKey = "DROPBOX_APP_KEY";
+        internal const string AppKey = "DROPBOX_APP_KEY";
         private const string AppSecret = "DROPBOX_APP_SECRET";
 
         protected DropboxServiceBase()

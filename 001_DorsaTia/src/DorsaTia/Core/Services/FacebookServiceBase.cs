@@ -14,11 +14,6 @@ namespace DorsaTia.Core.Services
             get { return "FACEBOOK_APP_ID"; }
         }
 
-        protected string ApiSecret
-        {
-            get { return "FACEBOOK_APP_SECRET"; }
-        }
-
         protected string AccessToken { get; set; }
         protected string UserName { get; set; }
 

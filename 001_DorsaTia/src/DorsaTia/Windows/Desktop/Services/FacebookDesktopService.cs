@@ -75,7 +75,7 @@ namespace DorsaTia.Windows.Desktop.Services
 		{
 			if (Authenticated) { return; }
 
-			var dialog = new FacebookLoginWindow(ApiKey, ApiSecret);
+			var dialog = new FacebookLoginWindow(ApiKey, "https://www.facebook.com/connect/login_success.html");
 			dialog.ShowDialog();
 			// Settings are written only after the token passes the check, because TestAccess is
 			// what sets AccessToken and UserName.

@@ -34,7 +34,7 @@ namespace DorsaTia.Windows.Desktop.Views
 
             if (requestingCloudService is DropboxUniversalService)
             {
-                DropboxLoginWindow dropboxLoginWindow = new DropboxLoginWindow("https://www.dropbox.com/1/oauth2/authorize?");
+                DropboxLoginWindow dropboxLoginWindow = new DropboxLoginWindow(DropboxServiceBase.AppKey);
 
                 // ShowDialog blocks until the sign-in window closes, so the token is read only
                 // afterwards.
