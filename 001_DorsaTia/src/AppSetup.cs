@@ -73,7 +73,7 @@ public sealed class AppSetup : MvxWpfSetup
 	{
 		DorsaTiaSettingsDesktop settings = new DorsaTiaSettingsDesktop();
 		settings.SetBuiltInSettings(new DorsaTiaSettingsStore());
-		return new DorsaTiaModel(settings, new ClipboardManager(), new WindowManager(), new KeyboardHook(), IocContainer.Instance.Resolve<IImageManager>(), new GoogleAnalyticsReporter(), System.IO.Path.GetDirectoryName(new FileManager().DesktopDataFolder));
+		return new DorsaTiaModel(settings, new ClipboardManager(), new WindowManager(), Mvx.Resolve<IKeyboardHook>(), IocContainer.Instance.Resolve<IImageManager>(), new GoogleAnalyticsReporter(), System.IO.Path.GetDirectoryName(new FileManager().DesktopDataFolder));
 	}
 
 

@@ -1,11 +1,12 @@
 using DorsaTia.Core.Services;
+using DorsaTia.Logic.Engine;
 using DorsaTia.Win.Common.Engine;
 using System;
 using System.Windows.Forms;
 
 namespace DorsaTia.Windows.Desktop.Services
 {
-    public class KeyboardDesktopService : KeyboardServiceBase, IKeyboardService
+    public class KeyboardDesktopService : KeyboardServiceBase, IKeyboardService, IKeyboardHook
     {
         #region Fields
 
@@ -38,6 +39,14 @@ namespace DorsaTia.Windows.Desktop.Services
         public override void SimulatePastingShortcut()
         {
             keyboardHook.SimulateCtrlVSequence();
+        }
+
+        /// <summary>
+        /// The clip model pastes through the same hook, so only one keyboard hook is installed.
+        /// </summary>
+        void IKeyboardHook.SimulateCtrlVSequence()
+        {
+            SimulatePastingShortcut();
         }
 
         event EventHandler IKeyboardService.CtrlDoublePressed 
