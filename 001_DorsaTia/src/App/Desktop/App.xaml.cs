@@ -613,6 +613,7 @@ namespace App.Desktop
 
             try
             {
+                _homeViewModel?.Model.SwitchClipboardMonitoring(false);
                 _clipboardService?.SwitchAsync(false);
                 _trayIcon?.Dispose();
                 _localDatabase?.Unmount();

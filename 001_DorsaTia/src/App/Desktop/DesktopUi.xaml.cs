@@ -8,6 +8,7 @@ using DorsaTia.Core.Exceptions;
 using DorsaTia.Logic.Exceptions;
 using DorsaTia.Core.Services;
 using DorsaTia.UI.Common;
+using DorsaTia.Windows.Desktop.Views;
 using DorsaTia.Win.Common.Native;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Exceptions;
@@ -224,6 +225,8 @@ namespace App.Desktop
 				{
 					this.Topmost = false;
 				}
+
+				(this.Content as HomeView)?.ActivateClipWindow();
 			}
 			catch (global::System.Exception ex)
 			{
@@ -396,6 +399,11 @@ namespace App.Desktop
 			catch (global::System.Exception ex)
 			{
 				BugHandler.Report(ex, logMessage: logitem);
+			}
+			finally
+			{
+				// The clip window, which this window hosts, takes the bounds just applied.
+				(this.Content as HomeView)?.TakeBounds(this);
 			}
 		}
 
