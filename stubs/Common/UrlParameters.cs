@@ -1,4 +1,4 @@
-// Shared by the Facebook and Dropbox stand-ins: reads the key=value pairs of a URL's query and fragment.
+// Part of the stand-ins for the Facebook C# SDK and Dropbox.Api (not served here): reads the key=value pairs of a URL's query and fragment.
 using System;
 using System.Collections.Generic;
 

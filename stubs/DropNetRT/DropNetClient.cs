@@ -1,5 +1,4 @@
 // Stand-in for DropNetRT (not served here): the Dropbox client keeps the user login it is given; every call to Dropbox fails as offline.
-using System.IO;
 using System.Threading.Tasks;
 using DropNetRT.Exceptions;
 using DropNetRT.Models;
@@ -36,26 +35,6 @@ namespace DropNetRT
             return Offline<object>();
         }
 
-        public Task<Metadata> GetMetaData(string path)
-        {
-            return Offline<Metadata>();
-        }
-
-        public Task<Metadata> Upload(string path, string fileName, Stream stream)
-        {
-            return Offline<Metadata>();
-        }
-
-        public Task<Stream> GetFileStream(string path)
-        {
-            return Offline<Stream>();
-        }
-
-        public Task Delete(string path)
-        {
-            return Offline<object>();
-        }
-
         private static Task<T> Offline<T>()
         {
             return Task.FromException<T>(new DropboxException("Dropbox cannot be reached: this build has no network client."));
@@ -65,24 +44,11 @@ namespace DropNetRT
 
 namespace DropNetRT.Models
 {
-    using System.Collections.Generic;
-
     public class UserLogin
     {
         public string Token { get; set; }
 
         public string Secret { get; set; }
-    }
-
-    public class Metadata
-    {
-        public bool IsDirectory { get; set; }
-
-        public string Path { get; set; }
-
-        public string Name { get; set; }
-
-        public List<Metadata> Contents { get; set; }
     }
 }
 

@@ -19,13 +19,6 @@ namespace JanZeman.Com.Generic.System.IO
 {
     public static class PathExtensions
     {
-        /// <summary>The part before the last separator: "/a/b/c.txt" gives "/a/b"; no separator gives "".</summary>
-        public static string GetPath(this string path, char separator)
-        {
-            var last = path.LastIndexOf(separator);
-            return last < 0 ? string.Empty : path.Substring(0, last);
-        }
-
         public static bool IsWindowsDiskFull(this Exception exception)
         {
             return JanZeman.Com.System.ExceptionExtensions.IsWindowsDiskFull(exception);

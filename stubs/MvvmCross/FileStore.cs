@@ -19,8 +19,6 @@ namespace MvvmCross.Plugins.File
 
     public interface IMvxFileStoreAsync
     {
-        Task<bool> TryReadBinaryFileAsync(string path, Func<Stream, Task<bool>> readMethod);
-
         Task WriteFileAsync(string path, Func<Stream, Task> writeMethod);
     }
 
@@ -69,14 +67,6 @@ namespace MvvmCross.Plugins.File
         public virtual void DeleteFile(string path)
         {
             DiskFile.Delete(this.NativePath(path));
-        }
-
-        public virtual async Task<bool> TryReadBinaryFileAsync(string path, Func<Stream, Task<bool>> readMethod)
-        {
-            if (!this.Exists(path))
-                return false;
-            using (var stream = DiskFile.OpenRead(this.NativePath(path)))
-                return await readMethod(stream);
         }
 
         public virtual async Task WriteFileAsync(string path, Func<Stream, Task> writeMethod)

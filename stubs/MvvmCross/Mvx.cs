@@ -44,12 +44,6 @@ namespace MvvmCross.Platform
             return found;
         }
 
-        public static bool CanResolve(Type type)
-        {
-            lock (Resolvers)
-                return Resolvers.ContainsKey(type);
-        }
-
         public static T IocConstruct<T>() where T : class
         {
             return (T)IocConstruct(typeof(T));

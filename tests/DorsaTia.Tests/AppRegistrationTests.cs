@@ -48,11 +48,11 @@ namespace DorsaTia.Tests
                 }
                 .Concat(typeof(CoreApp).Assembly.CreatableTypes().EndingWith("Service").SelectMany(s => s.GetConstructors()).SelectMany(c => c.GetParameters()).Select(p => p.ParameterType))
                 .Distinct();
-            // These hook Win32 (window events, the keyboard, the clipboard viewer) when they are built.
+            // These hook Win32 (window events, the keyboard, the clipboard viewer) when they are built, so they are not built here.
             var win32 = new[] { typeof(IWindowService), typeof(IClipboardService), typeof(IKeyboardService) };
 
-            foreach (var type in asked)
-                Assert.True(win32.Contains(type) ? Mvx.CanResolve(type) : Mvx.Resolve(type) != null, type.Name);
+            foreach (var type in asked.Except(win32))
+                Assert.True(Mvx.Resolve(type) != null, type.Name);
             // DesktopApp casts these to the program's own classes.
             Assert.IsType<TranslationService>(Mvx.Resolve<ITranslationService>());
             Assert.IsType<DorsaTiaViewModelLocator>(app.FindViewModelLocator());

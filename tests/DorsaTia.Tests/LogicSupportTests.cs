@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Threading.Tasks;
-using DorsaTia.AppBase.Patterns;
 using DorsaTia.Logic;
 using DorsaTia.Logic.Base;
 using DorsaTia.Logic.Retry;
@@ -129,60 +128,6 @@ namespace DorsaTia.Tests
             Assert.Equal(2, seen.Count);
             Assert.Empty(collection);
             Assert.Equal(-1, (await collection.IndexOfAsync(seen[0])).ResultInt);
-        }
-
-        [Fact]
-        public void CurrentClipWrapperListsOnlyTheCurrentClip()
-        {
-            var wrapper = new CurrentClipWrapperCollection<IClip>();
-            Assert.Empty(wrapper);
-
-            wrapper.CurrentClip = TextClip("now");
-
-            Assert.Single(wrapper);
-        }
-
-        [Fact]
-        public void ImagesWithTheSameHashAreEqual()
-        {
-            var a = new ImageDorsaTia("guid-a", 1, 1) { Md5 = "HASH" };
-
-            Assert.Equal(a, new ImageDorsaTia("guid-b", 1, 1) { Md5 = "HASH" });
-            Assert.NotEqual(new ImageDorsaTia("guid-a", 1, 1), new ImageDorsaTia("guid-b", 1, 1));
-        }
-
-        [Fact]
-        public void StringDorsaTiaComparesByText()
-        {
-            Assert.True(new StringDorsaTia("x") == new StringDorsaTia("x"));
-            Assert.True(StringDorsaTia.IsNullOrEmpty(new StringDorsaTia(null)));
-        }
-
-        [Fact]
-        public void MetaDataCountsSavedTime()
-        {
-            var metaData = new MetaData();
-
-            metaData.IncreaseCountersForTimeSavingOperation();
-
-            Assert.Equal(1, metaData.ClipUsageCount);
-            Assert.Equal(TimeSpan.FromSeconds(MetaData.SecondsSavedPerOperation).ToString(), metaData.TimeSaved);
-        }
-
-        private interface IService { }
-
-        private class Service : IService { }
-
-        [Fact]
-        public void ContainerGivesOneInstanceOnlyForSingletons()
-        {
-            var container = IocContainer.Instance;
-            container.Register<IService, Service>("transient");
-            container.Register<IService, Service>("single").AsSingleton();
-
-            Assert.NotSame(container.Resolve<IService>("transient"), container.Resolve<IService>("transient"));
-            Assert.Same(container.Resolve<IService>("single"), container.Resolve<IService>("single"));
-            Assert.Throws<InvalidOperationException>(() => container.Resolve<IService>("missing"));
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Threading.Tasks;
 
 namespace DorsaTia.Core.Services
@@ -12,10 +11,5 @@ namespace DorsaTia.Core.Services
         Task LinkAccountAsync(ICloudServiceLinker cloudServiceLinker);
         Task UnlinkAccountAsync();
         Task FinishLinkingAccountAsync();
-        Task<bool> CloudFileExistsAsync(string storeCloudFilePath);
-        Task UploadFileToCloudAsync(string storeFilePath, string storeCloudFilePath);
-        Task<bool> DownloadFileFromCloudAsync(string storeCloudFilePath, string storeFilePath);
-        Task DeleteCloudFileAsync(string storeCloudFilePath);
-        Task<List<string>> GetFilesAsync(string storeCloudFolderPath);
     }
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Threading.Tasks;
 using DorsaTia.Logic.Types;
 
@@ -9,12 +8,6 @@ namespace DorsaTia.Core.Services
     {
         string LocalImagesFolder { get; }
 
-        Task<ImageDorsaTia> SaveImageAsync(object imageObject, string existingGuid = null);
-        Task<object> LoadImageAsync(string guid, bool plain = false);
-        Task<string> CloneImageAsync(string guid);
-        Task DeleteUnusedImageFilesAsync(List<string> usedGuids);
-        Task SaveCorelInfoAsync(Stream corelInfoMemoryStream, string guid);
-        Task<MemoryStream> LoadCorelInfoAsync(string guid);
         string GetImageFileName(string guid, bool plain);
         string GetImageFilePath(string guid, bool plain);
         string GetImageBackupFilePath(string guid, bool plain);
