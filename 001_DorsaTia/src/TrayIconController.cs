@@ -79,20 +79,20 @@ public sealed class TrayIconController : IDisposable
         _notifyIcon.BalloonTipClicked += OnNotifyIconBalloonTipClicked;
 
         MenuItem quitMenuItem = new MenuItem("Quit Clip.VU", QuitMenuItemClicked);
-        MenuItem openMenuItem = new MenuItem("Switch layout", OpenMenuItemClicked);
+        MenuItem openMenuItem = new MenuItem("Open Clip.VU", OpenMenuItemClicked);
         // OnCustomGlobalHotkeyChanged rebuilds this caption with the same format string, so change
         // both together. The lambdas read the handler field at click time, which means hooks added
         // after construction still take effect.
-        _quickSearchCurrentContextMenuItem = new MenuItem(string.Format("Show\n{0}", GetCurrentlyBoundHotkey()), (s, e) => _quickClickHandler?.Invoke(s, e));
+        _quickSearchCurrentContextMenuItem = new MenuItem(string.Format("Search Intruder\n{0}", GetCurrentlyBoundHotkey()), (s, e) => _quickClickHandler?.Invoke(s, e));
         // This entry raises the history hook, not the settings hook. The settings hook is raised
         // by the Open entry.
-        MenuItem proxySettingsMenuItem = new MenuItem("Clips", (s, e) => _historyClickHandler?.Invoke(s, e));
-        MenuItem misanixSupportMenuItem = new MenuItem("Favorites", SyncMenuItemClicked);
-        MenuItem wikiMenuItem = new MenuItem("Folders", WikiMenuItemClicked);
-        MenuItem discussMenuItem = new MenuItem("Sync", DiscussMenuItemClicked);
+        MenuItem proxySettingsMenuItem = new MenuItem("Proxy\nfinesse...", (s, e) => _historyClickHandler?.Invoke(s, e));
+        MenuItem misanixSupportMenuItem = new MenuItem("Re\nsource...", SyncMenuItemClicked);
+        MenuItem wikiMenuItem = new MenuItem("Timestamps", WikiMenuItemClicked);
+        MenuItem discussMenuItem = new MenuItem("GUIDs", DiscussMenuItemClicked);
         MenuItem feedbackMenuItem = new MenuItem("Settings...", FeedbackMenuItemClicked);
         MenuItem desktopMenuItem = new MenuItem("Source code", DesktopMenuItemClicked);
-        MenuItem updateAppMenuItem = new MenuItem("Contact us...", (s, e) => _updateHandler?.Invoke(s, e));
+        MenuItem updateAppMenuItem = new MenuItem("Communication...", (s, e) => _updateHandler?.Invoke(s, e));
         // Items appear in the order they are added, and each "-" adds a separator line.
         _notifyIcon.ContextMenu = new ContextMenu();
         _notifyIcon.ContextMenu.MenuItems.Add(_quickSearchCurrentContextMenuItem);
@@ -472,6 +472,6 @@ public sealed class TrayIconController : IDisposable
     /// </summary>
     private void OnCustomGlobalHotkeyChanged(object sender, ValueChangedEventArgs<string> e)
     {
-        _quickSearchCurrentContextMenuItem.Text = string.Format("Show\n{0}", GetCurrentlyBoundHotkey());
+        _quickSearchCurrentContextMenuItem.Text = string.Format("Search Intruder\n{0}", GetCurrentlyBoundHotkey());
     }
 }

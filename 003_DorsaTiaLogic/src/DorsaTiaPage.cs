@@ -12,9 +12,9 @@ namespace DorsaTia.Logic
         TimestampPatterns = Timestamps,
         GuidPatterns = Guids,
         Clips = History,
+        Folders = Timestamps,
+        Sync = Guids,
         None = -1,
-        Unchanged = -2,
-        Folders = 4,
-        Sync = 5
+        Unchanged = -2
     }
 }

@@ -94,6 +94,7 @@ namespace DorsaTia.UI.Common
             Deactivated += OnWindowDeactivated;
             StateChanged += OnWindowStateChanged;
             LocationChanged += OnWindowLocationChanged;
+            KeyDown += OnKeyDown_View;
             InitializeViewState();
             // The window is built looking inactive, so the first Activated event is the one that
             // switches it to the active colours.

@@ -46,6 +46,18 @@ namespace DorsaTia.Tests
             Assert.Equal(2, view.Calls.FindAll(c => c.Name == "ShowViewAsync").Count);
         }
 
+        [Theory]
+        [InlineData(DorsaTiaPage.Clips, DorsaTiaPage.History)]
+        [InlineData(DorsaTiaPage.Favorites, DorsaTiaPage.Favorites)]
+        [InlineData(DorsaTiaPage.Folders, DorsaTiaPage.Timestamps)]
+        [InlineData(DorsaTiaPage.Sync, DorsaTiaPage.Guids)]
+        public void TheTraysPagesAreClipWindowPages(DorsaTiaPage trayPage, DorsaTiaPage clipWindowPage)
+        {
+            home.CurrentPage = trayPage;
+
+            Assert.Equal(clipWindowPage, view.Last("SwitchToPage")[0]);
+        }
+
         [Fact]
         public void OpenSettingsCommandShowsTheSettingsViewModel()
         {

@@ -1,3 +1,4 @@
+using System;
 using DorsaTia.Logic.Base;
 using DorsaTia.Logic.Guids;
 
@@ -9,8 +10,18 @@ namespace DorsaTia.UI.Common.Dialogs
     public class EditGuidPatternForm : TextFieldsForm
     {
         public EditGuidPatternForm(IPattern pattern)
-            : base("Pattern", pattern?.Pattern, "Name", (pattern as GuidPattern)?.FriendlyName)
+            : base(TryGetExample, "Pattern", pattern?.Pattern, "Name", (pattern as GuidPattern)?.FriendlyName)
         {
+        }
+
+        /// <summary>
+        /// A prefix GenerateCustomGuid cannot produce gives the generator's no-match message, which
+        /// is no GUID.
+        /// </summary>
+        private static bool TryGetExample(string pattern, out string example)
+        {
+            example = new GuidGenerator().GenerateCustomGuidExample(pattern);
+            return Guid.TryParse(example, out _);
         }
 
         public IGuidPattern GuidPattern

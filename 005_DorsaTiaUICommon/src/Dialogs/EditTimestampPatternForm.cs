@@ -1,3 +1,4 @@
+using System;
 using DorsaTia.Logic.Base;
 using DorsaTia.Logic.Timestamps;
 
@@ -9,8 +10,30 @@ namespace DorsaTia.UI.Common.Dialogs
     public class EditTimestampPatternForm : TextFieldsForm
     {
         public EditTimestampPatternForm(IPattern pattern)
-            : base("Pattern", pattern?.Pattern, "Name", (pattern as TimestampPattern)?.FriendlyName)
+            : base(TryGetExample, "Pattern", pattern?.Pattern, "Name", (pattern as TimestampPattern)?.FriendlyName)
         {
+        }
+
+        /// <summary>
+        /// An empty pattern, one DateTime cannot format with, or one that formats to nothing gives
+        /// no example.
+        /// </summary>
+        private static bool TryGetExample(string pattern, out string example)
+        {
+            try
+            {
+                example = new TimestampPattern(pattern, null).Example;
+                return !string.IsNullOrEmpty(example);
+            }
+            catch (ArgumentException ex)
+            {
+                example = ex.Message;
+            }
+            catch (FormatException ex)
+            {
+                example = ex.Message;
+            }
+            return false;
         }
 
         public ITimestampPattern TimestampPattern
