@@ -46,6 +46,18 @@ public sealed class AppSetup : MvxWpfSetup
 		// app is set by CreateApp, which runs earlier; mounting waits for the base setup to
 		// finish.
 		app.MountMainDatabase();
+		ValidateLicense();
+	}
+
+
+	/// <summary>
+	/// Validates the licence once at start, after the database the time-server setting lives in is
+	/// mounted. Being async void, its failures (clock manipulation, WMI) are raised on the
+	/// dispatcher, whose unhandled-exception handler passes them to DesktopApp.HandleException.
+	/// </summary>
+	private static async void ValidateLicense()
+	{
+		await Mvx.Resolve<DorsaTia.Core.Services.ILicensingService>().ValidateLicenseAsync();
 	}
 
 

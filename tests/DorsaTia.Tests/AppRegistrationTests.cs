@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using CoreApp = DorsaTia.Core.App;
+using CoreResources = DorsaTia.Core.Properties.Resources;
 using DorsaTia.Core.Services;
 using DorsaTia.Core.ViewModels;
 using MvvmCross.Core.ViewModels;
@@ -56,6 +57,20 @@ namespace DorsaTia.Tests
             // DesktopApp casts these to the program's own classes.
             Assert.IsType<TranslationService>(Mvx.Resolve<ITranslationService>());
             Assert.IsType<DorsaTiaViewModelLocator>(app.FindViewModelLocator());
+        }
+
+        [Fact]
+        public void AKeyOfTheWrongFormatIsNotSentToTheLicenceServer_AndLeavesAStatus()
+        {
+            var enterLicense = (EnterLicenseViewModel)app.FindViewModelLocator().Load(typeof(EnterLicenseViewModel));
+            enterLicense.Key = "ABCDE-12345-FGHIJ";
+            enterLicense.Email = "user@mail.example";
+
+            enterLicense.ActivateCommand.Execute();
+
+            Assert.Equal(CoreResources.EnterLicense_WrongKeyFormat, enterLicense.Status);
+            // Neither activated nor validated with the server.
+            Assert.Null(((LicensingServiceBase)Mvx.Resolve<ILicensingService>()).LicenseValidationResult);
         }
     }
 }

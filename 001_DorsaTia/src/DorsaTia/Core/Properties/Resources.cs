@@ -42,6 +42,7 @@ namespace DorsaTia.Core.Properties
 
         public const string License_WindowTitle = "DorsaTia license";
         public const string EnterLicense_WindowTitle = "Enter your license key";
+        public const string EnterLicense_WrongKeyFormat = "This is not a license key. Enter it in the form shown.";
 
         public const string FacebookShare_LinkDescription = "DorsaTia keeps what you copy, ready to paste again.";
     }

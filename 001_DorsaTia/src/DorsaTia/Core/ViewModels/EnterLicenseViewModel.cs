@@ -42,10 +42,16 @@ namespace DorsaTia.Core.ViewModels
 
         /// <summary>
         /// Activates the entered key and e-mail with the licence server; the dialog closes once the
-        /// licence is valid.
+        /// licence is valid. A key of the wrong format is not sent.
         /// </summary>
         private async void Activate()
         {
+            if (!licensingService.HasKeyValidFormat(Key))
+            {
+                Status = CoreResources.EnterLicense_WrongKeyFormat;
+                return;
+            }
+
             await licensingService.ActivateLicenseAsync(false, Key, Email);
             var result = await licensingService.ValidateLicenseAsync();
             Status = licensingService.LicenseStatusDescription;

@@ -14,15 +14,19 @@ namespace DorsaTia.Core.ViewModels
         }
 
         private readonly ILicensingService licensingService;
+        private readonly INewsService newsService;
         private Actions focusedAction;
         private string status;
 
-        public LicenseViewModel(ILicensingService licensingService)
+        public LicenseViewModel(ILicensingService licensingService, INewsService newsService)
         {
             this.licensingService = licensingService;
+            this.newsService = newsService;
+            status = licensingService.LicenseStatusDescription;
             EnterKeyCommand = new MvxCommand(() => ShowViewModel<EnterLicenseViewModel>());
             TryCommand = new MvxCommand(ActivateTrial);
             RelaxLimitationsCommand = new MvxCommand(() => ShowViewModel<RelaxLimitationsViewModel>());
+            CheckNewsCommand = new MvxCommand(CheckNews);
         }
 
         public string WindowTitle
@@ -42,9 +46,10 @@ namespace DorsaTia.Core.ViewModels
         public IMvxCommand EnterKeyCommand { get; private set; }
         public IMvxCommand TryCommand { get; private set; }
         public IMvxCommand RelaxLimitationsCommand { get; private set; }
+        public IMvxCommand CheckNewsCommand { get; private set; }
 
         /// <summary>
-        /// The licence status after the last action.
+        /// The licence status when the screen opens and after the last action.
         /// </summary>
         public string Status
         {
@@ -60,6 +65,14 @@ namespace DorsaTia.Core.ViewModels
             await licensingService.ActivateLicenseAsync();
             await licensingService.ValidateLicenseAsync();
             Status = licensingService.LicenseStatusDescription;
+        }
+
+        /// <summary>
+        /// Asks for news and shows them when there are some.
+        /// </summary>
+        private async void CheckNews()
+        {
+            if (await newsService.CheckForNewsAsync()) ShowViewModel<NewsViewModel>();
         }
     }
 }

@@ -1,4 +1,5 @@
 using DorsaTia.Core.Services;
+using DorsaTia.Core.ViewModels.Social;
 using MvvmCross.Core.ViewModels;
 
 namespace DorsaTia.Core.ViewModels
@@ -6,7 +7,8 @@ namespace DorsaTia.Core.ViewModels
     /// <summary>
     /// The settings dialog's controls bind to Settings and AutoStart (e.g. Settings.StayOnTop,
     /// AutoStart.IsEnabled); the two layout radio buttons bind to UiTypeDefault and UiTypeMini, the
-    /// hotkey control to CustomGlobalHotkey.
+    /// hotkey control to CustomGlobalHotkey. The licensing tab's button shows the licence screen,
+    /// the Facebook panel's button the Facebook share.
     /// </summary>
     public class SettingsViewModel : MvxViewModel
     {
@@ -17,10 +19,15 @@ namespace DorsaTia.Core.ViewModels
             Settings = settings;
             AutoStart = autoStart;
             this.hotkeys = hotkeys;
+            OpenLicenseCommand = new MvxCommand(() => ShowViewModel<LicenseViewModel>());
+            ShareOnFacebookCommand = new MvxCommand(() => ShowViewModel<FacebookShareViewModel>());
         }
 
         public ISettingsService Settings { get; private set; }
         public IAutoStartService AutoStart { get; private set; }
+
+        public IMvxCommand OpenLicenseCommand { get; private set; }
+        public IMvxCommand ShareOnFacebookCommand { get; private set; }
 
         public bool UiTypeDefault
         {

@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using DorsaTia.Core.ViewModels;
 
 namespace DorsaTia.Windows.Desktop.Views
 {
@@ -26,6 +27,19 @@ namespace DorsaTia.Windows.Desktop.Views
 
 			// Shift runs after the base rendering, on every render pass.
 			Shift();
+		}
+
+		protected override void OnClosed(EventArgs e)
+		{
+			// However the window is closed, the news it showed count as read.
+			ViewModel.MarkAsRead();
+			base.OnClosed(e);
+		}
+
+		public new NewsViewModel ViewModel
+		{
+			get { return (NewsViewModel)base.ViewModel; }
+			set { base.ViewModel = value; }
 		}
 	}
 }
