@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using CoreApp = DorsaTia.Core.App;
 using CoreResources = DorsaTia.Core.Properties.Resources;
 using DorsaTia.Core.Services;
 using DorsaTia.Core.ViewModels;
+using DorsaTia.Product;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using MvvmCross.Platform.IoC;
@@ -71,6 +73,28 @@ namespace DorsaTia.Tests
             Assert.Equal(CoreResources.EnterLicense_WrongKeyFormat, enterLicense.Status);
             // Neither activated nor validated with the server.
             Assert.Null(((LicensingServiceBase)Mvx.Resolve<ILicensingService>()).LicenseValidationResult);
+        }
+
+        [Fact]
+        public void TheBuyLinkOpensTheBuyPage()
+        {
+            var browsing = new OpenedUrls();
+            Mvx.RegisterSingleton<IBrowsingService>(browsing);
+            var license = (LicenseViewModel)app.FindViewModelLocator().Load(typeof(LicenseViewModel));
+
+            license.BuyDesktopCommand.Execute();
+
+            Assert.Equal(new[] { ProductInfo.BuyDesktopUrl }, browsing.Urls);
+        }
+
+        private class OpenedUrls : IBrowsingService
+        {
+            public readonly List<string> Urls = new List<string>();
+
+            public void TryToOpenUrl(string url, string dialogCaption = null, string dialogMessage = null)
+            {
+                Urls.Add(url);
+            }
         }
     }
 }

@@ -1,4 +1,5 @@
 using DorsaTia.Core.Services;
+using DorsaTia.Product;
 using MvvmCross.Core.ViewModels;
 using CoreResources = DorsaTia.Core.Properties.Resources;
 
@@ -18,7 +19,7 @@ namespace DorsaTia.Core.ViewModels
         private Actions focusedAction;
         private string status;
 
-        public LicenseViewModel(ILicensingService licensingService, INewsService newsService)
+        public LicenseViewModel(ILicensingService licensingService, INewsService newsService, IBrowsingService browsingService)
         {
             this.licensingService = licensingService;
             this.newsService = newsService;
@@ -27,6 +28,7 @@ namespace DorsaTia.Core.ViewModels
             TryCommand = new MvxCommand(ActivateTrial);
             RelaxLimitationsCommand = new MvxCommand(() => ShowViewModel<RelaxLimitationsViewModel>());
             CheckNewsCommand = new MvxCommand(CheckNews);
+            BuyDesktopCommand = new MvxCommand(() => browsingService.TryToOpenUrl(ProductInfo.BuyDesktopUrl));
         }
 
         public string WindowTitle
@@ -47,6 +49,7 @@ namespace DorsaTia.Core.ViewModels
         public IMvxCommand TryCommand { get; private set; }
         public IMvxCommand RelaxLimitationsCommand { get; private set; }
         public IMvxCommand CheckNewsCommand { get; private set; }
+        public IMvxCommand BuyDesktopCommand { get; private set; }
 
         /// <summary>
         /// The licence status when the screen opens and after the last action.
