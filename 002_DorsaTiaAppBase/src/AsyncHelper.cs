@@ -72,13 +72,13 @@ namespace DorsaTia.AppBase
                     task.ContinueWith(callback);
                 }
 
+                // Counting before the item is queued keeps an earlier task that finishes first
+                // from stopping the loop while this one is still pending.
+                this.Increment();
                 this.syncContext.Post(async _ =>
                 {
                     try
                     {
-                        // Counting inside the posted item means the count only rises once the loop
-                        // is running.
-                        this.Increment();
                         await task;
                     }
                     catch (Exception e)
@@ -101,11 +101,11 @@ namespace DorsaTia.AppBase
                     task.ContinueWith(callback);
                 }
 
+                this.Increment();
                 this.syncContext.Post(async _ =>
                 {
                     try
                     {
-                        this.Increment();
                         await task;
                     }
                     catch (Exception e)

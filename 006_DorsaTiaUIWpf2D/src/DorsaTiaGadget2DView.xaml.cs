@@ -432,8 +432,9 @@ namespace DorsaTia.UI.Wpf2D
         {
             switch (msg)
             {
-                // The high word of lParam holds the client y coordinate. Moving over the top bar
-                // makes the window click-through; moving below it restores normal input.
+                // The high word of lParam holds the client y coordinate. Moving below the top bar
+                // makes the window click-through; moving over it restores normal input, so the bar
+                // can still be pressed and dragged.
                 case NativeConstants.WM_MOUSEMOVE:
                 {
                     unchecked
@@ -443,7 +444,7 @@ namespace DorsaTia.UI.Wpf2D
                         // so the pointer counts as inside the top bar.
                         var y = (intPtr >> 16) & 0xffff;
 
-                        MakeClickThrough(y < TopBarHeight);
+                        MakeClickThrough(y >= TopBarHeight);
                     }
                     break;
                 }

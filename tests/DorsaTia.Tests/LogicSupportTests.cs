@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Threading.Tasks;
+using DorsaTia.AppBase;
 using DorsaTia.Logic;
 using DorsaTia.Logic.Base;
 using DorsaTia.Logic.Retry;
@@ -17,6 +18,31 @@ namespace DorsaTia.Tests
         private static ClipText TextClip(string text)
         {
             return new ClipText(ClipBoardUtils.DataFormatUnicode, new StringDorsaTia(text), null);
+        }
+
+        [Fact]
+        public void WaitBridgeRunsEveryQueuedTaskToItsEnd()
+        {
+            var finished = new List<string>();
+            async Task Work(string name)
+            {
+                await Task.Delay(50);
+                finished.Add(name);
+            }
+
+            using (var bridge = AsyncHelper.Wait)
+            {
+                bridge.Run(Task.CompletedTask);
+                bridge.Run(Work("plain"));
+            }
+
+            using (var bridge = AsyncHelper.Wait)
+            {
+                bridge.Run(Task.FromResult(0));
+                bridge.Run(Work("generic").ContinueWith(_ => 0, TaskScheduler.Default));
+            }
+
+            Assert.Equal(new[] { "plain", "generic" }, finished);
         }
 
         [Fact]
