@@ -294,8 +294,8 @@ namespace DorsaTia.Win.Common.Engine
                 return;
             }
 
-            // The unlock at the end runs after the catch, so a busy clipboard (ExternalException)
-            // still unlocks.
+            // The unlock runs in the finally, so an early return or a busy clipboard
+            // (ExternalException) still unlocks.
             if (hidden)
             {
                 this._w.SetClipboardViewerLocked(true);
@@ -342,10 +342,12 @@ namespace DorsaTia.Win.Common.Engine
             {
                 // sometime the clipboard is temporary locked
             }
-
-            if (hidden)
+            finally
             {
-                this._w.SetClipboardViewerLocked(false);
+                if (hidden)
+                {
+                    this._w.SetClipboardViewerLocked(false);
+                }
             }
         }
 

@@ -581,6 +581,9 @@ namespace DorsaTia.Win.Common.Engine
                     return;
                 }
 
+                // A flag left by a triple press that came after the last watcher's check is
+                // cleared, so it cannot suppress this double press.
+                _ctrlDoubleClickFired = false;
                 // Each double press gets its own thread that sleeps through the window before
                 // deciding.
                 var watcher = new Thread(WatchDoubleClick);
@@ -735,12 +738,12 @@ namespace DorsaTia.Win.Common.Engine
 
         private void FireShiftPressed()
         {
+            _ctrlShiftDown = false;
             if (_shiftReleased == null)
             {
                 return;
             }
 
-            _ctrlShiftDown = false;
             _shiftReleased(this, null);
         }
 
@@ -762,12 +765,12 @@ namespace DorsaTia.Win.Common.Engine
 
         private void FireCtrlPressed()
         {
+            _ctrlDown = false;
             if (_ctrlReleased == null)
             {
                 return;
             }
 
-            _ctrlDown = false;
             _ctrlReleased(this, null);
         }
 

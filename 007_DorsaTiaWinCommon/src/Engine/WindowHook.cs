@@ -48,6 +48,11 @@ namespace DorsaTia.Win.Common.Engine
         private void WinEventCallback(IntPtr hWinEventHook, uint eventType, IntPtr hWnd, int idObject,
             int idChild, uint dwEventThread, uint dwmsEventTime)
         {
+            if (_ignoredHandles.Contains(hWnd))
+            {
+                return;
+            }
+
             // Both values are set before the event, so handlers can also read them through the
             // properties.
             LastActiveWindowName = NativeMethods.GetWindowProcessName32(hWnd);
