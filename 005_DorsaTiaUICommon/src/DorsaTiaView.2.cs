@@ -432,7 +432,7 @@ namespace DorsaTia.UI.Common
 			{
 				HistoryListViewProxy.ItemContainerStyle = ClipFilteredListViewItemStyle;
 			}
-			else if (ClipListViewItemStyle != null && HistoryListViewProxy.ItemContainerStyle != ClipListViewItemStyle)
+			else if (!flag && ClipListViewItemStyle != null && HistoryListViewProxy.ItemContainerStyle != ClipListViewItemStyle)
 			{
 				HistoryListViewProxy.ItemContainerStyle = ClipListViewItemStyle;
 			}

@@ -93,7 +93,7 @@ namespace DorsaTia.UI.Common {
   async private void TimestampContentProxy_MouseLeftButtonUp(object sender, MouseButtonEventArgs e) {
    var pattern = GetLastCopiedTimestamp();
    if (pattern != null) {
-    await Controller.ModelRemoveTimestampPatternAsync(pattern);
+    await Controller.ModelTimestampShouldBeCurrentClipboardAsync(pattern);
    }
   }
 
@@ -110,7 +110,7 @@ namespace DorsaTia.UI.Common {
   }
 
   async protected Task<bool> ClearTextFiltersAsync() {
-   return await Controller.ModelResetClipTypeFilterAsync(true);
+   return await Controller.ModelResetTextFilterAsync(true);
   }
 
   async public Task ShowAndSwitchToPageAsync(DorsaTiaPage page) {

@@ -11,15 +11,6 @@ namespace DorsaTia.UI.Common.CustomControls
   /// </summary>
   public class ImageToggleButton : ToggleButton, ISwitcher
   {
-    #region Fields
-    /// <summary>
-    /// Kept apart from IsChecked: a user click changes IsChecked but not this field, so the two can
-    /// disagree until Switch is called.
-    /// </summary>
-    private bool _on;
-    #endregion
-
-
     #region Construction
     public ImageToggleButton()
     {
@@ -37,8 +28,8 @@ namespace DorsaTia.UI.Common.CustomControls
 
     public bool On
     {
-      get { return _on; }
-      set { _on = value; }
+      get { return IsChecked == true; }
+      set { IsChecked = value; }
     }
     public ImageSource StateOffImageSource
     {
@@ -59,8 +50,8 @@ namespace DorsaTia.UI.Common.CustomControls
 
     #region ISwitcher
     /// <summary>
-    /// With no argument the state flips from the last value set through Switch or On, not from
-    /// IsChecked; with true or false it is forced to that value.
+    /// With no argument the state flips from IsChecked, so a user click counts; with true or false
+    /// it is forced to that value.
     /// </summary>
     public void Switch( bool? on = null )
     {

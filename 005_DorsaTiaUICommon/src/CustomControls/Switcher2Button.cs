@@ -8,9 +8,7 @@ namespace DorsaTia.UI.Common.CustomControls
     #region Construction
     static Switcher2Button()
     {
-      // Overrides the default style key of SwitcherButton, not of this type, so this class keeps
-      // the ToggleButton style.
-      DefaultStyleKeyProperty.OverrideMetadata( typeof( SwitcherButton ), new FrameworkPropertyMetadata( typeof( SwitcherButton ) ) );
+      DefaultStyleKeyProperty.OverrideMetadata( typeof( Switcher2Button ), new FrameworkPropertyMetadata( typeof( Switcher2Button ) ) );
     }
 
     public Switcher2Button()

@@ -37,11 +37,9 @@ namespace DorsaTia.UI.Common.CustomControls
 
     public static readonly DependencyProperty CurrentDisplayValueProperty = DependencyProperty.Register( "CurrentDisplayValue", typeof( object ), typeof( TimeSlider ), null );
     /// <summary>
-    /// Registered as object with default 0.0 (a double), while the CLR getter casts to
-    /// TimeFilterValues, so reading before any value is assigned would fail; OnApplyTemplate
-    /// assigns a value.
+    /// Registered as object with default All (no filter), the type the CLR getter casts to.
     /// </summary>
-    public static readonly DependencyProperty CurrentValueProperty = DependencyProperty.Register( "CurrentValue", typeof( object ), typeof( TimeSlider ), new PropertyMetadata( 0.0, OnCurrentValueChanged ) );
+    public static readonly DependencyProperty CurrentValueProperty = DependencyProperty.Register( "CurrentValue", typeof( object ), typeof( TimeSlider ), new PropertyMetadata( FilterTimeBase.TimeFilterValues.All, OnCurrentValueChanged ) );
     #endregion
     #region Properties
     public string CurrentDisplayValue
