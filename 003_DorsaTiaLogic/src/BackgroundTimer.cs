@@ -154,8 +154,8 @@ namespace DorsaTia.Logic
                 semaphore.WaitOne(interval);
                 // Checked again after the wait because Stop may have cleared isEnabled during it;
                 // no Tick is raised then.
-                if (isEnabled && Tick != null)
-                    Tick(this, null);
+                if (isEnabled)
+                    Tick?.Invoke(this, null);
             }
             wait_for_this.Set();
         }
@@ -187,8 +187,8 @@ namespace DorsaTia.Logic
                 if (delay.TotalMilliseconds < 0)
                     delay = interval;
                 semaphore.WaitOne(delay);
-                if (isEnabled && Tick != null)
-                    Tick(this, null);
+                if (isEnabled)
+                    Tick?.Invoke(this, null);
                 numberOfTimerRuns++;
             }
             wait_for_this.Set();

@@ -46,6 +46,7 @@ namespace DorsaTia.Tests
         [InlineData("some words", typeof(ClipText))]
         [InlineData("jane.doe@example.com", typeof(ClipEmail))]
         [InlineData("https://www.example.com", typeof(ClipWww))]
+        [InlineData("http://www.пример.рф", typeof(ClipWww))]
         [InlineData("3f2504e0-4f89-11d3-9a0c-0305e82c3301", typeof(ClipGuid))]
         [InlineData("2024-05-17", typeof(ClipTimestamp))]
         [InlineData(" \r\n\t", typeof(ClipWhiteSpace))]
@@ -181,6 +182,14 @@ namespace DorsaTia.Tests
 
             Assert.StartsWith("0f", generator.GenerateCustomGuidExample("0f"));
             Assert.Equal("please enter valid hexadecimal", generator.GenerateCustomGuidExample("xyz"));
+        }
+
+        [Fact]
+        public void ImageClipRecordsItsSize()
+        {
+            var clip = new ClipImage(ClipBoardUtils.DataFormatImage, new ImageDorsaTia("image", 640, 480), null);
+
+            Assert.Equal("640x480", clip.AdditionalInfo[DefaultInfoProperties.ImageSize]);
         }
 
         [Fact]

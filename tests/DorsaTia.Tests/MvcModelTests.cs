@@ -234,6 +234,26 @@ namespace DorsaTia.Tests
         }
 
         [Fact]
+        public async Task GuidWithoutAPatternPastesNothing()
+        {
+            await model.GuidShouldBeCurrentClipboardAndPastedAsync(null);
+
+            Assert.DoesNotContain(keyboard.Calls, c => c.Name == "SimulateCtrlVSequence");
+        }
+
+        [Fact]
+        public async Task FailedSaveAndLoadReachTheCaller()
+        {
+            File.WriteAllText(folder, "not a folder");
+            await Assert.ThrowsAnyAsync<IOException>(() => controller.ModelSaveAsync());
+
+            File.Delete(folder);
+            Directory.CreateDirectory(Path.Combine(folder, "Data"));
+            File.WriteAllText(Path.Combine(folder, "Data", "History.Vu"), "not xml");
+            await Assert.ThrowsAnyAsync<System.Runtime.Serialization.SerializationException>(() => controller.ModelLoadAsync());
+        }
+
+        [Fact]
         public async Task NextPageIsShownByTheViews()
         {
             await controller.ModelGoToNextPageAsync();

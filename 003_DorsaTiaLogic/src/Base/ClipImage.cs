@@ -119,7 +119,7 @@ namespace DorsaTia.Logic.Base
 		protected override void AddDefaultAdditionalInfo()
 		{
 			// to complete ClipBoardFilter with DefaultInfoProperties.ImageSize
-			AdditionalInfo.Add(DefaultInfoProperties.ImageSize, string.Format(CultureInfo.InvariantCulture, "{0}x{1}", 0, 0));
+			AdditionalInfo.Add(DefaultInfoProperties.ImageSize, string.Format(CultureInfo.InvariantCulture, "{0}x{1}", Content.Width, Content.Height));
 		}
 
 		protected override bool CorrespondsToTextFilterInternal(string textFilterLowerCase)

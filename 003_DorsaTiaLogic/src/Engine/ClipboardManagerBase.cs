@@ -66,12 +66,11 @@ namespace DorsaTia.Logic.Engine
                 return false;
 
             // Latin text gets the strict pattern that needs a scheme, a www or ftp host and a 2 to
-            // 5 letter or xn-- top-level part; other text uses the second pattern.
+            // 5 letter or xn-- top-level part; other text uses the same pattern with letters of any
+            // script.
             var pattern = IsAsciiBased(text)
                 ? @"^(https?|ftp|news|telnet)://(?:www|ftp)[-a-z0-9]*(?:[\.][-a-z0-9]+)*(?:\.(?:xn--[-a-z0-9]+|[a-z]{2,5}))\b$"
-                : @"^[^\p{L}\p{Z}](https?|ftp|news|telnet)://(?:www|ftp)[-a-z0-9]*(?:[\.][-a-z0-9]+)*(?:\.[^\p{L}]{2,5})\b$";
-
-            // \p{Z} matches all separator characters, including the space character (" "), the line separator character (U+2028), and the paragraph separator character (U+2029).
+                : @"^(https?|ftp|news|telnet)://(?:www|ftp)[-\p{L}0-9]*(?:[\.][-\p{L}0-9]+)*(?:\.(?:xn--[-a-z0-9]+|\p{L}{2,5}))\b$";
 
             var regexEmail = new Regex(
                 pattern,

@@ -455,9 +455,9 @@ namespace DorsaTia.Logic.MVC
     {
       return this.model.ToggleFavoriteClipAsync(clip);
     }
-    public void ModelDeleteFavoriteClips(ICollection<IClip> clips)
+    public Task ModelDeleteFavoriteClips(ICollection<IClip> clips)
     {
-      this.model.DeleteFavoriteClipsAsync(clips);
+      return this.model.DeleteFavoriteClipsAsync(clips);
     }
     public Task ModelTimestampShouldBeCurrentClipboardAsync(ITimestampPattern timestampPattern)
     {

@@ -208,10 +208,10 @@ namespace DorsaTia.Logic.MVC
             {
                 //time saved
                 case 0:
-                    // Assumes MetaData is loaded; unlike the timestamp case, there is no null
-                    // check here.
-                    _modelAdapter.ViewsDisplayRandomUsage(MetaData.TimeSaved, "Seconds saved with VuTyper",
-                        "Seconds saved with VuTyper");
+                    // Nothing is shown while MetaData is not loaded, as in DisplayTimeSavedAsync.
+                    if (MetaData != null)
+                        _modelAdapter.ViewsDisplayRandomUsage(MetaData.TimeSaved, "Seconds saved with VuTyper",
+                            "Seconds saved with VuTyper");
                     break;
                 //clip copies
                 case 1:

@@ -127,22 +127,27 @@ namespace DorsaTia.Logic.MVC
             // Ignore clips that are selected for internal switch operation.
             if (switchInProgress) return;
             switchInProgress = true;
-            // Read before switching, because the switch changes which clipboard the engine reads.
-            IClip currentSelectedClip = await _clipboardObserver.ReadClipFromClipboardAsync(false);
+            try
+            {
+                // Read before switching, because the switch changes which clipboard the engine reads.
+                IClip currentSelectedClip = await _clipboardObserver.ReadClipFromClipboardAsync(false);
 
-            await _clipboardObserver.SwitchAsync(false);
+                await _clipboardObserver.SwitchAsync(false);
 
-            await _clipboardObserver.WriteClipToClipboardAsync(clipToChangeInClipboard, true);
+                await _clipboardObserver.WriteClipToClipboardAsync(clipToChangeInClipboard, true);
 
-            await PasteCurrentClipboardAsync();
+                await PasteCurrentClipboardAsync();
 
-            // Set before the restore write so the resulting change event does not reset filters.
-            skipFilterResetOnNextClip = true;
-            await _clipboardObserver.WriteClipToClipboardAsync(currentSelectedClip, true);
+                // Set before the restore write so the resulting change event does not reset filters.
+                skipFilterResetOnNextClip = true;
+                await _clipboardObserver.WriteClipToClipboardAsync(currentSelectedClip, true);
 
-            await _clipboardObserver.SwitchAsync(true);
-
-            switchInProgress = false;
+                await _clipboardObserver.SwitchAsync(true);
+            }
+            finally
+            {
+                switchInProgress = false;
+            }
         }
 
         public async Task PasteCurrentClipboardAsync()
@@ -150,13 +155,19 @@ namespace DorsaTia.Logic.MVC
             // A repeated request while a paste is running is ignored rather than queued.
             if (pasteInProgress) return;
             pasteInProgress = true;
-            // When the app's own views have focus, the target application must be brought back
-            // before Ctrl+V is sent.
-            if (_modelAdapter.ViewsActive)
-                lastActiveAppTracker.ReactivateLastActiveApp();
-            keyboardSimulator.SimulateCtrlVSequence();
-            await Return2DefaultOperationAsync();
-            pasteInProgress = false;
+            try
+            {
+                // When the app's own views have focus, the target application must be brought back
+                // before Ctrl+V is sent.
+                if (_modelAdapter.ViewsActive)
+                    lastActiveAppTracker.ReactivateLastActiveApp();
+                keyboardSimulator.SimulateCtrlVSequence();
+                await Return2DefaultOperationAsync();
+            }
+            finally
+            {
+                pasteInProgress = false;
+            }
         }
 
         public async Task PasteClipAsync(IClip clipToPaste, CurrentClipboardSource source)

@@ -107,10 +107,14 @@ namespace DorsaTia.Logic.MVC
         }
 
 
+        /// <summary>
+        /// Nothing is pasted when the pattern yields no text, as for timestamps.
+        /// </summary>
         public async Task GuidShouldBeCurrentClipboardAndPastedAsync(IGuidPattern guidPattern)
         {
             await GuidShouldBeCurrentClipboardAsync(guidPattern);
-            await GuidShouldBePastedAsync(guidPattern);
+            if (guidPattern != null && guidPattern.CreateClip().HasText)
+                await GuidShouldBePastedAsync(guidPattern);
         }
 
 

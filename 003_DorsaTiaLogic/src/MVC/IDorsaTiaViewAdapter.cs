@@ -166,7 +166,7 @@ namespace DorsaTia.Logic.MVC
     /// Deletes the favorite clips.
     /// </summary>
     /// <param name="clips">The clips.</param>
-    void ModelDeleteFavoriteClips(ICollection<IClip> clips);
+    Task ModelDeleteFavoriteClips(ICollection<IClip> clips);
 
     /// <summary>
     /// Timestamps according to the patterns is applied to the clip in the system clipboard.
