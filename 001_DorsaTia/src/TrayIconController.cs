@@ -374,7 +374,7 @@ public sealed class TrayIconController : IDisposable
     }
 
     /// <summary>
-    /// Example: "VK_CONTROL+VK_V" becomes "(CONTROL+V", since every "VK_" and then every remaining
+    /// Example: "VK_CONTROL+VK_V" becomes "(CONTROL+V)", since every "VK_" and then every remaining
     /// underscore is stripped. An unset or whitespace-only setting yields an empty string, leaving
     /// the caption as the label and the newline only.
     /// </summary>
@@ -384,7 +384,7 @@ public sealed class TrayIconController : IDisposable
         {
             return "(" + _settingsService.CustomGlobalHotkey
                 .Replace("VK_", "")
-                .Replace("_", string.Empty);
+                .Replace("_", string.Empty) + ")";
         }
 
         return string.Empty;
@@ -416,6 +416,8 @@ public sealed class TrayIconController : IDisposable
         {
             if (managedDisposing)
             {
+                _settingsService.CustomGlobalHotkeyChanged -= OnCustomGlobalHotkeyChanged;
+
                 // Hiding first takes the icon out of the tray right away.
                 _notifyIcon.Visible = false;
                 _notifyIcon.SafeDispose();

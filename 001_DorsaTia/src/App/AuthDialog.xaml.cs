@@ -44,6 +44,7 @@ namespace App
 
             var clipboardService = Mvx.Resolve<IClipboardService>();
             clipboardService.ClipboardContentChanged += this.ClipboardContentChanged;
+            this.Closed += (sender, e) => clipboardService.ClipboardContentChanged -= this.ClipboardContentChanged;
 
             this.Loaded += this.OnLoaded;
         }
@@ -139,14 +140,17 @@ namespace App
 
         private async void OnWebBrowserNavigated(object sender, NavigationEventArgs e)
         {
-            this.ChangeSpecialMessage(string.Empty);
-
             var uri = e.Uri.ToString();
+
+            // The blank page is the one OnWebBrowserNavigating loads after an intercepted
+            // redirect; it holds no token, and the message shown for that redirect stays.
+            if (!uri.StartsWith("about:blank", StringComparison.OrdinalIgnoreCase))
+            {
+                this.ChangeSpecialMessage(string.Empty);
+            }
 
             if (uri.StartsWith(
                     RedirectUri,
-                    StringComparison.OrdinalIgnoreCase) || uri.StartsWith(
-                    "about:blank",
                     StringComparison.OrdinalIgnoreCase))
             {
                 await this.ParseTokenAsync(uri, showResult: true);

@@ -47,6 +47,7 @@ namespace App
 			this._returnUrl = returnUrl;
 
 			Mvx.Resolve<IClipboardService>().ClipboardContentChanged += this.OnClipboardContentChanged;
+			this.Closed += (sender, e) => Mvx.Resolve<IClipboardService>().ClipboardContentChanged -= this.OnClipboardContentChanged;
 
 			this.Loaded += this.OnWindowLoadedEventHandler;
 		}

@@ -231,10 +231,12 @@ namespace Shell
         try
         {
           this.GetMainWindow().Topmost = this.settingsService.StayOnTop;
+          this.settingsService.StayOnTopChanged -= this.OnStayOnTopChanged;
           this.settingsService.StayOnTopChanged += this.OnStayOnTopChanged;
 
           this.GetMainWindow().ShowInTaskbar = !this.settingsService.HideFromTaskbar;
-          this.settingsService.HideFromTaskbarChanged += (a, e) => this.GetMainWindow().ShowInTaskbar = !e.Value;
+          this.settingsService.HideFromTaskbarChanged -= this.OnHideFromTaskbarChanged;
+          this.settingsService.HideFromTaskbarChanged += this.OnHideFromTaskbarChanged;
 
           double width = settingsService.DesktopUi == DesktopUi.Full ? settingsService.DesktopWidthDefault : settingsService.DesktopWidthMiniDefault;
           double height = settingsService.DesktopUi == DesktopUi.Full ? settingsService.DesktopHeightDefault : settingsService.DesktopHeightMiniDefault;

@@ -267,13 +267,13 @@ namespace App.Desktop
         {
             base.OnActivated(e);
 
-            // Only the first activation reaches InitializeAnalytics. Later activations return
-            // here.
+            // Only the first activation is reported; analytics was initialized in OnStartup. Later
+            // activations return here.
             if (_appActivated) return;
 
             _appActivated = true;
 
-            InitializeAnalytics();
+            ReportAppActivated();
         }
 
         private void SetupInitialization()
@@ -295,6 +295,7 @@ namespace App.Desktop
                 {
                     BugHandler.Report(exception);
                 }
+                throw;
             }
             catch (Exception ex)
             {
@@ -346,6 +347,7 @@ namespace App.Desktop
                 {
                     BugHandler.Report(exception);
                 }
+                throw;
             }
             catch (Exception ex)
             {

@@ -278,6 +278,7 @@ namespace App.FacebookLogin
                 BugHandler.Report(e, true, true, null);
                 foreach (var loaderException in e.LoaderExceptions)
                     BugHandler.Report(loaderException, true, true, null);
+                throw;
             }
             catch (Exception e)
             {
@@ -323,6 +324,7 @@ namespace App.FacebookLogin
                 BugHandler.Report(e, true, true, null);
                 foreach (var loaderException in e.LoaderExceptions)
                     BugHandler.Report(loaderException, true, true, null);
+                throw;
             }
             catch (Exception e)
             {

@@ -38,7 +38,8 @@ namespace App.FacebookLogin
 
             // Acts only after start_Click has set _isLogin. The whole clipboard text is treated as
             // a candidate redirect address.
-            Mvx.Resolve<IClipboardService>().ClipboardContentChanged += async (i, e) =>
+            var clipboardService = Mvx.Resolve<IClipboardService>();
+            DorsaTia.Logic.Engine.ClipboardContentChangedEventHandler onClipboardContentChanged = async (i, e) =>
             {
                 if (_isLogin)
                 {
@@ -46,6 +47,8 @@ namespace App.FacebookLogin
                     await finishAuthorize(accessToken);
                 }
             };
+            clipboardService.ClipboardContentChanged += onClipboardContentChanged;
+            Closed += (i, e) => clipboardService.ClipboardContentChanged -= onClipboardContentChanged;
 
             Loaded += window_Loaded;
         }
@@ -98,10 +101,12 @@ namespace App.FacebookLogin
 
         private async void wb_Navigated(object sender, NavigationEventArgs e)
         {
-            // Clears the previous status on every completed navigation.
+            // Clears the previous status on every completed navigation but the blank page that
+            // wb_Navigating loads after an intercepted redirect, whose result stays shown.
             var text = string.Empty;
-            statusText(text);
             var uri = e.Uri.ToString();
+            if (!uri.StartsWith(@"about:blank", StringComparison.OrdinalIgnoreCase))
+                statusText(text);
 
             if (uri.StartsWith(Constants.FakeRedirectUrl, StringComparison.OrdinalIgnoreCase)
                 || uri.StartsWith(Constants.BastardUrl, StringComparison.OrdinalIgnoreCase)

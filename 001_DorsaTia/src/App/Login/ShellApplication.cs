@@ -126,12 +126,13 @@ namespace App.Login
 				catch (ReflectionTypeLoadException ex)
 				{
 					BugHandler.Report(ex, true, true);
-					// A type-load failure is logged with each loader exception and then swallowed.
-					// Any other exception is rethrown to the unhandled-exception handlers.
+					// A type-load failure is logged with each loader exception; like any other
+					// exception it is then rethrown to the unhandled-exception handlers.
 					foreach (var argsLoaderException in ex.LoaderExceptions)
 					{
 						BugHandler.Report(argsLoaderException, true, true);
 					}
+					throw;
 				}
 				catch (Exception ex)
 				{
@@ -264,9 +265,12 @@ namespace App.Login
 				//window properties
 				//main window
 				_mainWindow.Topmost = _settingsService.StayOnTop;
-				_settingsService.StayOnTopChanged += (sender, e) => _mainWindow.Topmost = e.Value;
+				// Subscribed on the first run only; ReloadUi runs this again with _reloadingUi set.
+				if (!_reloadingUi)
+					_settingsService.StayOnTopChanged += (sender, e) => _mainWindow.Topmost = e.Value;
 				_mainWindow.ShowInTaskbar = !_settingsService.HideFromTaskbar;
-				_settingsService.HideFromTaskbarChanged += (sender, e) => _mainWindow.ShowInTaskbar = !e.Value;
+				if (!_reloadingUi)
+					_settingsService.HideFromTaskbarChanged += (sender, e) => _mainWindow.ShowInTaskbar = !e.Value;
 
 				//positioning according to the desktop UI
 				if (_settingsService.DesktopUi == DesktopUi.Mini)

@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Navigation;
@@ -83,7 +85,7 @@ namespace App.Login
             e.Cancel = true;
         }
 
-        private void SilentNavigated(object sender, NavigationEventArgs e)
+        private async void SilentNavigated(object sender, NavigationEventArgs e)
         {
             FacebookOAuthResult result;
 
@@ -94,7 +96,7 @@ namespace App.Login
             {
                 SetAccessToken(result.AccessToken);
                 StatusText.Text = "Connexion réussie! Vérification des données...";
-                System.Threading.Thread.Sleep(1000);
+                await Task.Delay(1000);
                 Close();
             }
             else
@@ -122,7 +124,7 @@ namespace App.Login
 
             // Backdated one day so the cookie is already past its expiry when set.
             var backThen = now.AddDays(-1);
-            var s = string.Format(cookieValuePattern, backThen.ToString(cookieExpiredUtcTimePattern));
+            var s = string.Format(cookieValuePattern, backThen.ToString(cookieExpiredUtcTimePattern, CultureInfo.InvariantCulture));
             Application.SetCookie(new Uri("https://www.facebook.com"), s);
         }
 

@@ -32,7 +32,8 @@ namespace App.Windows
         {
             InitializeComponent();
             _appKey = key;
-            Mvx.Resolve<IClipboardService>().ClipboardContentChanged += async (i, e) =>
+            var clipboardService = Mvx.Resolve<IClipboardService>();
+            ClipboardContentChangedEventHandler onClipboardContentChanged = async (i, e) =>
             {
                 if (_isBrowserLaunched)
                 {
@@ -48,6 +49,8 @@ namespace App.Windows
                     }
                 }
             };
+            clipboardService.ClipboardContentChanged += onClipboardContentChanged;
+            Closed += (i, e) => clipboardService.ClipboardContentChanged -= onClipboardContentChanged;
             Loaded += _ChangeWriterBrowserSource;
         }
 

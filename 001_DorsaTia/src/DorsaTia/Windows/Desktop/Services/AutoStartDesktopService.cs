@@ -96,7 +96,7 @@ namespace DorsaTia.Windows.Desktop.Services
 
         private static string ReadStringValue(string registryKey, string registryValue)
         {
-            var key = Registry.CurrentUser.OpenSubKey(registryKey);
+            using var key = Registry.CurrentUser.OpenSubKey(registryKey);
             if (key == null)
             {
                 return null;
@@ -114,7 +114,7 @@ namespace DorsaTia.Windows.Desktop.Services
                 return;
             }
 
-            var key = CreateSubKey(registryKey);
+            using var key = CreateSubKey(registryKey);
             if (key == null)
             {
                 return;
@@ -125,7 +125,7 @@ namespace DorsaTia.Windows.Desktop.Services
 
         private static void DeleteStringValue(string registryKey, string registryValue)
         {
-            var key = CreateSubKey(registryKey);
+            using var key = CreateSubKey(registryKey);
             if (key == null)
             {
                 return;

@@ -33,7 +33,7 @@ namespace DorsaTia.Windows.Desktop.Services
 
         public void TryToOpenEmailClient(string address, string subject, string body)
         {
-            var processStartInfo = new ProcessStartInfo(string.Format("mailto:{0}?subject={1}&body={2}", address, subject, body));
+            var processStartInfo = new ProcessStartInfo(string.Format("mailto:{0}?subject={1}&body={2}", address, Uri.EscapeDataString(subject ?? string.Empty), Uri.EscapeDataString(body ?? string.Empty)));
             try
             {
                 Process.Start(processStartInfo);

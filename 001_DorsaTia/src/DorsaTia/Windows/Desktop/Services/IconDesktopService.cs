@@ -67,7 +67,10 @@ namespace DorsaTia.Windows.Desktop.Services
                 NativeMethods.SHGetFileInfo(processFileName, 0, ref shinfo,
                     (uint)System.Runtime.InteropServices.Marshal.SizeOf(shinfo), ShellFileIcon | uIcon);
 
-                Bitmap colorIcon = Icon.FromHandle(shinfo.hIcon).ToBitmap();
+                // The shell icon is copied into a bitmap, then its wrapper and handle are released.
+                using Icon shellIcon = Icon.FromHandle(shinfo.hIcon);
+                using Bitmap colorIcon = shellIcon.ToBitmap();
+                NativeMethods.DestroyIcon(shinfo.hIcon);
 
                 // Both colour modes are written on every miss. The returned path is the requested
                 // one, and a later request for the other mode hits the cache.
@@ -78,7 +81,7 @@ namespace DorsaTia.Windows.Desktop.Services
                 colorIcon.Save(colorIconNativeFilePath);
 
                 // Make it grayscale
-                Bitmap grayscaleColorIcon = MakeGrayscale(colorIcon);
+                using Bitmap grayscaleColorIcon = MakeGrayscale(colorIcon);
 
                 string grayscaleColorIconFile = $"{processName}_Icon{iconSize}_{IconColorMode.Grayscaled}.png";
                 string grayscaleColorIconFilePath = Path.Combine(LocalIconsFolder, grayscaleColorIconFile);

@@ -11,18 +11,22 @@ namespace DorsaTia.Windows.Desktop.Services
     {
         public ITimestampPattern ShowEditTimestampPatternDialog(IPattern timestampPattern = null)
         {
-            var dialog = new EditTimestampPatternForm(timestampPattern);
-            // Any result other than OK, including closing the window, returns null rather than a
-            // pattern.
-            if (dialog.ShowDialog() != DialogResult.OK) return null;
-            return dialog.TimestampPattern;
+            using (var dialog = new EditTimestampPatternForm(timestampPattern))
+            {
+                // Any result other than OK, including closing the window, returns null rather than a
+                // pattern.
+                if (dialog.ShowDialog() != DialogResult.OK) return null;
+                return dialog.TimestampPattern;
+            }
         }
 
         public IGuidPattern ShowEditGuidPatternDialog(IPattern guidPattern = null)
         {
-            var dialog = new EditGuidPatternForm(guidPattern);
-            if (dialog.ShowDialog() != DialogResult.OK) return null;
-            return dialog.GuidPattern;
+            using (var dialog = new EditGuidPatternForm(guidPattern))
+            {
+                if (dialog.ShowDialog() != DialogResult.OK) return null;
+                return dialog.GuidPattern;
+            }
         }
     }
 }

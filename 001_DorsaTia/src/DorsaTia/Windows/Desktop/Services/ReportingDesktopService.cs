@@ -24,7 +24,7 @@ namespace DorsaTia.Windows.Desktop.Services
         {
 			// The base report runs first, so it still happens when the BugSense handler is missing
 			// and the exception below is thrown.
-			await base.ReportBugAsync(ex, warningOnly, analyticsToo, customMessage, true);
+			await base.ReportBugAsync(ex, warningOnly, analyticsToo, customMessage, breakIfAttached);
 
 			// Thrown outside the try, so this reaches the caller.
 			if (this.bugSenseHandler == null)
