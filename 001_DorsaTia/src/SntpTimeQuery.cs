@@ -19,7 +19,7 @@ public sealed class SntpTimeQuery : TimeQuery
 
             IPAddress[] addresses = Dns.GetHostEntry(Host).AddressList;
             var endPoint = new IPEndPoint(addresses[0], 123);
-            using var socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+            var socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
             socket.ReceiveTimeout = Timeout;
             socket.Connect(endPoint);
             socket.Send(ntpData);
