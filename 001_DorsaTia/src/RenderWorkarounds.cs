@@ -126,7 +126,7 @@ public static class RenderWorkarounds
         }
        
         var tdcInternalType = tdc.GetType();
-        int attempts = tdc.Count + 1;
+        int attempts = tdc.Count;
         
         // Always removes index 0, so the collection shrinks by one per call until it is empty.
         while (tdc.Count > 0)

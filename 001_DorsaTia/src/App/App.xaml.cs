@@ -97,10 +97,9 @@ namespace App
         #region Event Handling
         internal void ReportException(Exception e)
         {
-            // Only the first exception is reported: the flag is set before anything else, so every
-            // later call returns at once. A null exception is ignored.
+            // Only the first exception past the filter below is reported: the flag is set before the
+            // report, so every later call returns at once. A null exception is ignored.
             if (_exiting || e == null) return;
-            _exiting = true;
             var ae = e.As<AggregateException>();
             var inner = ae?.InnerException?.StackTrace;
             // An aggregate whose inner stack trace mentions UnexpectedEndOfStream returns here,
@@ -109,6 +108,7 @@ namespace App
             {
                 return;
             }
+            _exiting = true;
             try
             {
                 BugHandler.Handle(e, null, false, false, true, false);

@@ -101,12 +101,13 @@ namespace App
 
 		private async void OnBrowserNavigated(object sender, System.Windows.Navigation.NavigationEventArgs e)
 		{
-			this.ShowMessage(string.Empty);
-
 			var shouldBeProccessed = e.Uri.ToString();
 
 			if (shouldBeProccessed.StartsWith(@"http://m.facebook.com/connect/uiserver.php", StringComparison.OrdinalIgnoreCase) || shouldBeProccessed.StartsWith("https://www.facebook.com/connect/login_success.html", StringComparison.OrdinalIgnoreCase))
 			{
+				// Cleared only here, so the result of an intercepted callback stays visible after
+				// the page that replaces it has loaded.
+				this.ShowMessage(string.Empty);
 				await this.TryProcessUrl(shouldBeProccessed);
 			}
 		}
@@ -114,9 +115,9 @@ namespace App
 		private static void ClearFacebookCookies()
 		{
 			// A cookie dated one day in the past removes c_user, so the login page does not reuse
-			// an earlier session.
+			// an earlier session. The date is written in the cookie date format (RFC 1123).
 			var mockExpireDate = DateTime.UtcNow.AddDays(-1);
-			var setCookieValue = string.Format("c_user=; expires={0}; path=/; domain=.facebook.com; httponly", mockExpireDate);
+			var setCookieValue = string.Format("c_user=; expires={0}; path=/; domain=.facebook.com; httponly", mockExpireDate.ToString("R"));
 			Application.SetCookie(new Uri("https://www.facebook.com"), setCookieValue);
 		}
 

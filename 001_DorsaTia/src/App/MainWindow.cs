@@ -302,8 +302,10 @@ namespace App
 
         private bool IsOnScreen()
         {
-            // Left, Top, Width and Height are truncated to int. Example: Left 10.7 becomes 10.
-            var screens = System.Windows.Forms.Screen.AllScreens.Select(screen => new { screen, desktopRect = new System.Drawing.Rectangle((int)Left, (int)Top, (int)Width, (int)Height) });
+            // Left, Top, Width and Height are scaled to device pixels, the unit of the screens'
+            // working areas, and truncated to int. Example: Left 10.7 at 100 percent becomes 10.
+            var dpi = System.Windows.Media.VisualTreeHelper.GetDpi(this);
+            var screens = System.Windows.Forms.Screen.AllScreens.Select(screen => new { screen, desktopRect = new System.Drawing.Rectangle((int)(Left * dpi.DpiScaleX), (int)(Top * dpi.DpiScaleY), (int)(Width * dpi.DpiScaleX), (int)(Height * dpi.DpiScaleY)) });
 
             // True only when the whole window fits inside a single screen's working area. A window
             // straddling two monitors, or at Left -5 on a screen starting at 0, counts as

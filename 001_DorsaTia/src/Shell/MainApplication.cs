@@ -335,13 +335,13 @@ namespace Shell
         if (this.exploding == true)
           return;
 
-        this.exploding = true;
-
         if (exception is AggregateException && exception.InnerException?.StackTrace != null &&
             (exception.InnerException is UnauthorizedAccessException || exception.InnerException is IOException) &&
             exception.InnerException.StackTrace.Contains("System.IO.Pipes", StringComparison.InvariantCultureIgnoreCase))
           // WCF exception, what can you do...
           return;
+
+        this.exploding = true;
 
         try
         {

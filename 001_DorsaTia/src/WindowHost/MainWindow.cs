@@ -134,6 +134,9 @@ namespace WindowHost
 
             e.Cancel = true;
             Visibility = Visibility.Hidden;
+
+            // The close is cancelled, so the hidden window can be shown again.
+            SetHiddenOnClose(false);
         }
 
         private void EnableMessageHook()

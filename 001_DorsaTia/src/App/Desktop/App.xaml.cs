@@ -109,12 +109,9 @@ namespace App.Desktop
             if (_unexpectedlyShutDown || exception == null)
                 return;
 
-            _unexpectedlyShutDown = true;
-
             // An AggregateException wrapping an UnauthorizedAccessException or IOException whose
             // stack trace mentions ThrowCannotOpenException returns quietly. The once-only flag is
-            // already set by then, so every later exception is also ignored and the app keeps
-            // running.
+            // not set by then, so a later exception is still handled.
             if (exception is AggregateException)
             {
                 if (exception.InnerException != null && exception.InnerException.StackTrace != null)
@@ -128,6 +125,8 @@ namespace App.Desktop
                     }
                 }
             }
+
+            _unexpectedlyShutDown = true;
 
             try
             {

@@ -298,8 +298,10 @@ namespace App.Desktop
 		{
 			// The whole window must fit inside one screen's working area. With a working area of
 			// 0,0,1920,1040, a window at Left 1800 and Width 300 ends at 2100, so it counts as
-			// off-screen, and so does a window spanning two monitors.
-			var screens = global::System.Windows.Forms.Screen.AllScreens.Select(s => new global::System.Tuple<global::System.Windows.Forms.Screen, Rectangle>(s, new Rectangle((int)this.Left, (int)this.Top, (int)this.Width, (int)this.Height)));
+			// off-screen, and so does a window spanning two monitors. The bounds are scaled to device
+			// pixels, the unit of the working areas.
+			var dpi = global::System.Windows.Media.VisualTreeHelper.GetDpi(this);
+			var screens = global::System.Windows.Forms.Screen.AllScreens.Select(s => new global::System.Tuple<global::System.Windows.Forms.Screen, Rectangle>(s, new Rectangle((int)(this.Left * dpi.DpiScaleX), (int)(this.Top * dpi.DpiScaleY), (int)(this.Width * dpi.DpiScaleX), (int)(this.Height * dpi.DpiScaleY))));
 			return global::System.Linq.Enumerable.Any<global::System.Windows.Forms.Screen>(global::System.Linq.Enumerable.Select<global::System.Tuple<global::System.Windows.Forms.Screen, Rectangle>, global::System.Windows.Forms.Screen>(global::System.Linq.Enumerable.Where<global::System.Tuple<global::System.Windows.Forms.Screen, Rectangle>>(screens, item => item.Item1.WorkingArea.Contains(item.Item2)), item => item.Item1));
 		}
 

@@ -112,13 +112,13 @@ namespace App.FacebookLogin
             if (this._mustQuit || e == null)
                 return;
 
-            this._mustQuit = true;
-
             // Ignore known file access failures of background tasks.
             if (e is AggregateException && e.InnerException?.StackTrace != null
                 && (e.InnerException is UnauthorizedAccessException || e.InnerException is IOException)
                 && e.InnerException.StackTrace.Contains(LocalizedStrings.asu(1017260951), StringComparison.InvariantCultureIgnoreCase))
                 return;
+
+            this._mustQuit = true;
 
             try
             {
@@ -172,7 +172,10 @@ namespace App.FacebookLogin
         private void Intro(Action finishedIntro)
         {
             if (!this._settings.ShowSplash)
+            {
+                finishedIntro();
                 return;
+            }
 
             try
             {

@@ -102,6 +102,8 @@ namespace App.FacebookLogin
 			this.SetClosingRequested(true);
 			e.Cancel = true;
 			base.Visibility = System.Windows.Visibility.Hidden;
+			// The close is cancelled, so the hidden window can be shown again.
+			this.SetClosingRequested(false);
 		}
 
 		private void ResolveServices()

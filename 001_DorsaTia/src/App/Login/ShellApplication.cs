@@ -368,13 +368,10 @@ namespace App.Login
 
 		internal void ReportCrash(Exception ex)
 		{
-			// Only the first non-null exception is acted on; later calls return at once. The flag
-			// is set before the filter below, so even an exception that is filtered out blocks all
-			// later reports for this process.
+			// Only the first non-null exception that passes the filter below is acted on; later
+			// calls return at once. An exception that is filtered out leaves later reports open.
 			if (_tryingToRestartAfterCrash || ex == null)
 				return;
-
-			_tryingToRestartAfterCrash = true;
 
 			// A wrapped access or IO failure whose inner stack trace mentions IgnoredCrashSource
 			// returns here without a report, a dialog or CloseApp, so the app keeps running.
@@ -382,6 +379,8 @@ namespace App.Login
 				&& (ex.InnerException is UnauthorizedAccessException || ex.InnerException is IOException)
 				&& ex.InnerException.StackTrace.Contains("IgnoredCrashSource", StringComparison.InvariantCultureIgnoreCase))
 				return;
+
+			_tryingToRestartAfterCrash = true;
 
 			try
 			{

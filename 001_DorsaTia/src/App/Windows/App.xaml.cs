@@ -103,7 +103,6 @@ namespace App.Windows
 			CreateMvxUwpBinding();
 			LinkTranslation();
 			CreateTrayMenu();
-			InitializeAnalytics();
 			// _settingsService is assigned inside CreateMvxUwpBinding, so that call must stay
 			// before LinkTranslation, CreateTrayMenu and this check.
 			if (_settingsService.ShowSplash)

@@ -406,7 +406,7 @@ namespace DorsaTia.Windows.Desktop.Services
                 dynamic result = client.Get(UserLikesConnectionName);
                 if (result != null)
                 {
-                    foreach (dynamic item in result.Data)
+                    foreach (dynamic item in result.data)
                     {
                         if (item.id != null && item.name != null)
                         {
@@ -455,7 +455,7 @@ namespace DorsaTia.Windows.Desktop.Services
                 // Let's not overdo this, scan last 3 months maximum
                 parameters.since = (DateTime.Now.Date - new TimeSpan(90, 0, 0, 0)).ToUnixTimestamp(false);
 
-                int unixTimeStamp = 0;
+                int offset = 0;
 
                 // Set steps back to 10
                 parameters.limit = 10;
@@ -465,15 +465,15 @@ namespace DorsaTia.Windows.Desktop.Services
                 do
                 {
                     // Get next page
-                    parameters.until = unixTimeStamp;
+                    parameters.offset = offset;
 
                     dynamic result = client.Get(UserFeedConnectionName, parameters);
-                    if (result?.Data == null || result.Data.Count < 1)
+                    if (result?.data == null || result.data.Count < 1)
                     {
                         break;
                     }
 
-                    foreach (dynamic item in result.Data)
+                    foreach (dynamic item in result.data)
                     {
                         if (item.id != null && item.message != null)
                         {
@@ -488,7 +488,7 @@ namespace DorsaTia.Windows.Desktop.Services
                     }
 
                     // Get another 10
-                    unixTimeStamp += 10;
+                    offset += 10;
                 }
                 while (pageCount++ < MaxPostCount);
             }

@@ -162,7 +162,7 @@ namespace DorsaTia.Windows.Desktop.Services
                     var encryptedCorelInfo = EncryptionService.EncryptAes(ms.ToArray());
 
                     using (var encryptedStream = new MemoryStream(encryptedCorelInfo))
-                    using (var fileStream = new FileStream(filePath, FileMode.CreateNew,
+                    using (var fileStream = new FileStream(filePath, FileMode.Create,
                         FileAccess.ReadWrite))
                         await encryptedStream.CopyToAsync(fileStream);
                 }

@@ -12,6 +12,7 @@ namespace DorsaTia.Windows.Desktop.Services
 		public void AlertError (string message, Action done = null, string title = "", string errorDetails = "", string okButton = "OK")
 		{
 			DorsaTiaDialog.ShowDialog (title, message, DialogButton.Ok, errorDetails);
+			done?.Invoke ();
 		} 
 
         public Task AlertErrorAsync (string message, string title = "", string errorDetails = "", string okButton = "OK")

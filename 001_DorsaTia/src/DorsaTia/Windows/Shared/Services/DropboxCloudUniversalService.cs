@@ -151,12 +151,12 @@ namespace DorsaTia.Windows.Shared.Services
             return exists;
         }
 
-        public async Task UploadFileToCloudAsync(string storeFilePath, string storeCloudFilePath)
+        public async Task<bool> UploadFileToCloudAsync(string storeFilePath, string storeCloudFilePath)
         {
-            // When the local file does not exist, nothing is uploaded and no error is raised.
+            // When the local file does not exist, nothing is uploaded and false is returned.
             if (FileStore.Exists(storeFilePath))
             {
-                await FileStoreAsync.TryReadBinaryFileAsync(storeFilePath, async stream =>
+                return await FileStoreAsync.TryReadBinaryFileAsync(storeFilePath, async stream =>
                 {
                     // For "/a/b/c.txt" the name is "c.txt".
                     var fileName = Path.GetFileName(storeCloudFilePath);
@@ -177,6 +177,8 @@ namespace DorsaTia.Windows.Shared.Services
                     }
                 });
             }
+
+            return false;
         }
 
         public async Task<bool> DownloadFileFromCloudAsync(string storeCloudFilePath, string storeFilePath)
