@@ -165,11 +165,6 @@ namespace DorsaTia.AppBase
             private readonly AutoResetEvent workItemsWaiting = new AutoResetEvent(false);
             private readonly Queue<Tuple<SendOrPostCallback, object>> items = new Queue<Tuple<SendOrPostCallback, object>>();
 
-            private Exception GetError()
-            {
-                return this.error;
-            }
-
             public void SetError(Exception exception)
             {
                 this.error = exception;
@@ -204,22 +199,22 @@ namespace DorsaTia.AppBase
                 // Runs on the disposing thread and sleeps on the event when the queue is empty.
                 while (!this.done)
                 {
-                    Tuple<SendOrPostCallback, object> task = null;
+                    Tuple<SendOrPostCallback, object> workItem = null;
                     lock (this.items)
                     {
                         if (this.items.Count > 0)
                         {
-                            task = this.items.Dequeue();
+                            workItem = this.items.Dequeue();
                         }
                     }
 
-                    if (task != null)
+                    if (workItem != null)
                     {
-                        task.Item1(task.Item2);
-                        if (this.GetError() != null)
+                        workItem.Item1(workItem.Item2);
+                        if (this.error != null)
                         {
                             // Checked after each item so the first failure ends the loop at once.
-                            throw new AggregateException(this.GetError());
+                            throw new AggregateException(this.error);
                         }
                     }
                     else
