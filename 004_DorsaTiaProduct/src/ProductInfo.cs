@@ -136,8 +136,7 @@ namespace DorsaTia.Product
         public const string SupportEmail = "support@product-site.example";
 
         /// <summary>
-        /// The {0} placeholder must be filled by string.Format, presumably with SupportEmail.
-        /// Without that call the braces appear literally in the message.
+        /// The {0} placeholder takes the contact address (SupportEmail), filled in by string.Format.
         /// </summary>
         public const string ErrorMessage = "The application experienced a problem. It has been reported and will be fixed. You will be informed about the new version automatically while using this product. \r\n\r\n" +
             "In case you cannot use " + ProductInfo.DorsaTiaName + " because of this problem please contact us on {0}.";
