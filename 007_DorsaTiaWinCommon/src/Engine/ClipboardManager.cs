@@ -27,8 +27,8 @@ namespace DorsaTia.Win.Common.Engine
         protected const string ManualModeInfoLong = "to see/collect the clipboard content.";
         private readonly Form _form;
         private readonly IImageManager _imageManager;
-        private IntPtr _nextHandle = IntPtr.Zero;
-        private ClipboardViewerWindow _w;
+        private IntPtr _viewerHandle = IntPtr.Zero;
+        private ClipboardViewerWindow _viewerWindow;
         private IClip _lastClip;
         private IClip _lastClipboardClip;
         private bool _locked;
@@ -46,16 +46,14 @@ namespace DorsaTia.Win.Common.Engine
             _form = new Form();
             _imageManager = IocContainer.Instance.Resolve<IImageManager>();
 
-            System.Windows.Forms.Timer xTimer;
             // 5 * 60 * 1000 = 300000 ms, so the tick handler tries to re-register the viewer every
             // five minutes.
             var timer = new System.Windows.Forms.Timer
             {
                 Interval = (5 * 60) * 1000,
             };
-            xTimer = timer;
-            xTimer.Tick += w_AktiviereBeobachtung;
-            xTimer.Start();
+            timer.Tick += w_ReinitializeTimer_Tick;
+            timer.Start();
         }
 
         /// <summary>
@@ -154,7 +152,7 @@ namespace DorsaTia.Win.Common.Engine
             }
         }
 
-        private void w_Aktiviert(bool pActive)
+        private void w_SetActive(bool pActive)
         {
             _active = pActive;
         }
@@ -166,13 +164,14 @@ namespace DorsaTia.Win.Common.Engine
         /// <returns>The task..</returns>
         public async Task SwitchAsync(bool on)
         {
-            // The window must exist first, because registering throws while _nextHandle is zero.
+            // The window must exist first, because registering throws while _viewerHandle is
+            // zero.
             // The current content is then raised once so subscribers see it without waiting for a
             // change.
             if (on)
             {
-                this.w_ErstelleHandler();
-                this.w_AktiviereBeobachtung();
+                this.w_CreateViewerWindow();
+                this.w_ActivateObservation();
                 var clip = await this.ReadClipFromClipboardAsync();
                 if (this._clipboardContentChanged != null)
                 {
@@ -181,9 +180,10 @@ namespace DorsaTia.Win.Common.Engine
             }
             else
             {
-                // Leave the chain while _w still holds both handles, then destroy the window.
-                this.w_EntferneObservation();
-                this.w_EntferneHandler();
+                // Leave the chain while _viewerWindow still holds both handles, then destroy the
+                // window.
+                this.w_RemoveObservation();
+                this.w_DestroyViewerWindow();
             }
         }
 
@@ -213,8 +213,7 @@ namespace DorsaTia.Win.Common.Engine
             // before the pending-clip and manual-mode checks.
             if (dataObject.GetFormats().Length == 0)
             {
-                var xEmpty = new ClipEmpty();
-                return xEmpty;
+                return new ClipEmpty();
             }
             
             // Precedence is Text, then UnicodeText, then image, so content offering both text and
@@ -251,8 +250,7 @@ namespace DorsaTia.Win.Common.Engine
             // retrieved.
             if (clip == null)
             {
-                var xUnknown = new ClipUnsupported();
-                return xUnknown;
+                return new ClipUnsupported();
             }
 
             // _lastClipboardClip is the clip this class last wrote. Reading the same content back
@@ -298,7 +296,7 @@ namespace DorsaTia.Win.Common.Engine
             // (ExternalException) still unlocks.
             if (hidden)
             {
-                this._w.SetClipboardViewerLocked(true);
+                this._viewerWindow.SetClipboardViewerLocked(true);
             }
 
             try
@@ -346,7 +344,7 @@ namespace DorsaTia.Win.Common.Engine
             {
                 if (hidden)
                 {
-                    this._w.SetClipboardViewerLocked(false);
+                    this._viewerWindow.SetClipboardViewerLocked(false);
                 }
             }
         }
@@ -385,48 +383,44 @@ namespace DorsaTia.Win.Common.Engine
 
         private static IDataObject w_ReadClipboardData()
         {
-            var attempts = 0;
             return Retryable.RetryFunc(
-                    () =>
-                    {
-                        attempts++;
-                        return Clipboard.GetDataObject();
-                    },
+                    () => Clipboard.GetDataObject(),
                     ThrowIf.RetryCountIs(3),
                     SleepFor.Milliseconds(200),
                     () => { },
                     () => { });
         }
 
-        private void w_ErstelleHandler()
+        private void w_CreateViewerWindow()
         {
-            this._w = new ClipboardViewerWindow();
-            this._nextHandle = this._w.Handle;
-            this._w.Changed += this.w_ClipboardChanged;
-            this._w.Destroyed += this.w_AktiviereObservation;
+            this._viewerWindow = new ClipboardViewerWindow();
+            this._viewerHandle = this._viewerWindow.Handle;
+            this._viewerWindow.Changed += this.w_ClipboardChanged;
+            this._viewerWindow.Destroyed += this.w_ViewerWindowDestroyed;
         }
 
-        private void w_EntferneHandler()
+        private void w_DestroyViewerWindow()
         {
-            if (this._w != null)
+            if (this._viewerWindow != null)
             {
-                this._w.Destroyed -= this.w_AktiviereObservation;
-                this._w.Changed -= this.w_ClipboardChanged;
-                this._w.DestroyHandle();
+                this._viewerWindow.Destroyed -= this.w_ViewerWindowDestroyed;
+                this._viewerWindow.Changed -= this.w_ClipboardChanged;
+                this._viewerWindow.DestroyHandle();
             }
 
-            this._nextHandle = IntPtr.Zero;
+            this._viewerHandle = IntPtr.Zero;
         }
 
-        private async void w_AktiviereObservation(object pSender, EventArgs pE)
+        private async void w_ViewerWindowDestroyed(object pSender, EventArgs pE)
         {
             await this.SwitchAsync(false);
         }
 
-        private void w_AktiviereBeobachtung()
+        private void w_ActivateObservation()
         {
-            // _nextHandle is set only by w_ErstelleHandler and cleared by w_EntferneHandler.
-            if (this._nextHandle == IntPtr.Zero)
+            // _viewerHandle is set only by w_CreateViewerWindow and cleared by
+            // w_DestroyViewerWindow.
+            if (this._viewerHandle == IntPtr.Zero)
             {
                 throw new DorsaTiaException("没有剪贴板句柄，无法启动监听");
             }
@@ -435,33 +429,33 @@ namespace DorsaTia.Win.Common.Engine
             {
                 // The returned handle is kept as NextHandle and later passed to
                 // ChangeClipboardChain32 to unlink this window.
-                this._w.NextHandle = NativeMethods.SetClipboardViewer32(this._nextHandle);
+                this._viewerWindow.NextHandle = NativeMethods.SetClipboardViewer32(this._viewerHandle);
             }
             catch (Exception xException)
             {
                 throw new DorsaTiaException("订阅剪贴板更改事件时出错，请调用支持部门。", xException);
             }
 
-            this._w.CurrentHandle = this._nextHandle;
-            this.w_Aktiviert(true);
+            this._viewerWindow.CurrentHandle = this._viewerHandle;
+            this.w_SetActive(true);
         }
 
-        private void w_EntferneObservation()
+        private void w_RemoveObservation()
         {
 
             // Unlink only while registered, using the handles recorded at registration.
             if (this.Active)
             {
-                NativeMethods.ChangeClipboardChain32(this._w.CurrentHandle, this._w.NextHandle);
+                NativeMethods.ChangeClipboardChain32(this._viewerWindow.CurrentHandle, this._viewerWindow.NextHandle);
             }
 
-            if (this._w != null)
+            if (this._viewerWindow != null)
             {
-                this._w.NextHandle = IntPtr.Zero;
-                this._w.CurrentHandle = IntPtr.Zero;
+                this._viewerWindow.NextHandle = IntPtr.Zero;
+                this._viewerWindow.CurrentHandle = IntPtr.Zero;
             }
 
-            this.w_Aktiviert(false);
+            this.w_SetActive(false);
         }
 
         private void w_ReinitializeObservation()
@@ -475,9 +469,9 @@ namespace DorsaTia.Win.Common.Engine
             // timer ticks in between are skipped. Thread.Sleep blocks the calling thread for that
             // time.
             this._locked = true;
-            this.w_EntferneObservation();
+            this.w_RemoveObservation();
             Thread.Sleep(100);
-            this.w_AktiviereBeobachtung();
+            this.w_ActivateObservation();
             this._locked = false;
         }
 
@@ -510,7 +504,7 @@ namespace DorsaTia.Win.Common.Engine
             }
         }
 
-        private void w_AktiviereBeobachtung(object pSender, EventArgs pE)
+        private void w_ReinitializeTimer_Tick(object pSender, EventArgs pE)
         {
             // No re-registration after switching off or while one is already running.
             if (!this.Active || this._locked)
