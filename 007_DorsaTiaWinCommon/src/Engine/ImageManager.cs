@@ -7,6 +7,7 @@ using System.Text;
 using System.Threading.Tasks;
 using DorsaTia.Logic.Engine;
 using DorsaTia.Logic.Types;
+using DorsaTia.Product;
 
 namespace DorsaTia.Win.Common.Engine
 {
@@ -66,7 +67,7 @@ namespace DorsaTia.Win.Common.Engine
             {
                 // A missing file yields a plain object, not null; callers must type-check the
                 // result.
-                return Task.FromResult(( object )new object());
+                return Task.FromResult(new object());
             }
 
             // Image.FromFile keeps the file locked until the image is disposed, which blocks
@@ -145,7 +146,7 @@ namespace DorsaTia.Win.Common.Engine
 
         private static string GetImageFileName(string guid)
         {
-            return guid + ".jpg";
+            return guid + ProductInfo.ImageExtension;
         }
 
         private static ImageCodecInfo GetEncoder(string mimeType)
