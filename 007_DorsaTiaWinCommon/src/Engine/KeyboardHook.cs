@@ -341,9 +341,9 @@ namespace DorsaTia.Win.Common.Engine
         /// from D0, and anything above from NumPad0. Example: D7 gives 7 and NumPad3 gives 3. The
         /// key must already pass KeyIsNumeric, otherwise the result has no meaning.
         /// </summary>
-        public static int GetNumberFromNumKey(System.Windows.Input.Key key)
+        public static int GetNumberFromNumKey(Key key)
         {
-            return (int)key - ((int)Key.D9 >= (int)key ? (int)Key.D0 : (int)Key.NumPad0);
+            return (int)key - (Key.D9 >= key ? (int)Key.D0 : (int)Key.NumPad0);
         }
 
         #region static methods
@@ -405,11 +405,9 @@ namespace DorsaTia.Win.Common.Engine
             ReleaseKey(System.Windows.Forms.Keys.Control);
         }
 
-        private static string KeyCodeToUnicode(uint key)
+        private static string KeyCodeToName(uint key)
         {
-            uint vkKey = key;
-
-            switch (vkKey)
+            switch (key)
             {
                 case VK_LCONTROL:
                     return "LeftControl";
@@ -457,7 +455,7 @@ namespace DorsaTia.Win.Common.Engine
             bool isKeyDown = (wParam == _keyDown || wParam == _keyDownSystem);
             // Key-up is read from the transition bit in flags, so WM_KEYUP and WM_SYSKEYUP are
             // covered alike.
-            bool isKeyUp = !((lParam.flags & KF_UP) == 0x0);
+            bool isKeyUp = (lParam.flags & KF_UP) != 0;
 
             // Releasing any tracked key ends a long-letter hold before the other handlers run.
             if (isKeyUp)
@@ -494,8 +492,7 @@ namespace DorsaTia.Win.Common.Engine
         /// </summary>
         private static bool IsFirstKeyTrigger(uint firstKeyDownTime, uint secondKeyDownTime)
         {
-            bool isFirstKey = (firstKeyDownTime > 0 && secondKeyDownTime == 0);
-            return isFirstKey;
+            return firstKeyDownTime > 0 && secondKeyDownTime == 0;
         }
 
         /// <summary>
@@ -512,8 +509,7 @@ namespace DorsaTia.Win.Common.Engine
 
             uint diff = keyDownTime - firstKeyDownTime;
 
-            bool timeout = (diff > MAXDOUBLECLICKTIME);
-            return timeout;
+            return diff > MAXDOUBLECLICKTIME;
         }
 
         /// <summary>
@@ -586,9 +582,8 @@ namespace DorsaTia.Win.Common.Engine
                 _ctrlDoubleClickFired = false;
                 // Each double press gets its own thread that sleeps through the window before
                 // deciding.
-                var watcher = new Thread(WatchDoubleClick);
-                watcher.Name = "CtrlDoubleClickWatcher";
-                _ctrlDoubleClickWatcher = watcher;
+                _ctrlDoubleClickWatcher = new Thread(WatchDoubleClick);
+                _ctrlDoubleClickWatcher.Name = "CtrlDoubleClickWatcher";
                 _ctrlDoubleClickWatcher.Start();
             }
 
@@ -680,12 +675,12 @@ namespace DorsaTia.Win.Common.Engine
                 // Ctrl released
                 case VK_LCONTROL:
                 case VK_RCONTROL:
-                    FireCtrlPressed();
+                    FireCtrlReleased();
                     break;
                 // Shift released
                 case VK_LSHIFT:
                 case VK_RSHIFT:
-                    FireShiftPressed();
+                    FireShiftReleased();
                     break;
             }
 
@@ -736,7 +731,7 @@ namespace DorsaTia.Win.Common.Engine
             _shiftHoldDown(this, null);
         }
 
-        private void FireShiftPressed()
+        private void FireShiftReleased()
         {
             _ctrlShiftDown = false;
             if (_shiftReleased == null)
@@ -763,7 +758,7 @@ namespace DorsaTia.Win.Common.Engine
             _ctrlHoldDown(this, null);
         }
 
-        private void FireCtrlPressed()
+        private void FireCtrlReleased()
         {
             _ctrlDown = false;
             if (_ctrlReleased == null)
