@@ -311,11 +311,11 @@ namespace DorsaTia.UI.Common
 		}
 		public void DisplayClipboardAutoMonitoringState(bool active)
 		{
-			ClipboardAutoMonitoringCheckBoxProxy.IsChecked = new bool?(active);
+			ClipboardAutoMonitoringCheckBoxProxy.IsChecked = active;
 		}
 		public void DisplayHistoryRecordingState(bool active)
 		{
-			HistoryRecordingButtonProxy.IsChecked = new bool?(active);
+			HistoryRecordingButtonProxy.IsChecked = active;
 		}
 
 		public Task DisplayCurrentClipAsync(ICurrentClipWrapperCollection<IClip> currentClipboard)
@@ -388,7 +388,7 @@ namespace DorsaTia.UI.Common
 			{
 				if (currentClipboard.CurrentClip != null)
 				{
-					CurrentClipboardContainerProxy.ItemsSource = (IEnumerable)currentClipboard;
+					CurrentClipboardContainerProxy.ItemsSource = currentClipboard;
 				}
 				CurrentClipboardContainerProxy.ContextMenu = _clipListViewContextMenu;
 				CurrentClipboardContainerProxy.ContextMenuOpening += onCurrentClipboardContextMenuOpening;
@@ -427,12 +427,12 @@ namespace DorsaTia.UI.Common
 			}
 			// The filtered style is applied only when at least two unfilteredCount items are
 			// hidden; with 10 unfiltered, 8 shown counts as filtered but 9 does not.
-			bool flag = historyFiltered.Count < unfilteredCount - 1;
-			if (flag && ClipFilteredListViewItemStyle != null && HistoryListViewProxy.ItemContainerStyle != ClipFilteredListViewItemStyle)
+			bool filtered = historyFiltered.Count < unfilteredCount - 1;
+			if (filtered && ClipFilteredListViewItemStyle != null && HistoryListViewProxy.ItemContainerStyle != ClipFilteredListViewItemStyle)
 			{
 				HistoryListViewProxy.ItemContainerStyle = ClipFilteredListViewItemStyle;
 			}
-			else if (!flag && ClipListViewItemStyle != null && HistoryListViewProxy.ItemContainerStyle != ClipListViewItemStyle)
+			else if (!filtered && ClipListViewItemStyle != null && HistoryListViewProxy.ItemContainerStyle != ClipListViewItemStyle)
 			{
 				HistoryListViewProxy.ItemContainerStyle = ClipListViewItemStyle;
 			}
@@ -495,15 +495,14 @@ namespace DorsaTia.UI.Common
 		}
 		public Task DisplayFavoritesFilterAsync(bool favoritesFilter)
 		{
-			FavoritesFilterToggleButtonProxy.IsChecked = new bool?(favoritesFilter);
+			FavoritesFilterToggleButtonProxy.IsChecked = favoritesFilter;
 			return Task.FromResult<bool>(false);
 		}
 		public void MakeClipVisible(IClip clip, DorsaTiaPage page)
 		{
-			CustomControls.ClipListView favoritesListViewProxy = FavoritesListViewProxy;
 			// Only the favourites list is changed, whatever page is passed; IndexOf gives -1 for
 			// an absent clip, which clears the selection.
-			FavoritesListViewProxy.SelectedIndex = favoritesListViewProxy.Items.IndexOf(clip);
+			FavoritesListViewProxy.SelectedIndex = FavoritesListViewProxy.Items.IndexOf(clip);
 			_lastSubIndex = FavoritesListViewProxy.SelectedIndex;
 		}
 
@@ -542,7 +541,7 @@ namespace DorsaTia.UI.Common
 						{
 							return;
 						}
-						setCtrlC(down: true);
+						setCtrl(down: true);
 						break;
 					}
 				case DorsaTiaShortcut.Shift:
@@ -569,7 +568,7 @@ namespace DorsaTia.UI.Common
 						{
 							return;
 						}
-						setCtrlC(down: false);
+						setCtrl(down: false);
 						break;
 					}
 				case DorsaTiaShortcut.Shift:
@@ -604,12 +603,12 @@ namespace DorsaTia.UI.Common
 		}
 		public void ReactOnDesktopChanged(bool showDesktop)
 		{
-			// On show-desktop the window is made topmost, the thread sleeps for DefaultLeft
+			// On show-desktop the window is made topmost, the thread sleeps for 100
 			// milliseconds, and it is then raised again on a background thread.
 			if (showDesktop)
 			{
 				NativeMethods.MakeTopmost(WindowHandle);
-				Thread.Sleep(DefaultLeft);
+				Thread.Sleep(100);
 				MakeTopInThread(force: true);
 			}
 			else
@@ -645,12 +644,11 @@ namespace DorsaTia.UI.Common
 			{
 				// Turning click-through on resets SetAsTopCount.
 				SetAsTopCount = 0;
-				// -20 selects the extended window style of the native window.
-				NativeMethods.SetWindowLong32(WindowHandle, -20, ClickThroughStyle);
+				NativeMethods.SetWindowLong32(WindowHandle, NativeConstants.GWL_EXSTYLE, ClickThroughStyle);
 			}
 			else
 			{
-				NativeMethods.SetWindowLong32(WindowHandle, -20, NoClickThroughStyle);
+				NativeMethods.SetWindowLong32(WindowHandle, NativeConstants.GWL_EXSTYLE, NoClickThroughStyle);
 			}
 		}
 		public void ApplyStayOnTop(bool stayOnTop)
@@ -666,7 +664,7 @@ namespace DorsaTia.UI.Common
 			// The flag stays set while the check box changes so its handlers can skip reacting to
 			// this programmatic change.
 			IgnoreStayOnTopCheckBoxEvents = true;
-			StayOnTopCheckBoxProxy.IsChecked = new bool?(stayOnTop);
+			StayOnTopCheckBoxProxy.IsChecked = stayOnTop;
 			IgnoreStayOnTopCheckBoxEvents = false;
 		}
 		#endregion

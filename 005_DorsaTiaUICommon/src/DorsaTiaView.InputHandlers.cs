@@ -158,15 +158,15 @@ namespace DorsaTia.UI.Common
         protected async void OnClick_EditTimestampSearchTemplateButton(
             object sender, RoutedEventArgs e)
         {
-            ITimestampPattern currentCollectionItemMatch =
+            ITimestampPattern timestampPattern =
                 GetTimestampPatternFromGUI();
 
-            if (currentCollectionItemMatch == null)
+            if (timestampPattern == null)
             {
                 return;
             }
 
-            await Controller.ModelAddTimestampPatternAsync(currentCollectionItemMatch);
+            await Controller.ModelAddTimestampPatternAsync(timestampPattern);
         }
 
         protected async void OnClick_GuidSearchButton(
@@ -208,12 +208,12 @@ namespace DorsaTia.UI.Common
         /// Restarts the lose-activation countdown each time the view loses activation. Outside
         /// standard window mode the model is also asked to hide its views.
         /// </summary>
-        private async void OnFocus_View()
+        private async void OnDeactivated_View()
         {
             UpdateShortcutHelpStates();
 
             AnimateToInactiveColor();
-            AnimateLogoColors(false, 400);
+            AnimateLogoColors(false, DeactivationAnimationDuration);
 
             _stopwatch.Reset();
             _stopwatch.Start();

@@ -77,7 +77,7 @@ namespace DorsaTia.UI.Common
         {
             // Losing activation re-arms the next non-forced make-top.
             SetAsTopCount = 0;
-            OnFocus_View();
+            OnDeactivated_View();
         }
 
         private void OnWindowStateChanged(object sender, EventArgs e)
@@ -103,7 +103,7 @@ namespace DorsaTia.UI.Common
             Left = DefaultLeft;
             Top = DefaultTop;
             Width = DefaultWidth;
-            Height = DefaultHeigh;
+            Height = DefaultHeight;
         }
 
         /// <summary>
@@ -285,7 +285,7 @@ namespace DorsaTia.UI.Common
             SetSilently = false;
         }
 
-        private void setCtrlC(bool down)
+        private void setCtrl(bool down)
         {
             CtrlHoldDown = down;
         }

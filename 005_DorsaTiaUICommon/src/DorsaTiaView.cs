@@ -34,7 +34,7 @@ namespace DorsaTia.UI.Common
         /// The default window size and position, in device-independent pixels. They are used when
         /// no saved placement applies.
         /// </summary>
-        protected const Int32 DefaultHeigh = 824;
+        protected const Int32 DefaultHeight = 824;
         /// <summary>
         /// Animation lengths below are in milliseconds. Deactivation takes longer than activation,
         /// so focus coming back feels quick while losing it fades slowly.
@@ -103,9 +103,9 @@ namespace DorsaTia.UI.Common
 
         private IntPtr _windowHandle;
 
-        private void SetWindowHandle(IntPtr e)
+        private void SetWindowHandle(IntPtr handle)
         {
-            _windowHandle = e;
+            _windowHandle = handle;
         }
 
         /// <summary>

@@ -31,7 +31,7 @@ namespace DorsaTia.UI.Common.Resources
             // Release only acts while this grip holds capture, meaning a press on it started the
             // resize.
             if (!elem.IsMouseCaptured) return;
-            CustomResizeGrip.EndResizeCommand.Execute(null, sender as FrameworkElement);
+            CustomResizeGrip.EndResizeCommand.Execute(null, elem);
             // The end command runs before capture is released, while the grip still owns the
             // mouse.
             elem.ReleaseMouseCapture();
@@ -43,7 +43,7 @@ namespace DorsaTia.UI.Common.Resources
             var elem = sender as FrameworkElement;
             // Moves with no capture held are hover only and leave the size unchanged.
             if (!elem.IsMouseCaptured) return;
-            CustomResizeGrip.UpdateSizeCommand.Execute(null, sender as FrameworkElement);
+            CustomResizeGrip.UpdateSizeCommand.Execute(null, elem);
             e.Handled = true;
         }
         #endregion
@@ -64,7 +64,7 @@ namespace DorsaTia.UI.Common.Resources
         {
             var elem = sender as FrameworkElement;
             if (!elem.IsMouseCaptured) return;
-            CustomResizeGrip.EndVerticalResizeCommand.Execute(null, sender as FrameworkElement);
+            CustomResizeGrip.EndVerticalResizeCommand.Execute(null, elem);
             elem.ReleaseMouseCapture();
             e.Handled = true;
         }
@@ -73,7 +73,7 @@ namespace DorsaTia.UI.Common.Resources
         {
             var elem = sender as FrameworkElement;
             if (!elem.IsMouseCaptured) return;
-            CustomResizeGrip.UpdateVerticalSizeCommand.Execute(null, sender as FrameworkElement);
+            CustomResizeGrip.UpdateVerticalSizeCommand.Execute(null, elem);
             e.Handled = true;
         }
         #endregion
