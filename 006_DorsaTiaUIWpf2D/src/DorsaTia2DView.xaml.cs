@@ -100,11 +100,11 @@ namespace DorsaTia.UI.Wpf2D
             ShortcutCtrlButtonProxy = CtrlShortcutButton;
             ShortcutCtrlDescriptionProxy = CtrlShortcutDescription;
 
-            ShortcutCtrlCtrlProxy = CtrlShortcutGrid;
+            ShortcutCtrlCtrlProxy = CtrlCtrlGrid;
             ShortcutCtrlCtrlButtonProxy = CtrlCtrlButton;
             ShortcutCtrlCtrlDescriptionProxy = CtrlCtrlDescription;
 
-            ShortcutCtrlCtrlCtrlProxy = CtrlCtrlGrid;
+            ShortcutCtrlCtrlCtrlProxy = CtrlCtrlCtrlGrid;
             ShortcutCtrlCtrlCtrlButtonProxy = CtrlCtrlCtrlButton;
             ShortcutCtrlCtrlCtrlDescriptionProxy = CtrlCtrlCtrlDescription;
 
