@@ -227,7 +227,6 @@ namespace DorsaTia.UI.Wpf2D
         }
 
         /// <summary>
-        /// html-wrap-begin
         /// When switching back to a BaseView, the inner content of this view is arranged to match
         /// the realized current base view page, without any animation effect.
         /// </summary>
@@ -251,20 +250,19 @@ namespace DorsaTia.UI.Wpf2D
         }
 
         /// <summary>
-        /// html-wrap-begin
         /// Initiates an animated switch from the current page to the specified page.
         /// </summary>
         /// <param name="page">The target page to animate to.</param>
         public override void AnimateToPage(DorsaTiaPage page)
         {
-            AnimateBorderProperty(GetPageColor(page), HeaderBorder, 400);
+            AnimateBorderProperty(GetPageColor(page), HeaderBorder, PageAnimationDuration);
 
             var sb = new Storyboard { AutoReverse = false };
 
             var doubleAnim = new DoubleAnimation
             {
                 Name = "CanvasStrip_DoubleAnimation",
-                Duration = new TimeSpan(0, 0, 0, 0, 400),
+                Duration = new TimeSpan(0, 0, 0, 0, PageAnimationDuration),
                 To = (int)page,
                 AccelerationRatio = 0.2,
                 DecelerationRatio = 0.8
@@ -284,7 +282,6 @@ namespace DorsaTia.UI.Wpf2D
         }
 
         /// <summary>
-        /// html-wrap-begin
         /// Displays the active time filter on the time filter button.
         /// </summary>
         /// <param name="timeFilter">The time filter enum value that describes the active time filter.</param>
@@ -297,7 +294,6 @@ namespace DorsaTia.UI.Wpf2D
         }
 
         /// <summary>
-        /// html-wrap-begin
         /// Signals the user that (any of) the current filter option(s) is/are active by changing the background of the filter area.
         /// </summary>
         /// <param name="active">True if any filter is active.</param>
@@ -363,12 +359,12 @@ namespace DorsaTia.UI.Wpf2D
         /// </summary>
         protected override void AnimateToActiveColor()
         {
-            AnimateBorderProperty(GetPageColor(CurrentPage), HeaderBorder, 400);
+            AnimateBorderProperty(GetPageColor(CurrentPage), HeaderBorder, PageAnimationDuration);
 
-            AnimateBorderProperty(historyPageBorder, HistoryTabBorder, 150);
-            AnimateBorderProperty(favoritesPageBorder, FavoritesTabBorder, 150);
-            AnimateBorderProperty(timestampPatternsPageBorder, TimestampsTabBorder, 150);
-            AnimateBorderProperty(guidPatternsPageBorder, GuidsTabBorder, 150);
+            AnimateBorderProperty(historyPageBorder, HistoryTabBorder, ActivationAnimationDuration);
+            AnimateBorderProperty(favoritesPageBorder, FavoritesTabBorder, ActivationAnimationDuration);
+            AnimateBorderProperty(timestampPatternsPageBorder, TimestampsTabBorder, ActivationAnimationDuration);
+            AnimateBorderProperty(guidPatternsPageBorder, GuidsTabBorder, ActivationAnimationDuration);
         }
 
         /// <summary>
@@ -377,12 +373,12 @@ namespace DorsaTia.UI.Wpf2D
         /// </summary>
         protected override void AnimateToInactiveColor()
         {
-            AnimateBorderProperty(tabHeadingColor, HeaderBorder, 400);
+            AnimateBorderProperty(tabHeadingColor, HeaderBorder, DeactivationAnimationDuration);
 
-            AnimateBorderProperty(tabHeadingColor, HistoryTabBorder, 400);
-            AnimateBorderProperty(selectedTabHeadingColor, FavoritesTabBorder, 400);
-            AnimateBorderProperty(tabHeadingColor, TimestampsTabBorder, 400);
-            AnimateBorderProperty(tabHeadingColor, GuidsTabBorder, 400);
+            AnimateBorderProperty(tabHeadingColor, HistoryTabBorder, DeactivationAnimationDuration);
+            AnimateBorderProperty(selectedTabHeadingColor, FavoritesTabBorder, DeactivationAnimationDuration);
+            AnimateBorderProperty(tabHeadingColor, TimestampsTabBorder, DeactivationAnimationDuration);
+            AnimateBorderProperty(tabHeadingColor, GuidsTabBorder, DeactivationAnimationDuration);
         }
 
         protected override void AnimateLogoColors(bool activated, int duration)
@@ -401,7 +397,7 @@ namespace DorsaTia.UI.Wpf2D
             var doubleAnim0 = new DoubleAnimation
             {
                 Name = "ShotcutsHelp_Width_DoubleAnimation",
-                Duration = new TimeSpan(0, 0, 0, 0, 800),
+                Duration = new TimeSpan(0, 0, 0, 0, ShortcutsHelpAnimationDuration),
                 From = expanding ? 0 : 104,
                 To = expanding ? 104 : 0,
                 AccelerationRatio = 0.2,
@@ -418,7 +414,7 @@ namespace DorsaTia.UI.Wpf2D
             var doubleAnim1 = new DoubleAnimation
             {
                 Name = "ShotcutsHelp_TextArea_DoubleAnimation",
-                Duration = new TimeSpan(0, 0, 0, 0, 800),
+                Duration = new TimeSpan(0, 0, 0, 0, ShortcutsHelpAnimationDuration),
                 To = expanding ? Width : 0,
                 AccelerationRatio = 0.2,
                 DecelerationRatio = 0.8
@@ -440,7 +436,7 @@ namespace DorsaTia.UI.Wpf2D
             var gridAnim0 = new WCommon.GridLengthAnimation
             {
                 Name = "ShotcutsHelp_ResizerGripRow_GridAnimation",
-                Duration = new TimeSpan(0, 0, 0, 0, 800),
+                Duration = new TimeSpan(0, 0, 0, 0, ShortcutsHelpAnimationDuration),
                 From = new GridLength(!expanding ? 238 : 0, GridUnitType.Pixel),
                 To = new GridLength(expanding ? 238 : 0, GridUnitType.Pixel),
                 AccelerationRatio = 0.2,
@@ -454,7 +450,7 @@ namespace DorsaTia.UI.Wpf2D
             var gridAnim1 = new WCommon.GridLengthAnimation
             {
                 Name = "ShotcutsHelp_ShortcutHelpRow_GridAnimation",
-                Duration = new TimeSpan(0, 0, 0, 0, 800),
+                Duration = new TimeSpan(0, 0, 0, 0, ShortcutsHelpAnimationDuration),
                 From = new GridLength(!expanding ? 20 : 0, GridUnitType.Pixel),
                 To = new GridLength(expanding ? 20 : 0, GridUnitType.Pixel),
                 AccelerationRatio = 0.2,
@@ -523,8 +519,7 @@ namespace DorsaTia.UI.Wpf2D
 
             // The new height is the mouse's screen Y minus the window's top edge, plus 10.
             // Example: with the mouse at Y 700 and Top 200, Height becomes 510.
-            double newHeight = WCommon.CustomControls.CustomResizeGrip.MousePosition.Y - Top + 10;
-            Height = newHeight;
+            Height = WCommon.CustomControls.CustomResizeGrip.MousePosition.Y - Top + 10;
         }
 
         private void TextFilterBox_IsKeyboardFocusedChanged(object sender, DependencyPropertyChangedEventArgs e)

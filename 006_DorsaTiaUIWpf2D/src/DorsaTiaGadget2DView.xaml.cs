@@ -439,10 +439,10 @@ namespace DorsaTia.UI.Wpf2D
                 {
                     unchecked
                     {
-                        var intPtr = lParam.ToInt32();
+                        var lParamValue = lParam.ToInt32();
                         // For example, lParam 0x00140032 gives y = 0x14 = 20, which is below 24,
                         // so the pointer counts as inside the top bar.
-                        var y = (intPtr >> 16) & 0xffff;
+                        var y = (lParamValue >> 16) & 0xffff;
 
                         MakeClickThrough(y >= TopBarHeight);
                     }
@@ -455,8 +455,8 @@ namespace DorsaTia.UI.Wpf2D
                 {
                     unchecked
                     {
-                        var newLParam = lParam.ToInt32();
-                        var y = (newLParam >> 16) & 0xffff;
+                        var lParamValue = lParam.ToInt32();
+                        var y = (lParamValue >> 16) & 0xffff;
                         // A press in the top bar resets the counter, so this press is allowed to
                         // raise the windows even if an earlier one already did.
                         if (y < TopBarHeight)
@@ -495,11 +495,9 @@ namespace DorsaTia.UI.Wpf2D
                 return;
             }
 
-            var forceBool = (Boolean) force;
-
             // only the first thread hitting here should actually use the api .. the others wait for this
             // one and will then be blocked by doing no work any more ..
-            if (!forceBool)
+            if (!(Boolean) force)
             {
                 // The counter is not synchronized, so threads started close together can each see
                 // it before another increments it.

@@ -28,10 +28,10 @@ namespace DorsaTia.UI.Wpf2D.Converters
 
             // A non-Double value here throws an InvalidCastException, because only null and unset
             // values are filtered out.
-            var item1 = (Double) values[0];
+            var scaleFactor = (Double) values[0];
             var scrollPosition = (Double) values[1];
 
-            return -item1 * (scrollPosition + 40.0);
+            return -scaleFactor * (scrollPosition + DorsaTia2DView.GapBetweenPages);
         }
 
         private static Boolean CheckForValidValues(IEnumerable<Object> values)
