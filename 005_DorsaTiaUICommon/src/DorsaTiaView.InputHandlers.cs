@@ -182,7 +182,7 @@ namespace DorsaTia.UI.Common
             await Controller.ModelAddGuidPatternAsync(guidPattern);
         }
 
-        protected async void OnChecked(object sender, RoutedEventArgs e)
+        protected async void OnChecked_FavoritesFilterButton(object sender, RoutedEventArgs e)
         {
             // CheckBox events raised while the initial state is set are ignored, so the favourites
             // filter is not applied or reset during start-up.
@@ -194,7 +194,7 @@ namespace DorsaTia.UI.Common
             await Controller.ModelSetFavoritesFilterAsync();
         }
 
-        protected async void OnUnchecked(object sender, RoutedEventArgs e)
+        protected async void OnUnchecked_FavoritesFilterButton(object sender, RoutedEventArgs e)
         {
             if (Initializing)
             {
