@@ -167,7 +167,7 @@ namespace DorsaTia.Logic.MVC
 		/// </summary>
 		public async void DeleteUnusedImageFilesAsync()
 		{
-			await imageManager.DeleteUnusedImageFilesAsync(cx);
+			await imageManager.DeleteUnusedImageFilesAsync(usedImageGuids);
 		}
 
 		async Task DisplayCurrentClipAsync(bool includeHistory)

@@ -72,7 +72,7 @@ namespace DorsaTia.Logic.MVC
         {
             // When the views stay on top, focus goes back to the previously active app and the
             // views stay as they are; otherwise the views are hidden.
-            if (dh)
+            if (_stayOnTop)
             {
                 lastActiveAppTracker.ReactivateLastActiveApp();
 

@@ -31,7 +31,7 @@ namespace DorsaTia.Logic.MVC
         private readonly ResourceManager _englishOrGermanResourceManager = new ResourceManager("DorsaTia.Logic.src.MVC.ModelStrings", typeof(DorsaTiaModel).Assembly);
 
         // Cached settings: auto monitoring, shortcuts help, stay on top, window mode.
-        private bool dd, dg, dh, di;
+        private bool _clipboardAutoMonitoring, _shortcutsHelpExpanded, _stayOnTop, _windowMode;
         private bool _isHistoryEnabled;
         private DorsaTiaPage _currentPage;
 
@@ -133,7 +133,7 @@ namespace DorsaTia.Logic.MVC
         /// <summary>
         /// The GUIDs of all images still shown: history, favorites and the current clip.
         /// </summary>
-        private List<string> cx
+        private List<string> usedImageGuids
         {
             get { return History.Concat(Favorites).Concat(CurrentClipboard).OfType<ClipImage>().Select(clip => clip.Content.Guid).ToList(); }
         }
@@ -225,11 +225,11 @@ namespace DorsaTia.Logic.MVC
 
         private Task LoadPreferencesAsync()
         {
-            dd = DorsaTiaSettings.ClipboardAutoMonitoring;
+            _clipboardAutoMonitoring = DorsaTiaSettings.ClipboardAutoMonitoring;
             _isHistoryEnabled = DorsaTiaSettings.HistoryRecording;
-            dg = DorsaTiaSettings.ShortcutsHelpExpanded;
-            dh = DorsaTiaSettings.StayOnTop;
-            di = DorsaTiaSettings.WindowMode;
+            _shortcutsHelpExpanded = DorsaTiaSettings.ShortcutsHelpExpanded;
+            _stayOnTop = DorsaTiaSettings.StayOnTop;
+            _windowMode = DorsaTiaSettings.WindowMode;
             return Task.FromResult(false);
         }
 

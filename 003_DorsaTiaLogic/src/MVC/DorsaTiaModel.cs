@@ -289,22 +289,22 @@ namespace DorsaTia.Logic.MVC
 
         public void ApplyStayOnTop()
         {
-            dh = DorsaTiaSettings.StayOnTop;
+            _stayOnTop = DorsaTiaSettings.StayOnTop;
             _modelAdapter.ViewsApplyStayOnTop(DorsaTiaSettings.StayOnTop);
         }
 
 
         public void ApplyWindowMode()
         {
-            di = DorsaTiaSettings.WindowMode;
+            _windowMode = DorsaTiaSettings.WindowMode;
             _modelAdapter.ViewsApplyWindowMode(DorsaTiaSettings.WindowMode);
         }
 
 
         public void ApplyShortcutsHelpExpanded()
         {
-            dg = DorsaTiaSettings.ShortcutsHelpExpanded;
-            _modelAdapter.ViewsApplyShortcutsHelpExpanded(dg);
+            _shortcutsHelpExpanded = DorsaTiaSettings.ShortcutsHelpExpanded;
+            _modelAdapter.ViewsApplyShortcutsHelpExpanded(_shortcutsHelpExpanded);
         }
 
 
@@ -314,10 +314,10 @@ namespace DorsaTia.Logic.MVC
         /// </summary>
         public void ApplyClipboardAutoMonitoring()
         {
-            dd = DorsaTiaSettings.ClipboardAutoMonitoring;
-            _clipboardObserver.AutoMonitoring = dd;
+            _clipboardAutoMonitoring = DorsaTiaSettings.ClipboardAutoMonitoring;
+            _clipboardObserver.AutoMonitoring = _clipboardAutoMonitoring;
             _clipboardObserver.SimulateClipboardContentChangedAsync();
-            _modelAdapter.ViewsDisplayClipboardAutoMonitoringState(dd);
+            _modelAdapter.ViewsDisplayClipboardAutoMonitoringState(_clipboardAutoMonitoring);
         }
 
 
