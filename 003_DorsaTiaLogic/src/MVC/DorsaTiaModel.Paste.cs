@@ -86,7 +86,7 @@ namespace DorsaTia.Logic.MVC
             // it to the clipboard.
             if (autoMonitorTaskPending)
             {
-                currentClip = new ClipText(ClipBoardUtils.DataFormatUnicode, new StringDorsaTia(word.autoMonitorTask_Desc()), null);
+                currentClip = new ClipText(ClipBoardUtils.DataFormatUnicode, new StringDorsaTia(ModelTexts.autoMonitorTask_Desc()), null);
                 await _clipboardObserver.WriteClipToClipboardAsync(currentClip, false);
                 autoMonitorTaskPending = false;
             }
@@ -94,7 +94,7 @@ namespace DorsaTia.Logic.MVC
             // Enforce 100 images max.
             if (currentClip is ClipImage)
                 if (HistoryCountWithOffsetCurrentClip() >= 99)
-                    currentClip = new ClipLimitedImagesCount(word.general_StatusHistory_LimitReached(), word.general_StatusHistory_Reset());
+                    currentClip = new ClipLimitedImagesCount(ModelTexts.general_StatusHistory_LimitReached(), ModelTexts.general_StatusHistory_Reset());
 
             bool needsAddingToHistory = await TryAddToHistory(currentClip);
             bool currentClipChanged = needsAddingToHistory;
@@ -181,7 +181,7 @@ namespace DorsaTia.Logic.MVC
 
             await SwitchAndPasteClip(clipToPaste);
 
-            appEventReporter.ReportAppEvent(word.engine_AppEvent_SendToPaste(), source.ToString(), "", 0);
+            appEventReporter.ReportAppEvent(ModelTexts.engine_AppEvent_SendToPaste(), source.ToString(), "", 0);
         }
 
         public async Task DeleteFavoriteClipsAsync(ICollection<IClip> clips)

@@ -3,7 +3,7 @@ namespace DorsaTia.Logic.MVC
     /// <summary>
     /// Texts of the model's status clips and events.
     /// </summary>
-    internal static class word
+    internal static class ModelTexts
     {
         public static string autoMonitorTask_Desc()
         {
