@@ -47,7 +47,7 @@ namespace DorsaTia.Logic.Base
 
 		protected override StringDorsaTia GeneratePreviewShort()
 		{
-			return GeneratePreview(128);
+			return GeneratePreview(MaxPreviewShortTextLength);
 		}
 
 		protected override StringDorsaTia GeneratePreviewLong()

@@ -46,7 +46,7 @@ namespace DorsaTia.Logic.Base
 
 		protected override StringDorsaTia GeneratePreviewShort()
 		{
-			return GeneratePreview(128);
+			return GeneratePreview(MaxPreviewShortTextLength);
 		}
 
 		protected override StringDorsaTia GeneratePreviewLong()
