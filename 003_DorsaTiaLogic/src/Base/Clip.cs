@@ -76,8 +76,7 @@ namespace DorsaTia.Logic.Base
             {
                 DateTime createdUtcDateTime = DateTime.ParseExact(createdUtc, DateTimeSerializationFormat, CultureInfo.InvariantCulture);
                 // ToString with no format uses the current culture of the calling thread.
-                string createdLocalString = createdUtcDateTime.ToLocalTime().ToString();
-                return createdLocalString;
+                return createdUtcDateTime.ToLocalTime().ToString();
             }
         }
 

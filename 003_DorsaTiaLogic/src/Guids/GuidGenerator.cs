@@ -49,8 +49,7 @@ namespace DorsaTia.Logic.Guids
 
             if (IsEditPatternValid(pattern))
             {
-                var sampleString = pattern + sampleGuid.Remove(0, pattern.Length);
-                return sampleString;
+                return pattern + sampleGuid.Remove(0, pattern.Length);
             }
 
             return noMatchMessage;

@@ -40,11 +40,11 @@ namespace DorsaTia.Logic.MVC {
       );
       var src = History.GetClone(clone);
       if(null != src) {
-        var index = ((IList<IClip>)History).IndexOf(src);
+        var index = History.IndexOf(src);
         var newClip = (IClip)await clip.CloneAsync();
         // History's indexer is addressed from the other end: slot Count - 1 - index. With 5 clips
         // and the match at index 1, slot 3 is replaced.
-        History[((ICollection<IClip>)History).Count - 1 - index] = newClip;
+        History[History.Count - 1 - index] = newClip;
         await Task.WhenAll(
           _modelAdapter.ViewsDisplayHistoryAsync(),
           SaveHistoryAsync()
@@ -86,9 +86,9 @@ namespace DorsaTia.Logic.MVC {
       if(null != src) {
         // Favorites is indexed straight, unlike History, so the found index is the slot that gets
         // replaced.
-        var index = ((Collection<IClip>)Favorites).IndexOf(src);
+        var index = Favorites.IndexOf(src);
         var newClip = (IClip)await clip.CloneAsync();
-        ((Collection<IClip>)Favorites)[index] = newClip;
+        Favorites[index] = newClip;
         await Task.WhenAll(
           _modelAdapter.ViewsDisplayFavoritesAsync(),
           SaveFavoritesAsync()

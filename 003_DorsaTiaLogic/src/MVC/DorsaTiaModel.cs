@@ -489,8 +489,7 @@ namespace DorsaTia.Logic.MVC
             }
             // The "s" resource is appended for plural limits. Every limit here is above 1, so it
             // is always added.
-            var s = string.Format(_englishOrGermanResourceManager.GetString("LimitationIsMax"), Constants.Limitation, limitation, (limitation > 1) ? _englishOrGermanResourceManager.GetString("s") : string.Empty);
-            return s;
+            return string.Format(_englishOrGermanResourceManager.GetString("LimitationIsMax"), Constants.Limitation, limitation, (limitation > 1) ? _englishOrGermanResourceManager.GetString("s") : string.Empty);
         }
 
 
@@ -636,7 +635,7 @@ namespace DorsaTia.Logic.MVC
             clip.IsFavorite = ClipIsFavorite(clip);
             clip.FavoriteStarShown = clip.IsFavorite;
             History.Enqueue(clip);
-            appEventReporter.ReportAppEvent("clipboard content changed", "history count: ", (string)null, 0);
+            appEventReporter.ReportAppEvent("clipboard content changed", "history count: ", null, 0);
         }
 
 

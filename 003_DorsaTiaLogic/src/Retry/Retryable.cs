@@ -109,8 +109,7 @@ namespace DorsaTia.Logic.Retry
             {
                 try
                 {
-                    var returnValue = function();
-                    return returnValue;
+                    return function();
                 }
                 catch (Exception exception)
                 {
@@ -156,8 +155,7 @@ namespace DorsaTia.Logic.Retry
             {
                 try
                 {
-                    var returnValue = await functionAsync();
-                    return returnValue;
+                    return await functionAsync();
                 }
                 catch (Exception exception)
                 {
