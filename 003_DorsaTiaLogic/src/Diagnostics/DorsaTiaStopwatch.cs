@@ -89,8 +89,7 @@ namespace DorsaTia.Logic.Diagnostics
             }
             // Elapsed time adds up across Start/Stop pairs. A backward jump of the UTC clock can
             // make the total negative, so it is clamped to zero.
-            long num = DorsaTiaStopwatch.GetTimestamp() - this.m_startTimeStamp;
-            this.m_elapsed += num;
+            this.m_elapsed += DorsaTiaStopwatch.GetTimestamp() - this.m_startTimeStamp;
             this.m_isRunning = false;
             if (this.m_elapsed < 0L)
             {
@@ -105,14 +104,13 @@ namespace DorsaTia.Logic.Diagnostics
 
         private long GetRawElapsedTicks()
         {
-            long num = this.m_elapsed;
+            long elapsed = this.m_elapsed;
             // While running, the open interval since Start is added to the stopped total.
             if (this.m_isRunning)
             {
-                long num2 = DorsaTiaStopwatch.GetTimestamp() - this.m_startTimeStamp;
-                num += num2;
+                elapsed += DorsaTiaStopwatch.GetTimestamp() - this.m_startTimeStamp;
             }
-            return num;
+            return elapsed;
         }
     }
 }
