@@ -21,9 +21,6 @@ namespace DorsaTia.Logic.Engine
         protected const string NoRightsToReadClipboardInfo = "~ NoRightsToReadClipboardInfo ~";
         protected const string NoRightsToReadClipboardInfoShort = @"Click/tap here";
 
-        const string NOINFO = ClipBoardUtils.DataFormatUnicode;
-        const string NOINFO_GUID = ClipBoardUtils.DataFormatUnicode;
-
         ICollection<ITimestampPattern> _timestampPatterns;
 
         #endregion Fields
@@ -72,11 +69,11 @@ namespace DorsaTia.Logic.Engine
                 ? @"^(https?|ftp|news|telnet)://(?:www|ftp)[-a-z0-9]*(?:[\.][-a-z0-9]+)*(?:\.(?:xn--[-a-z0-9]+|[a-z]{2,5}))\b$"
                 : @"^(https?|ftp|news|telnet)://(?:www|ftp)[-\p{L}0-9]*(?:[\.][-\p{L}0-9]+)*(?:\.(?:xn--[-a-z0-9]+|\p{L}{2,5}))\b$";
 
-            var regexEmail = new Regex(
+            var regexWww = new Regex(
                 pattern,
                 RegexOptions.IgnoreCase);
 
-            return regexEmail.IsMatch(text);
+            return regexWww.IsMatch(text);
         }
 
         public static bool IsValidEmailAddress(string text)
@@ -99,11 +96,11 @@ namespace DorsaTia.Logic.Engine
             if (string.IsNullOrWhiteSpace(text))
                 return false;
 
-            var regexEmail = new Regex(
+            var regexGuid = new Regex(
                 @"^(\{{0,1}(([a-fA-F0-9]){8}-([a-fA-F0-9]){4}-([a-fA-F0-9]){4}-([a-fA-F0-9]){4}-([a-fA-F0-9]){12})\}{0,1})$",
                 RegexOptions.IgnoreCase);
 
-            return regexEmail.IsMatch(text);
+            return regexGuid.IsMatch(text);
         }
 
         /// <summary>
@@ -133,18 +130,18 @@ namespace DorsaTia.Logic.Engine
             // E-mail is tested before web address and timestamp, so text matching several kinds is
             // classed as e-mail.
             if (IsValidEmailAddress(stringDorsaTia.ToString()))
-                return new ClipEmail(NOINFO, stringDorsaTia, string.Empty);
+                return new ClipEmail(ClipBoardUtils.DataFormatUnicode, stringDorsaTia, string.Empty);
 
             if (IsValidWwwAddress(stringDorsaTia.ToString()))
-                return new ClipWww(NOINFO, stringDorsaTia, string.Empty);
+                return new ClipWww(ClipBoardUtils.DataFormatUnicode, stringDorsaTia, string.Empty);
 
             if (IsCurrentClipTextATimestamp(stringDorsaTia.ToString()))
-                return new ClipTimestamp(NOINFO, stringDorsaTia, string.Empty);
+                return new ClipTimestamp(ClipBoardUtils.DataFormatUnicode, stringDorsaTia, string.Empty);
 
             if (IsGuid(stringDorsaTia.ToString()))
-                return new ClipGuid(NOINFO_GUID, stringDorsaTia, null);
+                return new ClipGuid(ClipBoardUtils.DataFormatUnicode, stringDorsaTia, null);
 
-            return new ClipText(NOINFO, stringDorsaTia, string.Empty);
+            return new ClipText(ClipBoardUtils.DataFormatUnicode, stringDorsaTia, string.Empty);
         }
 
         /// <summary>
