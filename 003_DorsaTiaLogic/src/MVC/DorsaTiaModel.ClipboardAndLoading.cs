@@ -149,14 +149,14 @@ namespace DorsaTia.Logic.MVC
             if (history == null)
             {
                 HasSerializedHistoryBeenLoaded = true;
-                History.Add(new ClipText(CLIP1, new StringDorsaTia("History file - Single click to paste")));
-                History.Add(new ClipText(CLIP1, new StringDorsaTia("Auto monitoring of clipboard")));
-                History.Add(new ClipText(CLIP1, new StringDorsaTia("Current clip")));
-                History.Add(new ClipText(CLIP1, new StringDorsaTia("GUID and time stamps")));
-                History.Add(new ClipText(CLIP1, new StringDorsaTia("Notepad message for iOS")));
-                History.Add(new ClipText(CLIP1, new StringDorsaTia("Paste full message via tooltip")));
-                History.Add(new ClipText(CLIP1, new StringDorsaTia("Full message with formatting for iOS added")));
-                History.Add(new ClipText(CLIP1, new StringDorsaTia("Help and additional tips")));
+                History.Add(new ClipText(ClipBoardUtils.DataFormatUnicode, new StringDorsaTia("History file - Single click to paste")));
+                History.Add(new ClipText(ClipBoardUtils.DataFormatUnicode, new StringDorsaTia("Auto monitoring of clipboard")));
+                History.Add(new ClipText(ClipBoardUtils.DataFormatUnicode, new StringDorsaTia("Current clip")));
+                History.Add(new ClipText(ClipBoardUtils.DataFormatUnicode, new StringDorsaTia("GUID and time stamps")));
+                History.Add(new ClipText(ClipBoardUtils.DataFormatUnicode, new StringDorsaTia("Notepad message for iOS")));
+                History.Add(new ClipText(ClipBoardUtils.DataFormatUnicode, new StringDorsaTia("Paste full message via tooltip")));
+                History.Add(new ClipText(ClipBoardUtils.DataFormatUnicode, new StringDorsaTia("Full message with formatting for iOS added")));
+                History.Add(new ClipText(ClipBoardUtils.DataFormatUnicode, new StringDorsaTia("Help and additional tips")));
                 return;
             }
             foreach (Clip item in history)

@@ -18,8 +18,6 @@ namespace DorsaTia.Logic.MVC
     {
         #region   F I E L D S
 
-        private const string CLIP1 = ClipBoardUtils.DataFormatUnicode;
-
         private IDorsaTiaModelAdapter _modelAdapter;
         private readonly IClipboardManager _clipboardObserver;
         private readonly IWindowManager lastActiveAppTracker;
