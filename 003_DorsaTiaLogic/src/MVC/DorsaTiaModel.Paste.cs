@@ -41,7 +41,7 @@ namespace DorsaTia.Logic.MVC
             (
                 _modelAdapter.ViewsDisplayHistoryAsync(),
                 SaveHistoryAsync()
-            ); ;
+            );
             DeleteUnusedImageFilesAsync();
         }
 
