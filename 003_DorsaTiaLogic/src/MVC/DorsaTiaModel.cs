@@ -289,22 +289,22 @@ namespace DorsaTia.Logic.MVC
 
         public void ApplyStayOnTop()
         {
-            dh = DorsaTiaSettings.StayOnTop;
+            _stayOnTop = DorsaTiaSettings.StayOnTop;
             _modelAdapter.ViewsApplyStayOnTop(DorsaTiaSettings.StayOnTop);
         }
 
 
         public void ApplyWindowMode()
         {
-            di = DorsaTiaSettings.WindowMode;
+            _windowMode = DorsaTiaSettings.WindowMode;
             _modelAdapter.ViewsApplyWindowMode(DorsaTiaSettings.WindowMode);
         }
 
 
         public void ApplyShortcutsHelpExpanded()
         {
-            dg = DorsaTiaSettings.ShortcutsHelpExpanded;
-            _modelAdapter.ViewsApplyShortcutsHelpExpanded(dg);
+            _shortcutsHelpExpanded = DorsaTiaSettings.ShortcutsHelpExpanded;
+            _modelAdapter.ViewsApplyShortcutsHelpExpanded(_shortcutsHelpExpanded);
         }
 
 
@@ -314,10 +314,10 @@ namespace DorsaTia.Logic.MVC
         /// </summary>
         public void ApplyClipboardAutoMonitoring()
         {
-            dd = DorsaTiaSettings.ClipboardAutoMonitoring;
-            _clipboardObserver.AutoMonitoring = dd;
+            _clipboardAutoMonitoring = DorsaTiaSettings.ClipboardAutoMonitoring;
+            _clipboardObserver.AutoMonitoring = _clipboardAutoMonitoring;
             _clipboardObserver.SimulateClipboardContentChangedAsync();
-            _modelAdapter.ViewsDisplayClipboardAutoMonitoringState(dd);
+            _modelAdapter.ViewsDisplayClipboardAutoMonitoringState(_clipboardAutoMonitoring);
         }
 
 
@@ -489,8 +489,7 @@ namespace DorsaTia.Logic.MVC
             }
             // The "s" resource is appended for plural limits. Every limit here is above 1, so it
             // is always added.
-            var s = string.Format(_englishOrGermanResourceManager.GetString("LimitationIsMax"), Constants.Limitation, limitation, (limitation > 1) ? _englishOrGermanResourceManager.GetString("s") : string.Empty);
-            return s;
+            return string.Format(_englishOrGermanResourceManager.GetString("LimitationIsMax"), Constants.Limitation, limitation, (limitation > 1) ? _englishOrGermanResourceManager.GetString("s") : string.Empty);
         }
 
 
@@ -636,7 +635,7 @@ namespace DorsaTia.Logic.MVC
             clip.IsFavorite = ClipIsFavorite(clip);
             clip.FavoriteStarShown = clip.IsFavorite;
             History.Enqueue(clip);
-            appEventReporter.ReportAppEvent("clipboard content changed", "history count: ", (string)null, 0);
+            appEventReporter.ReportAppEvent("clipboard content changed", "history count: ", null, 0);
         }
 
 
