@@ -26,7 +26,7 @@ namespace App
 
         private readonly string _appKey;
 
-        private bool _awaitDiscovery;
+        private bool _isBrowserLaunched;
 
         private string _authGuid;
 
@@ -75,7 +75,7 @@ namespace App
             ClipboardContentChangedEventArgs e)
         {
             // Clipboard changes are ignored until the external browser has been chosen.
-            if (this._awaitDiscovery)
+            if (this._isBrowserLaunched)
             {
                 var clipboardContent = e.Clip.Content.ToString();
 
@@ -118,7 +118,7 @@ namespace App
 
         private void OnConnectEstablishClicked(object sender, RoutedEventArgs e)
         {
-            this._awaitDiscovery = true;
+            this._isBrowserLaunched = true;
             var oauthUri = this.BuildAuthorizeUri();
 
             this.AnimateGridRow(this.RootGrid.RowDefinitions[2], true, 500, 500, async () =>
@@ -282,7 +282,7 @@ namespace App
         {
             // Once the external browser is chosen, the flag stays set, so all later messages go to
             // the lower panel's status text.
-            if (this._awaitDiscovery)
+            if (this._isBrowserLaunched)
             {
                 this.ActiveStatusText.Text = message;
             }

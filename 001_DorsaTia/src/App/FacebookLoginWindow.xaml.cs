@@ -30,7 +30,7 @@ namespace App
 		/// Set only by the "Open In Browser" button and never cleared. While it is true, messages
 		/// go to MessageText instead of StatusText, and clipboard changes are examined.
 		/// </summary>
-		private bool _isInAmpModeUrlDecoding;
+		private bool _isBrowserLaunched;
 		private string _lastAccessToken;
 
 		#endregion
@@ -102,14 +102,14 @@ namespace App
 
 		private async void OnBrowserNavigated(object sender, System.Windows.Navigation.NavigationEventArgs e)
 		{
-			var shouldBeProccessed = e.Uri.ToString();
+			var url = e.Uri.ToString();
 
-			if (shouldBeProccessed.StartsWith(@"http://m.facebook.com/connect/uiserver.php", StringComparison.OrdinalIgnoreCase) || shouldBeProccessed.StartsWith("https://www.facebook.com/connect/login_success.html", StringComparison.OrdinalIgnoreCase))
+			if (url.StartsWith(@"http://m.facebook.com/connect/uiserver.php", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://www.facebook.com/connect/login_success.html", StringComparison.OrdinalIgnoreCase))
 			{
 				// Cleared only here, so the result of an intercepted callback stays visible after
 				// the page that replaces it has loaded.
 				this.ShowMessage(string.Empty);
-				await this.TryProcessUrl(shouldBeProccessed);
+				await this.TryProcessUrl(url);
 			}
 		}
 
@@ -136,7 +136,7 @@ namespace App
 
 		private void ShowMessage(string message)
 		{
-			if (this._isInAmpModeUrlDecoding)
+			if (this._isBrowserLaunched)
 			{
 				this.MessageText.Text = message;
 			}
@@ -147,16 +147,16 @@ namespace App
 		}
 
 		/// <summary>
-		/// The token parameter holds a whole callback address. With storeToken false this only
+		/// The callbackUrl parameter holds a whole callback address. With storeToken false this only
 		/// probes: it shows no message, stores nothing and never closes. A malformed address throws
 		/// inside the try and yields false.
 		/// </summary>
-		private async Task<bool> TryProcessUrl(string token, bool storeToken = true)
+		private async Task<bool> TryProcessUrl(string callbackUrl, bool storeToken = true)
 		{
 			try
 			{
 				var client = new FacebookClient();
-				var url = new Uri(token);
+				var url = new Uri(callbackUrl);
 				FacebookOAuthResult result;
 
 				if (!client.TryParseOAuthCallbackUrl(url, out result))
@@ -197,7 +197,7 @@ namespace App
 			return false;
 		}
 
-		private void LikeAnimating(RowDefinition gridRow, bool areShowing, int gridCell, int duration, Action completionCallback)
+		private void AnimateGridRow(RowDefinition gridRow, bool areShowing, int gridCell, int duration, Action completionCallback)
 		{
 			var gridLengthAnimation = new GridLengthAnimation
 			{
@@ -229,7 +229,7 @@ namespace App
 
 		private async void OnClipboardContentChanged(object sender, ClipboardContentChangedEventArgs e)
 		{
-			if (!this._isInAmpModeUrlDecoding)
+			if (!this._isBrowserLaunched)
 			{
 				return;
 			}
@@ -269,13 +269,13 @@ namespace App
 
 		private void OnGoButtonClick(object sender, RoutedEventArgs e)
 		{
-			this._isInAmpModeUrlDecoding = true;
+			this._isBrowserLaunched = true;
 
 			var url = this.GetFacebookLoginUrl();
 
 			// Expands the hidden paste row from 0 to 500 px over 500 ms. The browser opens only
 			// after the row is shown.
-			this.LikeAnimating(this.LayoutGrid.RowDefinitions[2], true, 500, 500, async () =>
+			this.AnimateGridRow(this.LayoutGrid.RowDefinitions[2], true, 500, 500, async () =>
 				{
 					this.ShowMessage("Opening the Facebook login page in your default browser...");
 

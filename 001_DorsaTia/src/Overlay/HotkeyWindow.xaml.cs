@@ -88,10 +88,10 @@ namespace Overlay
 			_hotkeyService = Mvx.Resolve<IHotkeyService>();
 			_hotkeyService.GlobalHotkeyPressed += (sender, key) => ShowAndActivate();
 			_keyboardService = Mvx.Resolve<IKeyboardService>();
-			MessengerStatesEvents();
+			SubscribeKeyboardEvents();
 		}
 
-		void MessengerStatesEvents ()
+		void SubscribeKeyboardEvents ()
 		{
 			if (_settingsService.EnableTripleCtrl)
 			{
@@ -107,7 +107,7 @@ namespace Overlay
 
 		void OnCtrlTriplePressed(object sender, EventArgs e)
 		{
-			RevertShowHideWindow();
+			ToggleWindow();
 		}
 
 		void OnCtrlCHoldDown(object sender, EventArgs e)
@@ -157,7 +157,7 @@ namespace Overlay
 				Topmost = false;
 		}
 
-		void RevertShowHideWindow()
+		void ToggleWindow()
 		{
 			// Any window of this application in the foreground counts, not just this one.
 			if (IsAnyWindowForeground())

@@ -19,11 +19,11 @@ using Rectangle = System.Drawing.Rectangle;
 namespace App.Desktop
 {
 	/// <summary>
-	///     Interaction logic for DesktopUi.xaml
+	///     Interaction logic for ShellWindow.xaml
 	/// </summary>
 	public sealed partial class ShellWindow : DraggableWindow
 	{
-		private static global::System.Reflection.FieldInfo _showSingleParameterMethodInfo;
+		private static global::System.Reflection.FieldInfo _menuDropAlignmentField;
 
 		private ISettingsService _settings;
 		private IWindowService _windowService;
@@ -62,7 +62,7 @@ namespace App.Desktop
 		{
 			// GetField returns null when SystemParameters has no non-public static field by this
 			// name, and ApplyMenuDropAlignment then never writes anything.
-			_showSingleParameterMethodInfo = typeof(SystemParameters).GetField("_showSingleParameterMethodInfo", global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Static);
+			_menuDropAlignmentField = typeof(SystemParameters).GetField("_showSingleParameterMethodInfo", global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Static);
 			ApplyMenuDropAlignment();
 			// This handler runs on every static SystemParameters change, so the field is set to
 			// false again after a system setting changes. It is never removed.
@@ -73,9 +73,9 @@ namespace App.Desktop
 		{
 			// The write happens only while menus drop right-aligned, and SetValue with a null
 			// target works only because the field is static.
-			if (SystemParameters.MenuDropAlignment && _showSingleParameterMethodInfo != null)
+			if (SystemParameters.MenuDropAlignment && _menuDropAlignmentField != null)
 			{
-				_showSingleParameterMethodInfo.SetValue(null, false);
+				_menuDropAlignmentField.SetValue(null, false);
 			}
 		}
 

@@ -101,10 +101,10 @@ namespace App.Login
                 BugHandler.Report(new DorsaTiaException("Error resolving services.", ex), writeToFile: false, sendToBugsense: true);
                 throw;
             }
-            ListenForClipboards();
+            SubscribeKeyboardEvents();
         }
 
-        private void ListenForClipboards()
+        private void SubscribeKeyboardEvents()
         {
             if (_iSettingsService.EnableTripleCtrl)
             {

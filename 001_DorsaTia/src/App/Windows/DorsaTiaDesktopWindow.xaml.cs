@@ -155,13 +155,13 @@ namespace App.Windows
 			}
 			// Each hotkey is subscribed only if enabled now. The Changed handlers keep the
 			// subscription in step later.
-			if (_settings.EnableTripleCtrl) { _keyboard.CtrlTriplePressed += SettingsForm_CtrlTriplePressed; }
-			_settings.EnableTripleCtrlChanged += _SettingsForm_EnableTripleCtrlChanged;
+			if (_settings.EnableTripleCtrl) { _keyboard.CtrlTriplePressed += _keyboard_CtrlTriplePressed; }
+			_settings.EnableTripleCtrlChanged += _settings_EnableTripleCtrlChanged;
 			if (_settings.EnableCtrlCHoldDown) { _keyboard.CtrlCHoldDown += _keyboard_CtrlCHoldDown; }
-			_settings.EnableCtrlCHoldDownChanged += _SettingsForm_EnableCtrlCHoldDownChanged;
+			_settings.EnableCtrlCHoldDownChanged += _settings_EnableCtrlCHoldDownChanged;
 		}
 
-		private void SettingsForm_CtrlTriplePressed(object sender, EventArgs e)
+		private void _keyboard_CtrlTriplePressed(object sender, EventArgs e)
 		{
 			ToggleWindow();
 		}
@@ -261,15 +261,15 @@ namespace App.Windows
 			SaveWindowLayout();
 		}
 
-		private bool ScreenResolution_Is_Valid()
+		private bool IsWindowOnScreen()
 		{
 			// Valid only if the whole window rectangle, truncated to ints, fits inside a single
 			// screen's working area. For example, Left=1900 and Width=400 on one 1920-wide screen
 			// ends at 2300, so the defaults are used.
 			var s = Forms.Screen.AllScreens
-				.Select(screen => new { WA = screen, DTOP = new System.Drawing.Rectangle((int)Left, (int)Top, (int)Width, (int)Height) })
-				.Where(screen => screen.WA.WorkingArea.Contains(screen.DTOP))
-				.Select(screen => screen.WA);
+				.Select(screen => new { Screen = screen, WindowBounds = new System.Drawing.Rectangle((int)Left, (int)Top, (int)Width, (int)Height) })
+				.Where(screen => screen.Screen.WorkingArea.Contains(screen.WindowBounds))
+				.Select(screen => screen.Screen);
 			return s.Any();
 		}
 
@@ -296,7 +296,7 @@ namespace App.Windows
 				s += $"{nameof(_settings.StayOnTop)}";
 				Topmost = _settings.StayOnTop;
 				s += $" && {nameof(_settings.StayOnTopChanged)}";
-				_settings.StayOnTopChanged += _SettingsForm_StayOnTopChanged;
+				_settings.StayOnTopChanged += _settings_StayOnTopChanged;
 
 				s += $" && {nameof(_settings.HideFromTaskbar)}";
 				ShowInTaskbar = !_settings.HideFromTaskbar;
@@ -346,7 +346,7 @@ namespace App.Windows
 				}
 
 				// Keep the stored values if the window lies within a screen's working area
-				if (ScreenResolution_Is_Valid()) { return; }
+				if (IsWindowOnScreen()) { return; }
 
 				// Reset to defaults (otherwise the window might be off-screen)
 				s += " && !valid: use default";
@@ -408,19 +408,19 @@ namespace App.Windows
 
 		#region Event-handlers
 
-		private void _SettingsForm_EnableTripleCtrlChanged(object sender, ValueChangedEventArgs<bool> e)
+		private void _settings_EnableTripleCtrlChanged(object sender, ValueChangedEventArgs<bool> e)
 		{
 			if (e.Value)
 			{
-				_keyboard.CtrlTriplePressed += SettingsForm_CtrlTriplePressed;
+				_keyboard.CtrlTriplePressed += _keyboard_CtrlTriplePressed;
 			}
 			else
 			{
-				_keyboard.CtrlTriplePressed -= SettingsForm_CtrlTriplePressed;
+				_keyboard.CtrlTriplePressed -= _keyboard_CtrlTriplePressed;
 			}
 		}
 
-		private void _SettingsForm_EnableCtrlCHoldDownChanged(object sender, ValueChangedEventArgs<bool> e)
+		private void _settings_EnableCtrlCHoldDownChanged(object sender, ValueChangedEventArgs<bool> e)
 		{
 			if (e.Value)
 			{
@@ -432,12 +432,12 @@ namespace App.Windows
 			}
 		}
 
-		private void _SettingsForm_StayOnTopChanged(object sender, ValueChangedEventArgs<bool> e)
+		private void _settings_StayOnTopChanged(object sender, ValueChangedEventArgs<bool> e)
 		{
 			Topmost = e.Value;
 		}
 
-		private void _SettingsForm_HideFromTaskbarChanged(object sender, ValueChangedEventArgs<bool> e)
+		private void _settings_HideFromTaskbarChanged(object sender, ValueChangedEventArgs<bool> e)
 		{
 			ShowInTaskbar = !e.Value;
 		}

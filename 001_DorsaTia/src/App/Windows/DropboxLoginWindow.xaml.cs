@@ -19,7 +19,7 @@ namespace App.Windows
     {
         private readonly string _appKey;
         private bool _isBrowserLaunched;
-        private string _query;
+        private string _state;
         private string _accessToken;
 
         private static string RedirectUri => StringTable.kr(1770482696);
@@ -51,7 +51,7 @@ namespace App.Windows
             };
             clipboardService.ClipboardContentChanged += onClipboardContentChanged;
             Closed += (i, e) => clipboardService.ClipboardContentChanged -= onClipboardContentChanged;
-            Loaded += _ChangeWriterBrowserSource;
+            Loaded += OnWindowLoaded;
         }
 
         public string GetAccessToken()
@@ -64,15 +64,15 @@ namespace App.Windows
             _accessToken = token;
         }
 
-        private Uri _AuthorizationUri()
+        private Uri BuildAuthorizeUri()
         {
             // Each call issues a fresh state value and replaces the previous one, so only the most
             // recent sign-in request's return link can pass the check below.
-            _query = Guid.NewGuid().ToString(StringTable.kr(1770482806));
-            return DropboxOAuth2Helper.GetAuthorizeUri(OAuthResponseType.Token, _appKey, RedirectUri, _query, false, false);
+            _state = Guid.NewGuid().ToString(StringTable.kr(1770482806));
+            return DropboxOAuth2Helper.GetAuthorizeUri(OAuthResponseType.Token, _appKey, RedirectUri, _state, false, false);
         }
 
-        private async void _ReadWebBrowserNavigating(object sender, NavigatingCancelEventArgs e)
+        private async void OnBrowserNavigating(object sender, NavigatingCancelEventArgs e)
         {
             var url = e.Uri.ToString();
             if (url.StartsWith(RedirectUri, StringComparison.OrdinalIgnoreCase))
@@ -85,7 +85,7 @@ namespace App.Windows
             }
         }
 
-        private async void _ReadWebBrowserNavigated(object sender, NavigationEventArgs e)
+        private async void OnBrowserNavigated(object sender, NavigationEventArgs e)
         {
             ChangeStateLabel(string.Empty);
             var url = e.Uri.ToString();
@@ -119,16 +119,16 @@ namespace App.Windows
             {
                 // Text that isn't an absolute address throws here and lands in the catch, which
                 // stays silent for clipboard probes.
-                var r = DropboxOAuth2Helper.ParseTokenFragment(new Uri(content));
+                var result = DropboxOAuth2Helper.ParseTokenFragment(new Uri(content));
                 // The returned state must match this window's latest request; a link from an
                 // earlier or foreign request is rejected.
-                authorized = r.State == _query;
+                authorized = result.State == _state;
                 if (!processLogin)
                     return authorized;
                 if (authorized)
                 {
-                    SetAccessToken(r.AccessToken);
-                    Uid = r.Uid;
+                    SetAccessToken(result.AccessToken);
+                    Uid = result.Uid;
                     ChangeStateLabel(StringTable.kr(1770482899));
                     // Keeps the success message visible briefly before closing.
                     await Task.Delay(777);
@@ -149,16 +149,16 @@ namespace App.Windows
             return authorized;
         }
 
-        private void ChangeStateLabel(string v)
+        private void ChangeStateLabel(string message)
         {
             // After the browser is launched, messages go to the hint under the address box instead
             // of the status line.
             if (_isBrowserLaunched)
             {
-                HintText.Text = v;
+                HintText.Text = message;
                 return;
             }
-            StatusText.Text = v;
+            StatusText.Text = message;
         }
 
         private void AnimateRowHeight(RowDefinition host, bool show, int fullHeight, int milliseconds, Action andThen)
@@ -188,7 +188,7 @@ namespace App.Windows
         private void OnLaunchBrowserClick(object sender, RoutedEventArgs e)
         {
             _isBrowserLaunched = true;
-            var authorizeUri = _AuthorizationUri();
+            var authorizeUri = BuildAuthorizeUri();
             // Row 2 starts collapsed at zero height in the layout; it grows to 500 px over 500 ms,
             // then the system browser opens.
             AnimateRowHeight(LayoutGrid.RowDefinitions[2], true, 500, 500, async () => await LaunchBrowserAsync(authorizeUri));
@@ -205,11 +205,11 @@ namespace App.Windows
             ChangeStateLabel(string.Empty);
         }
 
-        private void _ChangeWriterBrowserSource(object sender, RoutedEventArgs e)
+        private void OnWindowLoaded(object sender, RoutedEventArgs e)
         {
-            Browser.Navigating += _ReadWebBrowserNavigating;
-            Browser.Navigated += _ReadWebBrowserNavigated;
-            var uri = _AuthorizationUri();
+            Browser.Navigating += OnBrowserNavigating;
+            Browser.Navigated += OnBrowserNavigated;
+            var uri = BuildAuthorizeUri();
             StatusText.Text = StringTable.kr(1770476490);
             Browser.Navigate(uri);
         }
