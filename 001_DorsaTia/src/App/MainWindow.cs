@@ -310,11 +310,9 @@ namespace App
             // True only when the whole window fits inside a single screen's working area. A window
             // straddling two monitors, or at Left -5 on a screen starting at 0, counts as
             // off-screen.
-            var index = screens
+            return screens
                 .Where(screen => screen.screen.WorkingArea.Contains(screen.desktopRect))
                 .Select(screen => screen.screen).Any();
-
-            return index;
         }
 
         public void ApplyWindowSettings(bool applySettings)

@@ -43,8 +43,7 @@ namespace App.Desktop
 
     public IntPtr GetWindowHandle()
     {
-      MainWindow handler = this;
-      return handler._handle;
+      return this._handle;
     } // GetWindowHandle
 
     private void SetHandle(IntPtr value)
@@ -86,7 +85,7 @@ namespace App.Desktop
       base.OnSourceInitialized(e);
 
       SetHandle(new WindowInteropHelper(this).Handle);
-      StabilizeMainWindowBehavior();
+      InitializeServices();
       ApplySettings(true);
     } // OnSourceInitialized
 
@@ -96,16 +95,13 @@ namespace App.Desktop
       Visibility = System.Windows.Visibility.Hidden;
     } // OnClosing
 
-    private void StabilizeMainWindowBehavior()
+    private void InitializeServices()
     {
       try
       {
-        var settingsService = Mvx.Resolve<ISettingsService>();
-        _ss = settingsService;
-        var windowService = Mvx.Resolve<IWindowService>();
-        _ws = windowService;
-        var hotkeyService = Mvx.Resolve<IHotkeyService>();
-        _hs = hotkeyService;
+        _ss = Mvx.Resolve<ISettingsService>();
+        _ws = Mvx.Resolve<IWindowService>();
+        _hs = Mvx.Resolve<IHotkeyService>();
 
         _hs.GlobalHotkeyPressed += (sender, keyCombination) => BringToFront();
         _ks = Mvx.Resolve<IKeyboardService>();
@@ -116,20 +112,20 @@ namespace App.Desktop
         throw;
       }
 
-      SwitchTripleCtrl();
-    } // StabilizeMainWindowBehavior
+      SubscribeKeyboardShortcuts();
+    } // InitializeServices
 
-    private void SwitchTripleCtrl()
+    private void SubscribeKeyboardShortcuts()
     {
       if (_ss.EnableTripleCtrl)
-        _ks.CtrlTriplePressed += CtrlCTriple_Handler;
+        _ks.CtrlTriplePressed += CtrlTriple_Handler;
 
       _ss.EnableTripleCtrlChanged += (a, e) =>
       {
         if (!e.Value)
-          _ks.CtrlTriplePressed -= CtrlCTriple_Handler;
+          _ks.CtrlTriplePressed -= CtrlTriple_Handler;
         else
-          _ks.CtrlTriplePressed += CtrlCTriple_Handler;
+          _ks.CtrlTriplePressed += CtrlTriple_Handler;
       };
 
       if (_ss.EnableCtrlCHoldDown)
@@ -144,7 +140,7 @@ namespace App.Desktop
       };
     }
 
-    private void CtrlCTriple_Handler(object sender, EventArgs e)
+    private void CtrlTriple_Handler(object sender, EventArgs e)
     {
       ShowOrBringToFront();
     }
@@ -358,8 +354,7 @@ namespace App.Desktop
       }
       catch (SQLite.SQLiteException sqlException)
       {
-        string axmlOrPowerConfigurationSettings = StringResolver.Get(-1457202205);
-        BugHandler.Report(sqlException, axmlOrPowerConfigurationSettings);
+        BugHandler.Report(sqlException, StringResolver.Get(-1457202205));
       }
     } // SaveDesktopBounds
 

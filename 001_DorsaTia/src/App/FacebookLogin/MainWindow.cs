@@ -51,8 +51,7 @@ namespace App.FacebookLogin
 
 		public IntPtr GetWindowHandle()
 		{
-			IntPtr result = this.windowHandle;
-			return result;
+			return this.windowHandle;
 		}
 
 		private void SetWindowHandle(IntPtr value)
@@ -62,8 +61,7 @@ namespace App.FacebookLogin
 
 		public bool IsClosingRequested()
 		{
-			bool result = this.closingRequested;
-			return result;
+			return this.closingRequested;
 		}
 
 		private void SetClosingRequested(bool value)
@@ -73,8 +71,7 @@ namespace App.FacebookLogin
 
 		public static bool IsAnyWindowForeground()
 		{
-			bool result = System.Linq.Enumerable.Any<System.Windows.Window>(System.Linq.Enumerable.OfType<System.Windows.Window>(System.Windows.Application.Current.Windows), (System.Windows.Window item) => item != null && NativeMethods.GetForegroundWindow32() == new System.Windows.Interop.WindowInteropHelper(item).Handle);
-			return result;
+			return System.Windows.Application.Current.Windows.OfType<Window>().Any(item => item != null && NativeMethods.GetForegroundWindow32() == new WindowInteropHelper(item).Handle);
 		}
 
 		protected override void OnInitialized(System.EventArgs e)
@@ -243,8 +240,7 @@ namespace App.FacebookLogin
 		{
 			IEnumerable<Tuple<System.Windows.Forms.Screen, Rectangle>> pairs = System.Linq.Enumerable.Select<System.Windows.Forms.Screen, Tuple<System.Windows.Forms.Screen, Rectangle>>(System.Windows.Forms.Screen.AllScreens, (System.Windows.Forms.Screen screen) => new Tuple<System.Windows.Forms.Screen, Rectangle>(screen, new Rectangle((int)base.Left, (int)base.Top, (int)base.Width, (int)base.Height)));
 			IEnumerable<Tuple<System.Windows.Forms.Screen, Rectangle>> source = System.Linq.Enumerable.Where<Tuple<System.Windows.Forms.Screen, Rectangle>>(pairs, (Tuple<System.Windows.Forms.Screen, Rectangle> pair) => pair.Item1.WorkingArea.Contains(pair.Item2));
-			bool result = System.Linq.Enumerable.Any<System.Windows.Forms.Screen>(System.Linq.Enumerable.Select<Tuple<System.Windows.Forms.Screen, Rectangle>, System.Windows.Forms.Screen>(source, (Tuple<System.Windows.Forms.Screen, Rectangle> pair) => pair.Item1));
-			return result;
+			return System.Linq.Enumerable.Any<System.Windows.Forms.Screen>(System.Linq.Enumerable.Select<Tuple<System.Windows.Forms.Screen, Rectangle>, System.Windows.Forms.Screen>(source, (Tuple<System.Windows.Forms.Screen, Rectangle> pair) => pair.Item1));
 		}
 
 		public void ApplySettings(bool overrideTopmost)
@@ -287,8 +283,8 @@ namespace App.FacebookLogin
 				{
 					base.Left = this.settingsService.DesktopLeftDefault;
 					base.Top = this.settingsService.DesktopTopDefault;
-					base.Width = (double)((this.settingsService.DesktopUi != DesktopUi.Mini) ? this.settingsService.DesktopWidthDefault : this.settingsService.DesktopWidthMiniDefault);
-					base.Height = (double)((this.settingsService.DesktopUi != DesktopUi.Mini) ? this.settingsService.DesktopHeightDefault : this.settingsService.DesktopHeightMiniDefault);
+					base.Width = (this.settingsService.DesktopUi != DesktopUi.Mini) ? this.settingsService.DesktopWidthDefault : this.settingsService.DesktopWidthMiniDefault;
+					base.Height = (this.settingsService.DesktopUi != DesktopUi.Mini) ? this.settingsService.DesktopHeightDefault : this.settingsService.DesktopHeightMiniDefault;
 					this.SaveWindowBounds();
 				}
 			}

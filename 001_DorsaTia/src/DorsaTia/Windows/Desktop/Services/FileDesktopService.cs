@@ -30,7 +30,7 @@ namespace DorsaTia.Windows.Desktop.Services
         protected override bool ExplicitelyIdentifyOutOfStorageException(Exception ex)
         {
             // Explicitely identify the exceptions that signify we're out of storage
-            var hr = ex.HResult & (int)0xFFFF;
+            var hr = ex.HResult & 0xFFFF;
 
             // The low 16 bits of an HRESULT hold the Win32 code, so 0x80070070 reduces to 0x70.
             bool isOutOfStorage = hr == 0x27 /* ERROR_HANDLE_DISK_FULL */
