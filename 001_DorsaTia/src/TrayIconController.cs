@@ -86,8 +86,8 @@ public sealed class TrayIconController : IDisposable
         _quickSearchCurrentContextMenuItem = new MenuItem(string.Format("Search Intruder\n{0}", GetCurrentlyBoundHotkey()), (s, e) => _quickClickHandler?.Invoke(s, e));
         // This entry raises the history hook, not the settings hook. The settings hook is raised
         // by the Open entry.
-        MenuItem proxySettingsMenuItem = new MenuItem("Proxy\nfinesse...", (s, e) => _historyClickHandler?.Invoke(s, e));
-        MenuItem misanixSupportMenuItem = new MenuItem("Re\nsource...", SyncMenuItemClicked);
+        MenuItem historyMenuItem = new MenuItem("Proxy\nfinesse...", (s, e) => _historyClickHandler?.Invoke(s, e));
+        MenuItem syncMenuItem = new MenuItem("Re\nsource...", SyncMenuItemClicked);
         MenuItem wikiMenuItem = new MenuItem("Timestamps", WikiMenuItemClicked);
         MenuItem discussMenuItem = new MenuItem("GUIDs", DiscussMenuItemClicked);
         MenuItem feedbackMenuItem = new MenuItem("Settings...", FeedbackMenuItemClicked);
@@ -97,8 +97,8 @@ public sealed class TrayIconController : IDisposable
         _notifyIcon.ContextMenu = new ContextMenu();
         _notifyIcon.ContextMenu.MenuItems.Add(_quickSearchCurrentContextMenuItem);
         _notifyIcon.ContextMenu.MenuItems.Add("-");
-        _notifyIcon.ContextMenu.MenuItems.Add(proxySettingsMenuItem);
-        _notifyIcon.ContextMenu.MenuItems.Add(misanixSupportMenuItem);
+        _notifyIcon.ContextMenu.MenuItems.Add(historyMenuItem);
+        _notifyIcon.ContextMenu.MenuItems.Add(syncMenuItem);
         _notifyIcon.ContextMenu.MenuItems.Add(wikiMenuItem);
         _notifyIcon.ContextMenu.MenuItems.Add(discussMenuItem);
         _notifyIcon.ContextMenu.MenuItems.Add("-");

@@ -124,7 +124,7 @@ namespace WindowHost
 
             SetWindowHandle(new WindowInteropHelper(this).Handle);
 
-            EnableMessageHook();
+            InitializeServices();
             ApplySettings(true);
         }
 
@@ -139,7 +139,7 @@ namespace WindowHost
             SetHiddenOnClose(false);
         }
 
-        private void EnableMessageHook()
+        private void InitializeServices()
         {
             try
             {
@@ -309,7 +309,7 @@ namespace WindowHost
                 .Any();
         }
 
-        public void ApplySettings(bool isDesktopEnabled)
+        public void ApplySettings(bool startup)
         {
             if (_settings == null)
             {
@@ -321,7 +321,7 @@ namespace WindowHost
                 }
             }
 
-            var log = $"UPDATE UI {isDesktopEnabled}";
+            var log = $"UPDATE UI {startup}";
 
             try
             {
@@ -334,7 +334,7 @@ namespace WindowHost
                 _settings.HideFromTaskbarChanged += OnHideFromTaskbarChanged;
 
                 log += " START_MINIMIZED";
-                if (isDesktopEnabled)
+                if (startup)
                 {
                     if (_settings.StartMinimized)
                     {

@@ -78,7 +78,7 @@ namespace App.FacebookLogin
         private Uri getAuthorizeUri()
         {
             _state = Guid.NewGuid().ToString("N");
-            string redirectUri = _isLogin ? Constants.FakeRedirectUrl : Constants.BastardUrl;
+            string redirectUri = _isLogin ? Constants.FakeRedirectUrl : Constants.RedirectUrl;
 
             // With OAuthResponseType.Token the access token comes back in the redirect address
             // fragment, which tryCompleteAuthorization parses.
@@ -91,7 +91,7 @@ namespace App.FacebookLogin
 
             // Cancelling and blanking keeps the embedded browser from loading the redirect
             // address; the address itself is still parsed.
-            if (uri.StartsWith(DorsaTia.Core.Constants.BastardUrl, StringComparison.OrdinalIgnoreCase))
+            if (uri.StartsWith(DorsaTia.Core.Constants.RedirectUrl, StringComparison.OrdinalIgnoreCase))
             {
                 e.Cancel = true;
                 browser.Navigate(@"about:blank");
@@ -103,14 +103,13 @@ namespace App.FacebookLogin
         {
             // Clears the previous status on every completed navigation but the blank page that
             // wb_Navigating loads after an intercepted redirect, whose result stays shown.
-            var text = string.Empty;
             var uri = e.Uri.ToString();
             if (!uri.StartsWith(@"about:blank", StringComparison.OrdinalIgnoreCase))
-                statusText(text);
+                statusText(string.Empty);
 
             if (uri.StartsWith(Constants.FakeRedirectUrl, StringComparison.OrdinalIgnoreCase)
-                || uri.StartsWith(Constants.BastardUrl, StringComparison.OrdinalIgnoreCase)
-                || uri.StartsWith(Constants.BastardUrl, StringComparison.OrdinalIgnoreCase))
+                || uri.StartsWith(Constants.RedirectUrl, StringComparison.OrdinalIgnoreCase)
+                || uri.StartsWith(Constants.RedirectUrl, StringComparison.OrdinalIgnoreCase))
             {
                 await tryCompleteAuthorization(uri);
             }

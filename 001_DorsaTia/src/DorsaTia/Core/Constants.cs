@@ -5,6 +5,6 @@ namespace DorsaTia.Core
         public const string TestClipboard = "Copy the address shown by Dropbox to the clipboard.";
         public const string CopyPasteCorrect = "The address was recognised. Press the button to finish.";
         public const string FakeRedirectUrl = "http://localhost/dorsatia/dropbox";
-        public const string BastardUrl = "https://auth.example/dropbox";
+        public const string RedirectUrl = "https://auth.example/dropbox";
     }
 }

@@ -36,19 +36,19 @@ namespace App.FacebookLogin
         /// </summary>
         private async Task<bool> tryCompleteAuthorization(string url, bool statusTextSwitchable = true)
         {
-            bool hasWell = false;
+            bool isValid = false;
 
             try
             {
                 var result = DropboxOAuth2Helper.ParseTokenFragment(new Uri(url));
-                hasWell = result.State == _state;
+                isValid = result.State == _state;
 
                 if (!statusTextSwitchable)
                 {
-                    return hasWell;
+                    return isValid;
                 }
 
-                if (hasWell)
+                if (isValid)
                 {
                     _token = result.AccessToken;
                     this.Uid = result.Uid;
@@ -68,7 +68,7 @@ namespace App.FacebookLogin
                     this.statusText(string.Format("Error\n\n{0}", e.Message));
             }
 
-            return hasWell;
+            return isValid;
         }
     }
 }
