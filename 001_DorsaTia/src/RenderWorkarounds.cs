@@ -104,12 +104,12 @@ public static class RenderWorkarounds
         }
     }          
     
-    public static void DisableRendererMirroring(Visual targetVisual)
+    public static void UseLowQualityBitmapScaling(Visual targetVisual)
     {
         RenderOptions.SetBitmapScalingMode(targetVisual, BitmapScalingMode.LowQuality);
     }
 
-    public static void ForceMsPenInfoProcessing()
+    public static void DisableTabletSupport()
     {
         var tdc = Tablet.TabletDevices;
         if (tdc.Count <= 0)

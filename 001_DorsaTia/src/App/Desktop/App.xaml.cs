@@ -416,7 +416,7 @@ namespace App.Desktop
             _settingsService.DesktopUi = _settingsService.DesktopUi == DesktopUi.Default ? DesktopUi.Mini : DesktopUi.Default;
         }
 
-        private void HideWindow()
+        private void ReapplyWindowLayout()
         {
             // Re-entrancy guard for when ApplyWindowSettings raises another layout change. The
             // flag is cleared in finally, so a failure does not block later calls. The app is not
@@ -495,7 +495,7 @@ namespace App.Desktop
 
         private void OnDesktopUiChanged(object sender, ValueChangedEventArgs<DesktopUi> e)
         {
-            HideWindow();
+            ReapplyWindowLayout();
         }
 
         private void ShowCrashMessage(Exception crashException, CrashReason crashReason)
@@ -543,13 +543,7 @@ namespace App.Desktop
                         break;
                 }
 
-                // Local copies are captured by the lambda, which runs through the main-thread
-                // dispatcher.
-                string fixedTitle = title;
-                string fixedMessage = message;
-                string fixedDetail = detail;
-
-                MvxSingleton<IMvxMainThreadDispatcher>.Instance.RequestMainThreadAction(() => DorsaTiaDialog.ShowDialog(fixedTitle, fixedMessage, DialogButton.Ok, fixedDetail));
+                MvxSingleton<IMvxMainThreadDispatcher>.Instance.RequestMainThreadAction(() => DorsaTiaDialog.ShowDialog(title, message, DialogButton.Ok, detail));
             }
             catch (Exception ex)
             {

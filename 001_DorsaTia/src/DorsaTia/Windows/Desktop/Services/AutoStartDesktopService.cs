@@ -47,12 +47,12 @@ namespace DorsaTia.Windows.Desktop.Services
                 if (enable)
                 {
                     var executablePath = Assembly.GetEntryAssembly().Location;
-                    WriteStringValue("Software\\Microsoft\\Windows\\CurrentVersion\\Run", "DorsaTia", executablePath);
+                    WriteStringValue(AutoStartRegistryLocation, "DorsaTia", executablePath);
                     WriteBoolAsStringValue("DorsaTia", Disabled, false);
                 }
                 else
                 {
-                    DeleteStringValue("Software\\Microsoft\\Windows\\CurrentVersion\\Run", "DorsaTia");
+                    DeleteStringValue(AutoStartRegistryLocation, "DorsaTia");
                     WriteBoolAsStringValue("DorsaTia", Disabled, true);
                 }
             }
@@ -65,7 +65,7 @@ namespace DorsaTia.Windows.Desktop.Services
         {
             try
             {
-                var executablePath = ReadStringValue("Software\\Microsoft\\Windows\\CurrentVersion\\Run", "DorsaTia");
+                var executablePath = ReadStringValue(AutoStartRegistryLocation, "DorsaTia");
                 if (string.IsNullOrEmpty(executablePath))
                 {
                     return false;

@@ -63,7 +63,7 @@ namespace DorsaTia.Windows.Desktop.Services
                 // Generate the file icon
                 var shinfo = new ShellFileInfo();
                 // Any size other than Small requests the large icon.
-                var uIcon = iconSize == IconSize.Small ? ShellFileSmallIcon : 0x0;
+                var uIcon = iconSize == IconSize.Small ? ShellFileSmallIcon : ShellFileLargeIcon;
                 NativeMethods.SHGetFileInfo(processFileName, 0, ref shinfo,
                     (uint)System.Runtime.InteropServices.Marshal.SizeOf(shinfo), ShellFileIcon | uIcon);
 

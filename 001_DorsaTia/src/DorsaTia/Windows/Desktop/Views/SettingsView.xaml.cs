@@ -54,8 +54,7 @@ namespace DorsaTia.Windows.Desktop.Views
                 return;
             }
 
-            var d = Mvx.Resolve<IUserInteraction>();
-            d.AlertAsync("You must be licensed to use social sharing features of MISANIX", string.Empty, "OK");
+            Mvx.Resolve<IUserInteraction>().AlertAsync("You must be licensed to use social sharing features of MISANIX", string.Empty, "OK");
         }
     }
 }
