@@ -19,10 +19,10 @@ namespace App.Desktop
   {
     private static FieldInfo menuDropAlignmentField;
 
-    private ISettingsService _ss;
-    private IWindowService _ws;
-    private IHotkeyService _hs;
-    private IKeyboardService _ks;
+    private ISettingsService _settings;
+    private IWindowService _windowService;
+    private IHotkeyService _hotkeyService;
+    private IKeyboardService _keyboardService;
     private IntPtr _handle;
 
     public MainWindow()
@@ -99,12 +99,12 @@ namespace App.Desktop
     {
       try
       {
-        _ss = Mvx.Resolve<ISettingsService>();
-        _ws = Mvx.Resolve<IWindowService>();
-        _hs = Mvx.Resolve<IHotkeyService>();
+        _settings = Mvx.Resolve<ISettingsService>();
+        _windowService = Mvx.Resolve<IWindowService>();
+        _hotkeyService = Mvx.Resolve<IHotkeyService>();
 
-        _hs.GlobalHotkeyPressed += (sender, keyCombination) => BringToFront();
-        _ks = Mvx.Resolve<IKeyboardService>();
+        _hotkeyService.GlobalHotkeyPressed += (sender, keyCombination) => BringToFront();
+        _keyboardService = Mvx.Resolve<IKeyboardService>();
       }
       catch (MvvmCross.Platform.Exceptions.MvxIoCResolveException ex)
       {
@@ -117,26 +117,26 @@ namespace App.Desktop
 
     private void SubscribeKeyboardShortcuts()
     {
-      if (_ss.EnableTripleCtrl)
-        _ks.CtrlTriplePressed += CtrlTriple_Handler;
+      if (_settings.EnableTripleCtrl)
+        _keyboardService.CtrlTriplePressed += CtrlTriple_Handler;
 
-      _ss.EnableTripleCtrlChanged += (a, e) =>
+      _settings.EnableTripleCtrlChanged += (a, e) =>
       {
         if (!e.Value)
-          _ks.CtrlTriplePressed -= CtrlTriple_Handler;
+          _keyboardService.CtrlTriplePressed -= CtrlTriple_Handler;
         else
-          _ks.CtrlTriplePressed += CtrlTriple_Handler;
+          _keyboardService.CtrlTriplePressed += CtrlTriple_Handler;
       };
 
-      if (_ss.EnableCtrlCHoldDown)
-        _ks.CtrlCHoldDown += CtrlCHold_Handler;
+      if (_settings.EnableCtrlCHoldDown)
+        _keyboardService.CtrlCHoldDown += CtrlCHold_Handler;
 
-      _ss.EnableCtrlCHoldDownChanged += (a, e) =>
+      _settings.EnableCtrlCHoldDownChanged += (a, e) =>
       {
         if (e.Value)
-          _ks.CtrlCHoldDown += CtrlCHold_Handler;
+          _keyboardService.CtrlCHoldDown += CtrlCHold_Handler;
         else
-          _ks.CtrlCHoldDown -= CtrlCHold_Handler;
+          _keyboardService.CtrlCHoldDown -= CtrlCHold_Handler;
       };
     }
 
@@ -170,7 +170,7 @@ namespace App.Desktop
         System.Threading.Thread.Sleep(50);
         Activate();
 
-        if (_ss == null || !_ss.StayOnTop)
+        if (_settings == null || !_settings.StayOnTop)
           Topmost = false;
       }
       catch (Exception e)
@@ -183,11 +183,10 @@ namespace App.Desktop
     {
       try
       {
-        if (_ss
-            .HideFromTaskbar && !_ss.StayOnTop)
+        if (_settings.HideFromTaskbar && !_settings.StayOnTop)
           Hide();
         else
-          _ws.ReactivateLastTargetApp();
+          _windowService.ReactivateLastTargetApp();
       }
       catch (Exception ex)
       {
@@ -208,7 +207,7 @@ namespace App.Desktop
     {
       if (ShowInTaskbar)
         WindowState = WindowState.Minimized;
-      else if (_ss.HideWhenInactive)
+      else if (_settings.HideWhenInactive)
       {
         Title = string.Empty;
         ShowInTaskbar = true;
@@ -243,11 +242,11 @@ namespace App.Desktop
 
     public void ApplySettings(bool startup)
     {
-      if (_ss == null)
+      if (_settings == null)
       {
-        Mvx.TryResolve(out _ss);
+        Mvx.TryResolve(out _settings);
 
-        if (_ss == null)
+        if (_settings == null)
         {
           BugHandler.Report(new DorsaTiaException(StringResolver.Get(-1457204001)));
           return;
@@ -259,50 +258,50 @@ namespace App.Desktop
       try
       {
         listOfFailures += StringResolver.Get(-1457204080);
-        Topmost = _ss.StayOnTop;
+        Topmost = _settings.StayOnTop;
         listOfFailures += StringResolver.Get(-1457204094);
-        _ss.StayOnTopChanged += (s, e) => Topmost = e.Value;
+        _settings.StayOnTopChanged += (s, e) => Topmost = e.Value;
         listOfFailures += StringResolver.Get(-1457204053);
-        ShowInTaskbar = !_ss.HideFromTaskbar;
+        ShowInTaskbar = !_settings.HideFromTaskbar;
         listOfFailures += StringResolver.Get(-1457202337);
-        _ss.HideFromTaskbarChanged += (s, e) => ShowInTaskbar = !e.Value;
+        _settings.HideFromTaskbarChanged += (s, e) => ShowInTaskbar = !e.Value;
         listOfFailures += StringResolver.Get(-1457202310);
 
         if (startup)
         {
-          if (_ss.StartMinimized)
+          if (_settings.StartMinimized)
             Visibility = Visibility.Collapsed;
         }
 
-        if (_ss.DesktopUi == DesktopUi.Mini)
+        if (_settings.DesktopUi == DesktopUi.Mini)
         {
           listOfFailures += StringResolver.Get(-1457202323);
-          MinWidth = _ss.DesktopMinWidthMiniDefault;
+          MinWidth = _settings.DesktopMinWidthMiniDefault;
           listOfFailures += StringResolver.Get(-1457202402);
-          MinHeight = _ss.DesktopMinHeightMiniDefault;
+          MinHeight = _settings.DesktopMinHeightMiniDefault;
           listOfFailures += StringResolver.Get(-1457202418);
-          Left = _ss.DesktopLeftMini;
+          Left = _settings.DesktopLeftMini;
           listOfFailures += StringResolver.Get(-1457202373);
-          Top = _ss.DesktopTopMini;
+          Top = _settings.DesktopTopMini;
           listOfFailures += StringResolver.Get(-1457202383);
-          Width = _ss.DesktopWidthMini;
+          Width = _settings.DesktopWidthMini;
           listOfFailures += StringResolver.Get(-1457202387);
-          Height = _ss.DesktopHeightMini;
+          Height = _settings.DesktopHeightMini;
         }
         else
         {
           listOfFailures += StringResolver.Get(-1457202323);
-          MinWidth = _ss.DesktopMinWidthDefault;
+          MinWidth = _settings.DesktopMinWidthDefault;
           listOfFailures += StringResolver.Get(-1457202402);
-          MinHeight = _ss.DesktopMinHeightDefault;
+          MinHeight = _settings.DesktopMinHeightDefault;
           listOfFailures += StringResolver.Get(-1457202418);
-          Left = _ss.DesktopLeft;
+          Left = _settings.DesktopLeft;
           listOfFailures += StringResolver.Get(-1457202373);
-          Top = _ss.DesktopTop;
+          Top = _settings.DesktopTop;
           listOfFailures += StringResolver.Get(-1457202383);
-          Width = _ss.DesktopWidth;
+          Width = _settings.DesktopWidth;
           listOfFailures += StringResolver.Get(-1457202387);
-          Height = _ss.DesktopHeight;
+          Height = _settings.DesktopHeight;
         }
 
         if (IsWindowWithinVisibleScreen())
@@ -310,13 +309,13 @@ namespace App.Desktop
 
         listOfFailures += StringResolver.Get(-1457202216);
         listOfFailures += StringResolver.Get(-1457202418);
-        Left = _ss.DesktopLeftDefault;
+        Left = _settings.DesktopLeftDefault;
         listOfFailures += StringResolver.Get(-1457202373);
-        Top = _ss.DesktopTopDefault;
+        Top = _settings.DesktopTopDefault;
         listOfFailures += StringResolver.Get(-1457202383);
-        Width = _ss.DesktopUi == DesktopUi.Mini ? _ss.DesktopWidthMiniDefault : _ss.DesktopWidthDefault;
+        Width = _settings.DesktopUi == DesktopUi.Mini ? _settings.DesktopWidthMiniDefault : _settings.DesktopWidthDefault;
         listOfFailures += StringResolver.Get(-1457202387);
-        Height = _ss.DesktopUi == DesktopUi.Mini ? _ss.DesktopHeightMiniDefault : _ss.DesktopHeightDefault;
+        Height = _settings.DesktopUi == DesktopUi.Mini ? _settings.DesktopHeightMiniDefault : _settings.DesktopHeightDefault;
         listOfFailures += StringResolver.Get(-1457202226);
         SaveDesktopBounds();
         listOfFailures += StringResolver.Get(-1457202191);
@@ -329,26 +328,26 @@ namespace App.Desktop
 
     public void SaveDesktopBounds()
     {
-      if (_ss == null)
+      if (_settings == null)
         return;
 
       try
       {
-        var desktopUi = _ss.DesktopUi;
+        var desktopUi = _settings.DesktopUi;
 
         switch (desktopUi)
         {
           case DesktopUi.Default:
-            _ss.DesktopLeft = Left;
-            _ss.DesktopTop = Top;
-            _ss.DesktopWidth = Width;
-            _ss.DesktopHeight = Height;
+            _settings.DesktopLeft = Left;
+            _settings.DesktopTop = Top;
+            _settings.DesktopWidth = Width;
+            _settings.DesktopHeight = Height;
             break;
           case DesktopUi.Mini:
-            _ss.DesktopLeftMini = Left;
-            _ss.DesktopTopMini = Top;
-            _ss.DesktopWidthMini = Width;
-            _ss.DesktopHeightMini = Height;
+            _settings.DesktopLeftMini = Left;
+            _settings.DesktopTopMini = Top;
+            _settings.DesktopWidthMini = Width;
+            _settings.DesktopHeightMini = Height;
             break;
         }
       }
