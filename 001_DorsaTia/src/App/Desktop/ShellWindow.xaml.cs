@@ -23,37 +23,37 @@ namespace App.Desktop
 	/// </summary>
 	public sealed partial class ShellWindow : DraggableWindow
 	{
-		private static global::System.Reflection.FieldInfo _menuDropAlignmentField;
+		private static System.Reflection.FieldInfo _menuDropAlignmentField;
 
 		private ISettingsService _settings;
 		private IWindowService _windowService;
 		private IHotkeyService _hotkeyService;
 		private IKeyboardService _keyboardService;
-		private global::System.IntPtr _handle;
+		private IntPtr _handle;
 
 		public ShellWindow()
 		{
 			try
 			{
 				HookMenuDropAlignment();
-				var appName = global::DorsaTia.Windows.Common.App.Common.Name;
+				var appName = DorsaTia.Windows.Common.App.Common.Name;
 				this.InitializeComponent();
 				System.Windows.Forms.Application.EnableVisualStyles();
 
 				this.Title = appName;
 			}
-			catch (global::System.Exception ex)
+			catch (Exception ex)
 			{
 				((DesktopApp)Application.Current).HandleException(ex);
 			}
 		}
 
-		public global::System.IntPtr GetWindowHandle()
+		public IntPtr GetWindowHandle()
 		{
 			return _handle;
 		}
 
-		private void SetWindowHandle(global::System.IntPtr handle)
+		private void SetWindowHandle(IntPtr handle)
 		{
 			_handle = handle;
 		}
@@ -62,7 +62,7 @@ namespace App.Desktop
 		{
 			// GetField returns null when SystemParameters has no non-public static field by this
 			// name, and ApplyMenuDropAlignment then never writes anything.
-			_menuDropAlignmentField = typeof(SystemParameters).GetField("_showSingleParameterMethodInfo", global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Static);
+			_menuDropAlignmentField = typeof(SystemParameters).GetField("_showSingleParameterMethodInfo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
 			ApplyMenuDropAlignment();
 			// This handler runs on every static SystemParameters change, so the field is set to
 			// false again after a system setting changes. It is never removed.
@@ -83,32 +83,32 @@ namespace App.Desktop
 		{
 			// This is true when any window of the application is in the foreground, not just this
 			// one.
-			return global::System.Linq.Enumerable.Any<global::System.Windows.Window>(System.Windows.Application.Current.Windows.OfType<Window>(), window => window != null && NativeMethods.GetForegroundWindow32() == new global::System.Windows.Interop.WindowInteropHelper(window).Handle);
+			return Application.Current.Windows.OfType<Window>().Any(window => window != null && NativeMethods.GetForegroundWindow32() == new System.Windows.Interop.WindowInteropHelper(window).Handle);
 		}
 
-		protected override void OnInitialized(global::System.EventArgs e)
+		protected override void OnInitialized(EventArgs e)
 		{
 			base.OnInitialized(e);
 			WindowHelper.UpdateMargin(this);
 		}
 
-		protected override void OnRender(global::System.Windows.Media.DrawingContext drawingContext)
+		protected override void OnRender(System.Windows.Media.DrawingContext drawingContext)
 		{
 			base.OnRender(drawingContext);
 			WindowHelper.UpdateMargin(this);
 		}
 
-		protected override void OnSourceInitialized(global::System.EventArgs e)
+		protected override void OnSourceInitialized(EventArgs e)
 		{
 			base.OnSourceInitialized(e);
 			// The handle is stored before the services are resolved. ActivateWindow does nothing
 			// while the handle is still Zero.
-			this.SetWindowHandle(new global::System.Windows.Interop.WindowInteropHelper(this).Handle);
+			this.SetWindowHandle(new System.Windows.Interop.WindowInteropHelper(this).Handle);
 			this.ResolveServices();
 			this.ApplyWindowSettings(true);
 		}
 
-		protected override void OnClosing(global::System.ComponentModel.CancelEventArgs e)
+		protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
 		{
 			// Closing is cancelled so the window and its handle survive, which lets the hotkeys
 			// show it again.
@@ -120,13 +120,13 @@ namespace App.Desktop
 		{
 			try
 			{
-				_settings = global::MvvmCross.Platform.Mvx.Resolve<ISettingsService>();
-				_windowService = global::MvvmCross.Platform.Mvx.Resolve<IWindowService>();
-				_hotkeyService = global::MvvmCross.Platform.Mvx.Resolve<IHotkeyService>();
+				_settings = Mvx.Resolve<ISettingsService>();
+				_windowService = Mvx.Resolve<IWindowService>();
+				_hotkeyService = Mvx.Resolve<IHotkeyService>();
 				_hotkeyService.GlobalHotkeyPressed += this.OnGlobalHotkeyPressed;
 				if (!string.IsNullOrEmpty(_settings.CustomGlobalHotkey))
 					_hotkeyService.RegisterCustomGlobalHotkey(_settings.CustomGlobalHotkey);
-				_keyboardService = global::MvvmCross.Platform.Mvx.Resolve<IKeyboardService>();
+				_keyboardService = Mvx.Resolve<IKeyboardService>();
 			}
 			catch (MvxIoCResolveException ex)
 			{
@@ -182,19 +182,19 @@ namespace App.Desktop
 			this.ActivateWindow();
 		}
 
-		private void OnCtrlTriplePressed(object sender, global::System.EventArgs e)
+		private void OnCtrlTriplePressed(object sender, EventArgs e)
 		{
 			this.ToggleWindow();
 		}
 
-		private void OnCtrlCHoldDown(object sender, global::System.EventArgs e)
+		private void OnCtrlCHoldDown(object sender, EventArgs e)
 		{
 			this.ActivateWindow();
 		}
 
 		public void ActivateWindow()
 		{
-			if (GetWindowHandle() == global::System.IntPtr.Zero)
+			if (GetWindowHandle() == IntPtr.Zero)
 			{
 				return;
 			}
@@ -218,7 +218,7 @@ namespace App.Desktop
 				// Before this call the window is forced to topmost and foreground, and the 50 ms
 				// sleep blocks the UI thread. Topmost is cleared afterwards unless StayOnTop is
 				// set, and a null settings service counts as not on top.
-				global::System.Threading.Thread.Sleep(50);
+				System.Threading.Thread.Sleep(50);
 				this.Activate();
 
 				if (_settings == null || !_settings.StayOnTop)
@@ -228,7 +228,7 @@ namespace App.Desktop
 
 				(this.Content as HomeView)?.ActivateClipWindow();
 			}
-			catch (global::System.Exception ex)
+			catch (Exception ex)
 			{
 				BugHandler.Report(ex);
 			}
@@ -248,7 +248,7 @@ namespace App.Desktop
 
 				this.Hide();
 			}
-			catch (global::System.Exception ex)
+			catch (Exception ex)
 			{
 				BugHandler.Report(ex);
 			}
@@ -270,7 +270,7 @@ namespace App.Desktop
 		{
 			if (this.ShowInTaskbar)
 			{
-				this.WindowState = global::System.Windows.WindowState.Minimized;
+				this.WindowState = WindowState.Minimized;
 			}
 			else if (_settings.HideWhenInactive)
 			{
@@ -278,7 +278,7 @@ namespace App.Desktop
 				// then it goes back to false.
 				this.Title = string.Empty;
 				this.ShowInTaskbar = true;
-				this.WindowState = global::System.Windows.WindowState.Minimized;
+				this.WindowState = WindowState.Minimized;
 				this.ShowInTaskbar = false;
 			}
 			else
@@ -287,7 +287,7 @@ namespace App.Desktop
 			}
 		}
 
-		protected override void OnMoved(global::System.EventArgs e)
+		protected override void OnMoved(EventArgs e)
 		{
 			base.OnMoved(e);
 			// Every move writes the bounds to settings.
@@ -300,9 +300,9 @@ namespace App.Desktop
 			// 0,0,1920,1040, a window at Left 1800 and Width 300 ends at 2100, so it counts as
 			// off-screen, and so does a window spanning two monitors. The bounds are scaled to device
 			// pixels, the unit of the working areas.
-			var dpi = global::System.Windows.Media.VisualTreeHelper.GetDpi(this);
-			var screens = global::System.Windows.Forms.Screen.AllScreens.Select(s => new global::System.Tuple<global::System.Windows.Forms.Screen, Rectangle>(s, new Rectangle((int)(this.Left * dpi.DpiScaleX), (int)(this.Top * dpi.DpiScaleY), (int)(this.Width * dpi.DpiScaleX), (int)(this.Height * dpi.DpiScaleY))));
-			return global::System.Linq.Enumerable.Any<global::System.Windows.Forms.Screen>(global::System.Linq.Enumerable.Select<global::System.Tuple<global::System.Windows.Forms.Screen, Rectangle>, global::System.Windows.Forms.Screen>(global::System.Linq.Enumerable.Where<global::System.Tuple<global::System.Windows.Forms.Screen, Rectangle>>(screens, item => item.Item1.WorkingArea.Contains(item.Item2)), item => item.Item1));
+			var dpi = System.Windows.Media.VisualTreeHelper.GetDpi(this);
+			var screens = Screen.AllScreens.Select(s => new Tuple<Screen, Rectangle>(s, new Rectangle((int)(this.Left * dpi.DpiScaleX), (int)(this.Top * dpi.DpiScaleY), (int)(this.Width * dpi.DpiScaleX), (int)(this.Height * dpi.DpiScaleY))));
+			return screens.Where(item => item.Item1.WorkingArea.Contains(item.Item2)).Select(item => item.Item1).Any();
 		}
 
 		public void ApplyWindowSettings(bool isStartup)
@@ -398,7 +398,7 @@ namespace App.Desktop
 
 				logitem += " -16-";
 			}
-			catch (global::System.Exception ex)
+			catch (Exception ex)
 			{
 				BugHandler.Report(ex, logMessage: logitem);
 			}
