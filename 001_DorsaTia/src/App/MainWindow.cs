@@ -125,7 +125,7 @@ namespace App
                     ShowAndActivate();
                 };
 
-                _keyboardService = MvvmCross.Platform.Mvx.Resolve<IKeyboardService>();
+                _keyboardService = Mvx.Resolve<IKeyboardService>();
             }
             catch (MvvmCross.Platform.Exceptions.MvxIoCResolveException ex)
             {

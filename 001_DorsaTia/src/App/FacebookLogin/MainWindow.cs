@@ -107,14 +107,14 @@ namespace App.FacebookLogin
 		{
 			try
 			{
-				this.settingsService = MvvmCross.Platform.Mvx.Resolve<ISettingsService>();
-				this.windowService = MvvmCross.Platform.Mvx.Resolve<IWindowService>();
-				this.hotkeyService = MvvmCross.Platform.Mvx.Resolve<IHotkeyService>();
+				this.settingsService = Mvx.Resolve<ISettingsService>();
+				this.windowService = Mvx.Resolve<IWindowService>();
+				this.hotkeyService = Mvx.Resolve<IHotkeyService>();
 				this.hotkeyService.GlobalHotkeyPressed += delegate
 				{
 					this.ActivateWindow();
 				};
-				this.keyboardService = MvvmCross.Platform.Mvx.Resolve<IKeyboardService>();
+				this.keyboardService = Mvx.Resolve<IKeyboardService>();
 			}
 			catch (MvxIoCResolveException exception)
 			{
@@ -238,9 +238,9 @@ namespace App.FacebookLogin
 
 		private bool IsOnAnyScreen()
 		{
-			IEnumerable<Tuple<System.Windows.Forms.Screen, Rectangle>> pairs = System.Linq.Enumerable.Select<System.Windows.Forms.Screen, Tuple<System.Windows.Forms.Screen, Rectangle>>(System.Windows.Forms.Screen.AllScreens, (System.Windows.Forms.Screen screen) => new Tuple<System.Windows.Forms.Screen, Rectangle>(screen, new Rectangle((int)base.Left, (int)base.Top, (int)base.Width, (int)base.Height)));
-			IEnumerable<Tuple<System.Windows.Forms.Screen, Rectangle>> source = System.Linq.Enumerable.Where<Tuple<System.Windows.Forms.Screen, Rectangle>>(pairs, (Tuple<System.Windows.Forms.Screen, Rectangle> pair) => pair.Item1.WorkingArea.Contains(pair.Item2));
-			return System.Linq.Enumerable.Any<System.Windows.Forms.Screen>(System.Linq.Enumerable.Select<Tuple<System.Windows.Forms.Screen, Rectangle>, System.Windows.Forms.Screen>(source, (Tuple<System.Windows.Forms.Screen, Rectangle> pair) => pair.Item1));
+			var pairs = System.Windows.Forms.Screen.AllScreens.Select(screen => new Tuple<System.Windows.Forms.Screen, Rectangle>(screen, new Rectangle((int)base.Left, (int)base.Top, (int)base.Width, (int)base.Height)));
+			var source = pairs.Where(pair => pair.Item1.WorkingArea.Contains(pair.Item2));
+			return source.Select(pair => pair.Item1).Any();
 		}
 
 		public void ApplySettings(bool overrideTopmost)
