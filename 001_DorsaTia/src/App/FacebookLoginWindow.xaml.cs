@@ -197,14 +197,14 @@ namespace App
 			return false;
 		}
 
-		private void AnimateGridRow(RowDefinition gridRow, bool areShowing, int gridCell, int duration, Action completionCallback)
+		private void AnimateGridRow(RowDefinition gridRow, bool expand, int finalHeight, int duration, Action completionCallback)
 		{
 			var gridLengthAnimation = new GridLengthAnimation
 			{
 				Name = "LikeAnimation",
 				Duration = new TimeSpan(0, 0, 0, 0, duration),
-				From = new GridLength(areShowing ? 0 : gridCell, GridUnitType.Pixel),
-				To = new GridLength(areShowing ? gridCell : 0, GridUnitType.Pixel)
+				From = new GridLength(expand ? 0 : finalHeight, GridUnitType.Pixel),
+				To = new GridLength(expand ? finalHeight : 0, GridUnitType.Pixel)
 			};
 
 			var storyboard = new Storyboard { AutoReverse = false };
@@ -216,7 +216,7 @@ namespace App
 			{
 				// Removes the animation's held value so the local Height set next takes effect.
 				gridRow.BeginAnimation(RowDefinition.HeightProperty, null);
-				gridRow.Height = new GridLength(gridCell);
+				gridRow.Height = new GridLength(finalHeight);
 
 				if (completionCallback != null)
 				{

@@ -197,7 +197,7 @@ namespace Overlay
 
 		public bool IsWindowOnAnyScreen()
 		{
-			var draggedWindow = 
+			var screenBounds = 
 				from screen in System.Windows.Forms.Screen.AllScreens
 				select new {
 					Screen = screen,
@@ -209,7 +209,7 @@ namespace Overlay
 
 			// True only when the whole window rectangle fits inside one screen's working area; a
 			// window spanning two monitors gives false.
-			return draggedWindow.Where (screen => screen.Screen.WorkingArea.Contains (screen.WindowBounds))
+			return screenBounds.Where (screen => screen.Screen.WorkingArea.Contains (screen.WindowBounds))
 				.Select (screen => screen.Screen).Any ();
 		}
 

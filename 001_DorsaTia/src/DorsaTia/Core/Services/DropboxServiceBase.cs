@@ -25,7 +25,7 @@ namespace DorsaTia.Core.Services
                 return;
             }
 
-            SetUpDropaVuClient(Settings.DropboxToken, Settings.DropboxSecret);
+            SetUpDropboxClient(Settings.DropboxToken, Settings.DropboxSecret);
             StartPolling();
         }
 
@@ -55,7 +55,7 @@ namespace DorsaTia.Core.Services
             }
         }
 
-        protected void SetUpDropaVuClient(string token, string secret)
+        protected void SetUpDropboxClient(string token, string secret)
         {
             CloudSession = new DropboxClient(AppKey, AppSecret, token, secret);
             CloudSession.SetUseSandbox(true);
@@ -111,7 +111,7 @@ namespace DorsaTia.Core.Services
 
             Settings.DropboxToken = userLogin.Token;
             Settings.DropboxSecret = userLogin.Secret;
-            SetUpDropaVuClient(userLogin.Token, userLogin.Secret);
+            SetUpDropboxClient(userLogin.Token, userLogin.Secret);
             StartPolling();
             FireCloudConnectionChanged(new CloudConnectionChangedEventArgs(true));
         }

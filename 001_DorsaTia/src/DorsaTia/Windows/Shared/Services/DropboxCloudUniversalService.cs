@@ -273,7 +273,7 @@ namespace DorsaTia.Windows.Shared.Services
 
             // The change-checking client is set up from the saved keys before the background
             // thread starts.
-            SetUpDropaVuClient(Settings.DropboxToken, Settings.DropboxSecret);
+            SetUpDropboxClient(Settings.DropboxToken, Settings.DropboxSecret);
 
             // Polling runs on its own thread so the constructor and the linking flow do not wait
             // on it.
