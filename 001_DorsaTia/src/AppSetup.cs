@@ -65,7 +65,7 @@ public sealed class AppSetup : MvxWpfSetup
 	{
 		string storageFilePath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), StringTable.vt(-1662748754));
 		SafeFileStore fileStore = new SafeFileStore(storageFilePath);
-		((MvxFileStoreBase)fileStore).EnsureFolderExists(storageFilePath);
+		fileStore.EnsureFolderExists(storageFilePath);
 		Mvx.RegisterSingleton<IMvxFileStore>(fileStore);
 		Mvx.RegisterSingleton<IMvxFileStoreAsync>(fileStore);
 		Mvx.RegisterSingleton<IUserInteraction>(Mvx.IocConstruct<UserInteractionService>);
