@@ -88,10 +88,10 @@ namespace Overlay
 			_hotkeyService = Mvx.Resolve<IHotkeyService>();
 			_hotkeyService.GlobalHotkeyPressed += (sender, key) => ShowAndActivate();
 			_keyboardService = Mvx.Resolve<IKeyboardService>();
-			MessengerStatesEvents();
+			SubscribeKeyboardEvents();
 		}
 
-		void MessengerStatesEvents ()
+		void SubscribeKeyboardEvents ()
 		{
 			if (_settingsService.EnableTripleCtrl)
 			{
@@ -107,7 +107,7 @@ namespace Overlay
 
 		void OnCtrlTriplePressed(object sender, EventArgs e)
 		{
-			RevertShowHideWindow();
+			ToggleWindow();
 		}
 
 		void OnCtrlCHoldDown(object sender, EventArgs e)
@@ -157,7 +157,7 @@ namespace Overlay
 				Topmost = false;
 		}
 
-		void RevertShowHideWindow()
+		void ToggleWindow()
 		{
 			// Any window of this application in the foreground counts, not just this one.
 			if (IsAnyWindowForeground())
@@ -197,7 +197,7 @@ namespace Overlay
 
 		public bool IsWindowOnAnyScreen()
 		{
-			var draggedWindow = 
+			var screenBounds = 
 				from screen in System.Windows.Forms.Screen.AllScreens
 				select new {
 					Screen = screen,
@@ -209,7 +209,7 @@ namespace Overlay
 
 			// True only when the whole window rectangle fits inside one screen's working area; a
 			// window spanning two monitors gives false.
-			return draggedWindow.Where (screen => screen.Screen.WorkingArea.Contains (screen.WindowBounds))
+			return screenBounds.Where (screen => screen.Screen.WorkingArea.Contains (screen.WindowBounds))
 				.Select (screen => screen.Screen).Any ();
 		}
 

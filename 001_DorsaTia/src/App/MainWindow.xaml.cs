@@ -125,7 +125,7 @@ namespace App
                     ShowAndActivate();
                 };
 
-                _keyboardService = MvvmCross.Platform.Mvx.Resolve<IKeyboardService>();
+                _keyboardService = Mvx.Resolve<IKeyboardService>();
             }
             catch (MvvmCross.Platform.Exceptions.MvxIoCResolveException ex)
             {
@@ -310,11 +310,9 @@ namespace App
             // True only when the whole window fits inside a single screen's working area. A window
             // straddling two monitors, or at Left -5 on a screen starting at 0, counts as
             // off-screen.
-            var index = screens
+            return screens
                 .Where(screen => screen.screen.WorkingArea.Contains(screen.desktopRect))
                 .Select(screen => screen.screen).Any();
-
-            return index;
         }
 
         public void ApplyWindowSettings(bool applySettings)
