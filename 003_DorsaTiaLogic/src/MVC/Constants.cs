@@ -22,7 +22,7 @@ namespace DorsaTia.Logic.MVC
         public static readonly bool IsLimited = true;
         public const string Limitation = "Limited edition";
 
-        public const string NOTEPAD_APP_FOLDER_NAME = "Data";
+        public const string DATA_FOLDER_NAME = "Data";
         public const string HISTORY_FILE_NAME = FileName.DorsaTia;
         public const string TIMESTAMP_FILE_NAME = FileName.DorsaTiaTimestampPatterns;
         public const string METADATA_FILE_NAME = FileName.DorsaTiaMetaData;
@@ -56,8 +56,8 @@ namespace DorsaTia.Logic.MVC
 
         public static class Serialization
         {
-            public const string Favorites = NOTEPAD_APP_FOLDER_NAME;
-            public const string GuidPatterns = NOTEPAD_APP_FOLDER_NAME;
+            public const string Favorites = DATA_FOLDER_NAME;
+            public const string GuidPatterns = DATA_FOLDER_NAME;
         }
 
         public static class Guids

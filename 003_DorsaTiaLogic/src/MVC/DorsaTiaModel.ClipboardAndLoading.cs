@@ -100,7 +100,7 @@ namespace DorsaTia.Logic.MVC
         public async Task LoadTimestampPatternsAsync()
         {
             TimestampPatterns.Clear();
-            SortableCollection<TimestampPattern> patterns = await _dorsaTiaSerializer.DeserializeAsync<SortableCollection<TimestampPattern>>(Constants.TIMESTAMP_FILE_NAME, Constants.NOTEPAD_APP_FOLDER_NAME);
+            SortableCollection<TimestampPattern> patterns = await _dorsaTiaSerializer.DeserializeAsync<SortableCollection<TimestampPattern>>(Constants.TIMESTAMP_FILE_NAME, Constants.DATA_FOLDER_NAME);
             // A missing or empty file falls back to two default patterns, which are not saved
             // here.
             if ((patterns == null) || (patterns.Count == 0))
@@ -137,13 +137,13 @@ namespace DorsaTia.Logic.MVC
         {
             // A missing file yields fresh default metadata, so MetaData is never null after
             // loading.
-            MetaData = await _dorsaTiaSerializer.DeserializeAsync<MetaData>(Constants.METADATA_FILE_NAME, Constants.NOTEPAD_APP_FOLDER_NAME) ?? new MetaData();
+            MetaData = await _dorsaTiaSerializer.DeserializeAsync<MetaData>(Constants.METADATA_FILE_NAME, Constants.DATA_FOLDER_NAME) ?? new MetaData();
         }
 
         public async Task LoadHistoryAsync()
         {
             History.Clear();
-            ReversedQueue<Clip> history = await _dorsaTiaSerializer.DeserializeAsync<ReversedQueue<Clip>>(Constants.HISTORY_FILE_NAME, Constants.NOTEPAD_APP_FOLDER_NAME);
+            ReversedQueue<Clip> history = await _dorsaTiaSerializer.DeserializeAsync<ReversedQueue<Clip>>(Constants.HISTORY_FILE_NAME, Constants.DATA_FOLDER_NAME);
             // Without a history file, placeholder help clips are shown and the history counts as
             // loaded.
             if (history == null)

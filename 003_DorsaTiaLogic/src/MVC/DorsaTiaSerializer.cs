@@ -19,7 +19,7 @@ namespace DorsaTia.Logic.MVC
         /// <summary>
         /// Writes one file at a time, so two saves of the same file do not collide.
         /// </summary>
-        public Task SerializeAsync(object data, string fileName, string folderName = Constants.NOTEPAD_APP_FOLDER_NAME)
+        public Task SerializeAsync(object data, string fileName, string folderName = Constants.DATA_FOLDER_NAME)
         {
             var filePath = Path.Combine(folder, folderName, fileName);
             return Task.Run(() =>
