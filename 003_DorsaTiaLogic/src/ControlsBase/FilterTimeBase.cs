@@ -5,9 +5,9 @@ namespace DorsaTia.Logic.ControlsBase
     public partial class FilterTimeBase : IconButtonBase
     {
         /// <summary>
-        /// Hides the inherited ButtonImageValues with its own Back and Forward set.
+        /// The time filter button's two images, Back and Forward.
         /// </summary>
-        public new enum ButtonImageValues : sbyte
+        public enum ButtonImageValues : sbyte
         {
             Back,
             Forward
