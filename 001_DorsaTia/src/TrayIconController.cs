@@ -410,7 +410,7 @@ public sealed class TrayIconController : IDisposable
     /// the NotifyIcon may already have been finalized by then. After the first call, later calls do
     /// no further work.
     /// </summary>
-    protected void Dispose(bool managedDisposing)
+    private void Dispose(bool managedDisposing)
     {
         if (!_disposed)
         {
